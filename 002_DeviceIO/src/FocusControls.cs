@@ -1,0 +1,14 @@
+namespace DeviceIO
+{
+    /// <summary>
+    /// Focus control actions; Near and Far drive the focus until Stop.
+    /// </summary>
+    public enum FocusControls
+    {
+        Auto,
+        Manual,
+        Near,
+        Far,
+        Stop
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+using Obnenex;
+
+namespace GARTETRO
+{
+    /// <summary>
+    /// Specialized (broadcast get type) request class to be used to communicate with the modules.
+    /// </summary>
+    public class MxBroadcastGetTypeRequest : MxBroadcastRequest
+    {
+        /// <summary>
+        /// Parameter names of parameters to be requested
+        /// </summary>
+        private List<String> _paramNames;
+
+
+        /// <summary>
+        /// Standard constructor.
+        /// </summary>
+        /// <param name="socket">Socket to use for communication with the modules</param>
+        /// <param name="remoteIPAddress">IP address where the packets are supposed to be sent (unicast or broadcast)</param>
+        /// <param name="modAddr">Device address this request is to be sent to</param>
+        /// <param name="mid">Module identifier</param>
+        /// <param name="identifyParams">Parameter names and (intended) values to identify module on network.</param>
+        /// <param name="paramNames">Parameter names of parameters to be requested.</param>
+        public MxBroadcastGetTypeRequest(MxChannel.User socket, IPAddress remoteIPAddress, int modAddr, int mid, List<KeyValuePair<String, String>> identifyParams, List<String> paramNames) : base(socket, remoteIPAddress, modAddr, mid, identifyParams)
+        {
+            _paramNames = paramNames;
+        }
+
+
+        /// <summary>
+        /// Compile all frames necessary for this request.
+        /// </summary>
+        /// <param name="frames">Frames to be filled</param>
+        protected override void GetRequestFrames(MxSocket.Frames frames)
+        {
+            // The identification frames come first, then the type queries for the parameter names.
+            base.GetRequestFrames(frames);
+            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.ACTION_GET_TYPE);
+        }
+    }
+}
