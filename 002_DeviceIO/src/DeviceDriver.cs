@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Obnenex;
+using LogLevel = Obnenex.SystemLog.LogLevels;
 
 namespace DeviceIO {
   /// <summary>

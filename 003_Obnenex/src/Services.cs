@@ -57,7 +57,7 @@ namespace Obnenex
 			// Any failure to read, decrypt or parse the file gives false instead of an exception.
 			try
 			{
-				string path = Path.Combine(folder, Filename);
+				string path = System.IO.Path.Combine(folder, Filename);
 				string text = File.ReadAllText(path);
 				string decrypted = Decrypt(text);
 
@@ -100,7 +100,7 @@ namespace Obnenex
 			// Decrypt before parsing.
 			string text = Encrypt(s);
 
-			string path = Path.Combine(folder, Filename);
+			string path = System.IO.Path.Combine(folder, Filename);
 			try
 			{
 				File.WriteAllText(path, text);

@@ -93,6 +93,15 @@ namespace Obnenex {
 		// Summary:
 		//     16:9 mode
 		ratio16x9 = 4,
+		//
+		// Summary:
+		//     Names the viewer uses for the same values
+		MPEG4 = ratioAutoMPEG,
+		Stretch = ratioStretch,
+		AspectRatio_AsInputStretch = ratioStretch,
+		Obnenex_Square = ratioSquare,
+		Obnenex_43 = ratio4x3,
+		Obnenex_169 = ratio16x9,
 	}
 	// Summary:
 	//     Scaling modes control the vertical centering of the picture when the video
@@ -135,6 +144,11 @@ namespace Obnenex {
 		// Summary:
 		//     No adjustment is performed. (Undefined behaviour).
 		scaleOriginal = 4,
+		//
+		// Summary:
+		//     Name the viewer uses: with AspectRatio_AsInputStretch (ratioStretch) the whole
+		//     picture is kept visible and stretched to the window
+		ScalingMode_Stretched = scaleFillInside,
 	}
 	// Summary:
 	//     The different media subtypes
@@ -201,6 +215,284 @@ namespace Obnenex {
 		public virtual extern void Stop();
 		//
 		// Summary:
+		//     Controls output of video from the media stream
+		[DispId(10)]
+		public virtual extern bool VideoEnable {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(10)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(10)] set;
+		}
+		//
+		// Summary:
+		//     Video port this receiver will listen to (-1: any)
+		[DispId(11)]
+		public virtual extern int VideoSourcePort {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(11)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(11)] set;
+		}
+		//
+		// Summary:
+		//     Source of the video feed
+		[DispId(12)]
+		public virtual extern string VideoSourceIPAddress {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(12)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(12)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     Time-To-Live of multicasted video packets
+		[DispId(13)]
+		public virtual extern int VideoMulticastTTL {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(13)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(13)] set;
+		}
+		//
+		// Summary:
+		//     Time-To-Live of video packets unicast from the partner
+		[DispId(14)]
+		public virtual extern int VideoUnicastTTL {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(14)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(14)] set;
+		}
+		//
+		// Summary:
+		//     Controls output of audio from the media stream
+		[DispId(15)]
+		public virtual extern bool AudioEnable {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(15)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(15)] set;
+		}
+		//
+		// Summary:
+		//     Audio port this receiver will listen to (-1: any)
+		[DispId(16)]
+		public virtual extern int AudioSourcePort {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(16)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(16)] set;
+		}
+		//
+		// Summary:
+		//     Source of the audio feed
+		[DispId(17)]
+		public virtual extern string AudioSourceIPAddress {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(17)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(17)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     Time-To-Live of multicasted audio packets
+		[DispId(18)]
+		public virtual extern int AudioMulticastTTL {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(18)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(18)] set;
+		}
+		//
+		// Summary:
+		//     Time-To-Live of audio packets unicast from the partner
+		[DispId(19)]
+		public virtual extern int AudioUnicastTTL {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(19)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(19)] set;
+		}
+		//
+		// Summary:
+		//     Requested video graph (0: default graph)
+		[DispId(20)]
+		public virtual extern int VideoGraphNumber {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(20)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(20)] set;
+		}
+		//
+		// Summary:
+		//     Video graph in use (read-only)
+		[DispId(21)]
+		public virtual extern int VideoActualGraphNumber {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(21)] get;
+		}
+		//
+		// Summary:
+		//     Current video stream state (read-only)
+		[DispId(22)]
+		public virtual extern RxStreamState StreamStateVideo {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(22)] get;
+		}
+		//
+		// Summary:
+		//     TRUE if the link to the video source has been lost (read-only)
+		[DispId(23)]
+		public virtual extern bool StateLinkLostVideo {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(23)] get;
+		}
+		//
+		// Summary:
+		//     TRUE if no video has been detected (read-only)
+		[DispId(24)]
+		public virtual extern bool StateNoVideo {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(24)] get;
+		}
+		//
+		// Summary:
+		//     Current audio stream state (read-only)
+		[DispId(25)]
+		public virtual extern RxStreamState StreamStateAudio {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(25)] get;
+		}
+		//
+		// Summary:
+		//     TRUE if the link to the audio source has been lost (read-only)
+		[DispId(26)]
+		public virtual extern bool StateLinkLostAudio {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(26)] get;
+		}
+		//
+		// Summary:
+		//     Video media subtype as used in RTP setup
+		[DispId(27)]
+		public virtual extern VideoMediaSubTypes VideoMediaSubType {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(27)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(27)] set;
+		}
+		//
+		// Summary:
+		//     Available RTP video media subtypes (read-only)
+		[DispId(28)]
+		public virtual extern IMediaSubTypes SupportedVideoMediaSubTypes {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(28)][return: MarshalAs(UnmanagedType.Interface)] get;
+		}
+		//
+		// Summary:
+		//     TRUE if no audio has been detected (read-only)
+		[DispId(29)]
+		public virtual extern bool StateNoAudio {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(29)] get;
+		}
+		//
+		// Summary:
+		//     Pixels to crop along each edge of the image before rendering
+		[DispId(30)]
+		public virtual extern short Overscan {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(30)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(30)] set;
+		}
+		//
+		// Summary:
+		//     Pixels to crop along the left and right edge of the image
+		[DispId(31)]
+		public virtual extern int ShiftHorizontal {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(31)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(31)] set;
+		}
+		//
+		// Summary:
+		//     Pixels to crop along the top and bottom edge of the image
+		[DispId(32)]
+		public virtual extern int ShiftVertical {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(32)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(32)] set;
+		}
+		//
+		// Summary:
+		//     De-interlacer mode
+		[DispId(33)]
+		public virtual extern VideoDeInterlaceMode DeinterlacingMode {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(33)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(33)] set;
+		}
+		//
+		// Summary:
+		//     Aspect ratio correction
+		[DispId(34)]
+		public virtual extern AspectRatios AspectRatio {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(34)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(34)] set;
+		}
+		//
+		// Summary:
+		//     Scaling mode
+		[DispId(35)]
+		public virtual extern ScalingModes ScalingMode {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(35)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(35)] set;
+		}
+		//
+		// Summary:
+		//     Level of decoder load reduction when CPU is insufficient
+		[DispId(36)]
+		public virtual extern int LoadReductionPriority {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(36)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(36)] set;
+		}
+		//
+		// Summary:
+		//     Show image at all
+		[DispId(37)]
+		public virtual extern bool DisplayVisible {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(37)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(37)] set;
+		}
+		//
+		// Summary:
+		//     Receive every n-th I frame only
+		[DispId(38)]
+		public virtual extern short IFrameRateDivider {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(38)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(38)] set;
+		}
+		//
+		// Summary:
+		//     Decoding mode
+		[DispId(39)]
+		public virtual extern DecodingModes VideoDecodingMode {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(39)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(39)] set;
+		}
+		//
+		// Summary:
+		//     Play the live layer of an H264 stream only
+		[DispId(40)]
+		public virtual extern bool VideoDisableDecoding {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(40)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(40)] set;
+		}
+		//
+		// Summary:
+		//     Disables over-sampling over the top/bottom edges
+		[DispId(41)]
+		public virtual extern bool EnableBranding {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(41)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(41)] set;
+		}
+		//
+		// Summary:
+		//     Audio media subtype as used in RTP setup
+		[DispId(42)]
+		public virtual extern AudioMediaSubTypes AudioMediaSubType {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(42)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(42)] set;
+		}
+		//
+		// Summary:
+		//     Available RTP audio media subtypes (read-only)
+		[DispId(43)]
+		public virtual extern IMediaSubTypes SupportedAudioMediaSubTypes {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(43)][return: MarshalAs(UnmanagedType.Interface)] get;
+		}
+		//
+		// Summary:
+		//     Current video recording mode (read-only)
+		[DispId(46)]
+		public virtual extern RecordingModes VideoRecordingMode {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(46)] get;
+		}
+		//
+		// Summary:
+		//     Number of seconds to record before the record command is received
+		[DispId(47)]
+		public virtual extern short PreCaptureBufferSize {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(47)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(47)] set;
+		}
+		//
+		// Summary:
 		//     Start recording the video stream to the specified target file. Output
 		//     file will contain an elementary video stream with no audio. Filename
 		//     can contain channel number with $D, for example "c:\videorecording-$D.dat"
@@ -222,10 +514,49 @@ namespace Obnenex {
 		public virtual extern void StopVideoRecording();
 		//
 		// Summary:
+		//     Number appended to the filename when auto-numbering
+		[DispId(50)]
+		public virtual extern int FileIndexNumber {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(50)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(50)] set;
+		}
+		//
+		// Summary:
+		//     Append FileIndexNumber to SaveFrameFilename
+		[DispId(51)]
+		public virtual extern bool AutoNumberingEnable {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(51)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(51)] set;
+		}
+		//
+		// Summary:
 		//     Save current frame to file.
 		[DispId(52)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void SaveFrame();
+		//
+		// Summary:
+		//     Filename for saving images (write-only)
+		[DispId(53)]
+		public virtual extern string SaveFrameFilename {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(53)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     String shown in the top middle of the video area
+		[DispId(54)]
+		public virtual extern string OSDTopText {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(54)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(54)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     String shown in the bottom middle of the video area
+		[DispId(55)]
+		public virtual extern string OSDBottomText {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(55)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(55)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
 		//
 		// Summary:
 		//     Load an OSD bitmap from file OSD can ONLY be inserted, when video
@@ -241,10 +572,50 @@ namespace Obnenex {
 		public virtual extern void OSDLoadBitmap([In][MarshalAs(UnmanagedType.BStr)] string Filename);
 		//
 		// Summary:
+		//     Apply the alpha channel when drawing OSD graphics
+		[DispId(57)]
+		public virtual extern bool OSDBitmapAlphaValueEnable {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(57)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(57)] set;
+		}
+		//
+		// Summary:
+		//     Interpret a specific RGB value as transparent
+		[DispId(58)]
+		public virtual extern bool OSDBitmapColorKeyEnable {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(58)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(58)] set;
+		}
+		//
+		// Summary:
+		//     Alpha level (0-1)
+		[DispId(59)]
+		public virtual extern float OSDBitmapAlphaValue {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(59)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(59)] set;
+		}
+		//
+		// Summary:
+		//     RGB value to use for color keying
+		[DispId(60)]
+		public virtual extern int OSDBitmapColorKey {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(60)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(60)] set;
+		}
+		//
+		// Summary:
 		//     Remove a bitmap off from display
 		[DispId(61)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void OSDRemoveBitmap();
+		//
+		// Summary:
+		//     Turn OSD on/off
+		[DispId(62)]
+		public virtual extern bool EnableOSD {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(62)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(62)] set;
+		}
 		//
 		// Summary:
 		//     Accepting an IAsyncJobResult object that is exposed to the EventParameters
@@ -304,6 +675,89 @@ namespace Obnenex {
 		public virtual extern void ZoomToTruePixels();
 		//
 		// Summary:
+		//     X-coordinate of the current center of the zoom
+		[DispId(71)]
+		public virtual extern double CenterX {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(71)] get;
+		}
+		//
+		// Summary:
+		//     Y-coordinate of the current center of the zoom
+		[DispId(72)]
+		public virtual extern double CenterY {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(72)] get;
+		}
+		//
+		// Summary:
+		//     Current zoom factor in the horizontal direction
+		[DispId(73)]
+		public virtual extern double ZoomFactorX {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(73)] get;
+		}
+		//
+		// Summary:
+		//     Current zoom factor in the vertical direction
+		[DispId(74)]
+		public virtual extern double ZoomFactorY {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(74)] get;
+		}
+		//
+		// Summary:
+		//     Requested audio graph (0: default graph)
+		[DispId(75)]
+		public virtual extern int AudioGraphNumber {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(75)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(75)] set;
+		}
+		//
+		// Summary:
+		//     Audio graph in use (read-only, deprecated)
+		[DispId(76)]
+		public virtual extern int AudioActualGraphNumber {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(76)] get;
+		}
+		//
+		// Summary:
+		//     Stream control protocol used when starting the connection
+		[DispId(77)]
+		public virtual extern StreamControlProtocols StreamControlProtocol {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(77)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(77)] set;
+		}
+		//
+		// Summary:
+		//     Mute state (on/off)
+		[DispId(79)]
+		public virtual extern bool AudioOutputMute {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(79)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(79)] set;
+		}
+		//
+		// Summary:
+		//     Interface IP address to use when receiving multicasted video
+		[DispId(80)]
+		public virtual extern string VideoMulticastInterfaceAddress {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(80)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(80)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     Interface IP address to use when receiving multicasted audio
+		[DispId(81)]
+		public virtual extern string AudioMulticastInterfaceAddress {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(81)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(81)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     Restore a dropped RTSP connection automatically
+		[DispId(82)]
+		public virtual extern bool EnableAutoReconnectRtsp {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(82)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(82)] set;
+		}
+		//
+		// Summary:
 		//     Stream Diagnostic Method
 		//
 		// Returns:
@@ -314,6 +768,14 @@ namespace Obnenex {
 		public virtual extern StreamDiagnostics StreamDiagnostics();
 		//
 		// Summary:
+		//     Target buffer size preloaded on an RTSP OpenStream
+		[DispId(91)]
+		public virtual extern float TargetBufferSize {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(91)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(91)] set;
+		}
+		//
+		// Summary:
 		//     Render Diagnostics
 		//
 		// Returns:
@@ -322,5 +784,48 @@ namespace Obnenex {
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		public virtual extern RenderDiagnostics RenderDiagnostics();
+		//
+		// Summary:
+		//     Audio device to be used
+		[DispId(93)]
+		public virtual extern string DirectSoundDevice {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(93)][return: MarshalAs(UnmanagedType.BStr)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(93)][param: MarshalAs(UnmanagedType.BStr)] set;
+		}
+		//
+		// Summary:
+		//     Available audio devices (read-only)
+		[DispId(94)]
+		public virtual extern DirectSoundDevices DirectSoundDevices {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(94)][return: MarshalAs(UnmanagedType.Interface)] get;
+		}
+		//
+		// Summary:
+		//     Font size of the message shown in the OSD area
+		[DispId(95)]
+		public virtual extern int OsdFontSize {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(95)] get;
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(95)] set;
+		}
+		//
+		// Summary:
+		//     Events of _IAudioVideoReceiverEvents
+		public virtual extern event _IAudioVideoReceiverEvents_OnVideoLinkLostEventHandler OnVideoLinkLost;
+		public virtual extern event _IAudioVideoReceiverEvents_OnVideoStreamStateChangedEventHandler OnVideoStreamStateChanged;
+		public virtual extern event _IAudioVideoReceiverEvents_OnNoVideoEventHandler OnNoVideo;
+		public virtual extern event _IAudioVideoReceiverEvents_OnAudioLinkLostEventHandler OnAudioLinkLost;
+		public virtual extern event _IAudioVideoReceiverEvents_OnAudioStreamStateChangedEventHandler OnAudioStreamStateChanged;
+		public virtual extern event _IAudioVideoReceiverEvents_OnNoAudioEventHandler OnNoAudio;
+		public virtual extern event _IAudioVideoReceiverEvents_OnClickEventHandler OnClick;
+		public virtual extern event _IAudioVideoReceiverEvents_OnDoubleClickEventHandler OnDoubleClick;
+		public virtual extern event _IAudioVideoReceiverEvents_OnMouseUpEventHandler OnMouseUp;
+		public virtual extern event _IAudioVideoReceiverEvents_OnMouseDownEventHandler OnMouseDown;
+		public virtual extern event _IAudioVideoReceiverEvents_OnMouseMoveEventHandler OnMouseMove;
+		public virtual extern event _IAudioVideoReceiverEvents_OnMouseWheelEventHandler OnMouseWheel;
+		public virtual extern event _IAudioVideoReceiverEvents_OnAsyncJobFinishedEventHandler OnAsyncJobFinished;
+		public virtual extern event _IAudioVideoReceiverEvents_OnFirstFrameRenderedEventHandler OnFirstFrameRendered;
+		public virtual extern event _IAudioVideoReceiverEvents_OnVideoDecodingFailedEventHandler OnVideoDecodingFailed;
+		public virtual extern event _IAudioVideoReceiverEvents_OnUnexpectedPayloadTypeReceivedEventHandler OnUnexpectedPayloadTypeReceived;
+		public virtual extern event _IAudioVideoReceiverEvents_OnPacketLostEventHandler OnPacketLost;
 	}
 }

@@ -9,6 +9,21 @@ namespace Obnenex {
 	[ComImport]
 	public interface IRenderDiagnostics {
 		// Summary:
+		//     Width of the decoded input picture in pixels (dispatch ids 1 and 2 are assumed:
+		//     they are the ones free before InputAspectRatio)
+		[DispId(1)]
+		long InputWidth {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(1)] get;
+		}
+		//
+		// Summary:
+		//     Height of the decoded input picture in pixels
+		[DispId(2)]
+		long InputHeight {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(2)] get;
+		}
+		//
+		// Summary:
 		//     Input Aspect Ratio
 		//
 		// Parameters:

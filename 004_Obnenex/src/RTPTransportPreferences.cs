@@ -33,5 +33,9 @@ namespace Obnenex {
 		// Summary:
 		//     UnicastUDP if possible. TCP if necessary. No multicast at all
 		rtpPreferUnicastUDP = 6,
+		//
+		// Summary:
+		//     Name the viewer uses for rtpUnicastTCP
+		RTPTransportPreference_TCP = rtpUnicastTCP,
 	}
 }

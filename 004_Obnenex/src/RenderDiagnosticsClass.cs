@@ -9,6 +9,17 @@ namespace Obnenex {
 	[ComImport]
 	public class RenderDiagnosticsClass : IRenderDiagnostics, global::Obnenex.RenderDiagnostics { 
 		// Summary:
+		//     Input width and height
+		[DispId(1)]
+		public virtual extern long InputWidth {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(1)] get;
+		}
+		[DispId(2)]
+		public virtual extern long InputHeight {
+			[MethodImpl(MethodImplOptions.InternalCall)][DispId(2)] get;
+		}
+		//
+		// Summary:
 		//     Input Aspect Ratio
 		//   width: VT_I4|VT_BYREF
 		//   height: VT_I4|VT_BYREF

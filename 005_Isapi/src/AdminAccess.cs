@@ -107,7 +107,7 @@ public class AdminAccess {
       static string Encode( AdminAccess data ) {
          MyXml xml = new MyXml();
          AdminAccess.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 

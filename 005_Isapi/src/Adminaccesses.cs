@@ -85,7 +85,7 @@ public class AdminAccesses : List<AdminAccess> {
       static string Encode( AdminAccesses data ) {
          MyXml xml = new MyXml();
          AdminAccesses.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 

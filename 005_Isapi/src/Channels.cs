@@ -101,8 +101,8 @@ public class Channels : List<Channel> {
       static string Encode( Channels data ) {
          MyXml xml = new MyXml();
          Channels.Encode( data, xml.Root );
-         // Sends formatted XML; withoutFormat false keeps indentation.
-         return xml.WriteText( withoutFormat: false );
+         // Sends indented XML without the XML declaration.
+         return xml.WriteText( false );
       }
    }
 
@@ -117,7 +117,7 @@ public class Channels : List<Channel> {
       static string Encode( Channel data ) {
          MyXml xml = new MyXml();
          Channel.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 

@@ -42,7 +42,7 @@ namespace Isapi
     #region Isapi HTTP Request
     Obnenex.Http.Client _httpClient = null;
 
-    public Obnenex.Http.Request NewHttpRequest( Obnenex.Http.Methods method, string uri, Obnenex.Http.Client.Content content )
+    public Obnenex.Http.Request NewHttpRequest( Obnenex.Http.Methods method, string uri, Obnenex.Http.Client.Content content = null )
     {
       return NewHttpRequest( GetHttpClient(), method, uri, content );
     }

@@ -1,5 +1,5 @@
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi {
     /// <summary>

@@ -57,9 +57,7 @@ namespace Isapi
 					data.hasIsSupportDst = node.TryGetBool(string.Format("/{0}", XmlTag_isSupportDst), out data.isSupportDst);
 					data.networkCap = Network.NetworkCap.Decode(node.GetChild("NetworkCap"));
 					data.ioCap = IOCap.Decode(node.GetChild("IOCap"));
-					// SerialCap is decoded from the element named "SecurityCap", so the serial
-					// capability is filled from that element's content.
-					data.serialCap = SerialCap.Decode(node.GetChild("SecurityCap"));
+					data.serialCap = SerialCap.Decode(node.GetChild(SerialCap.XmlTag));
 					data.videoCap = VideoCap.Decode(node.GetChild("VideoCap"));
 					data.audioCap = AudioCap.Decode(node.GetChild("AudioCap"));
 				}

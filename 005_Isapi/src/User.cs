@@ -266,7 +266,7 @@ public class User {
       static string Encode( User data ) {
          MyXml xml = new MyXml();
          User.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 
@@ -281,7 +281,7 @@ public class User {
       static string Encode( User data ) {
          MyXml xml = new MyXml();
          User.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 

@@ -89,7 +89,7 @@ public class Users : List<User> {
       static string Encode( Users data ) {
          MyXml xml = new MyXml();
          Users.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 
@@ -104,7 +104,7 @@ public class Users : List<User> {
       static string Encode( User data ) {
          MyXml xml = new MyXml();
          User.Encode( data, xml.Root );
-         return xml.WriteText( withoutFormat: false );
+         return xml.WriteText( false );
       }
    }
 

@@ -12,6 +12,7 @@ namespace Obnenex
     public class PtzPreset : ICloneable
     {
         public const string DefaultTag = "PtzPreset";
+        public const string Tag = DefaultTag;
         /// <summary>XML node tag for a preset number.</summary>
         public const string TagNumber = "Number";
         /// <summary>XML node tag for a preset name.</summary>
@@ -109,7 +110,7 @@ namespace Obnenex
         {
             // At verbose log level the output is wrapped as "PtzPreset( ... )". Otherwise only the
             // argument string is returned.
-            if (Logger.LogLevel >= Logger.Level.Verbose)
+            if (Logger.LogLevel >= Logger.LogLevels.Verbose)
                 return string.Format("{0}( {1} )", DefaultTag, EncodeArguments());
             
             return EncodeArguments();

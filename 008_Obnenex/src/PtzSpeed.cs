@@ -12,6 +12,7 @@ namespace Obnenex
     public class PtzSpeed : ICloneable
     {
         public const string DefaultTag = "PtzSpeed";
+        public const string Tag = DefaultTag;
         /// <summary>XML node tag for pan and or tilt speeds.</summary>
         public const string TagPanTilt = "PanTilt";
         /// <summary>XML node tag for zoom speed.</summary>
@@ -94,7 +95,7 @@ namespace Obnenex
         /// <summary>Returns a string that represents the current object.</summary>
         public override string ToString()
         {
-            if (Logger.LogLevel >= Logger.Level.Verbose)
+            if (Logger.LogLevel >= Logger.LogLevels.Verbose)
                 return string.Format("{0}( {1} )", DefaultTag, EncodeArguments());
 
             return EncodeArguments();

@@ -14,6 +14,7 @@ namespace Obnenex
     public class PtzTour : ICloneable
     {
         public const string DefaultTag = "PtzTour";
+        public const string Tag = DefaultTag;
         /// <summary>XML node tag for a tour number.</summary>
         public const string TagNumber = "Number";
         /// <summary>XML node tag for a tour name.</summary>
@@ -111,7 +112,7 @@ namespace Obnenex
         {
             // At verbose log level the output is wrapped as "PtzTour( ... )". Otherwise only the
             // argument string is returned.
-            if (Logger.LogLevel >= Logger.Level.Verbose)
+            if (Logger.LogLevel >= Logger.LogLevels.Verbose)
                 return string.Format("{0}( {1} )", DefaultTag, EncodeArguments());
 
             return EncodeArguments();

@@ -14,6 +14,7 @@ namespace Obnenex
     public class PtzVector : ICloneable
     {
         public const string DefaultTag = "PtzVector";
+        public const string Tag = DefaultTag;
         /// <summary>XML node tag for pan and tilt vector.</summary>
         public const string TagPanTilt = "PanTilt";
         /// <summary>XML node tag for pan vector.</summary>
@@ -93,7 +94,7 @@ namespace Obnenex
         /// <summary>Returns a string that represents the current object.</summary>
         public override string ToString()
         {
-            if (Logger.LogLevel >= Logger.Level.Verbose)
+            if (Logger.LogLevel >= Logger.LogLevels.Verbose)
                 return string.Format("{0}( {1} )", DefaultTag, EncodeArguments());
 
             return EncodeArguments();

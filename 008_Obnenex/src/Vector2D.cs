@@ -1,4 +1,5 @@
 using System;
+using LogLevel = Obnenex.SystemLog.LogLevels;
 
 namespace Obnenex
 {

@@ -23,7 +23,7 @@ namespace Scripting
             private string _range;
             private string _description;
 
-            public Parameter(string name, Value.Types type, string description,
+            public Parameter(string name, Value.Types type, string description = "",
                 string range = "", Value.Types elementType = Value.Types.Invalid)
             {
                 _name = name;

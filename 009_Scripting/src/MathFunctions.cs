@@ -1094,7 +1094,7 @@ namespace Scripting
 		/// <summary>
 		/// 'Random' number generator.
 		/// </summary>
-		private static System.Random TheRandom = new System.Random((int)DateTime.Now.Ticks);
+		private static System.Random TheRandom = new System.Random((int)System.DateTime.Now.Ticks);
 	}
 
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Obnenex;
+using Types = Scripting.Value.Types;
 
 namespace Scripting
 {

@@ -15,10 +15,30 @@ namespace Scripting
         /// </summary>
         private StringReader _lastTokenPosition = null;
 
+        /// <summary>
+        /// Tags that name a constructor form at the call site: Files.UseFile reads the named file,
+        /// Modes.Values reads a plain text, Flags.RegisterStrings reads a text that carries a filename.
+        /// </summary>
+        public enum Files { UseFile }
+        public enum Modes { Values }
+        public enum Flags { RegisterStrings }
+
         public TokenReader(string filename, int tabSize = 4)
             : base(
                 filename,
                 tabSize)
+        { }
+
+        public TokenReader(string filename, Files files, int tabSize = 4)
+            : this(filename, tabSize)
+        { }
+
+        public TokenReader(string text, Modes mode, int tabSize = 4)
+            : this(new String(text), tabSize)
+        { }
+
+        public TokenReader(string filename, String text, Flags flags, int tabSize = 4)
+            : this(filename, text, tabSize)
         { }
 
         /// <summary>
@@ -129,7 +149,7 @@ namespace Scripting
         /// Reads the next token, then rewinds to its first character. Afterwards the reader sits
         /// past any whitespace and comments before the token, but not past the token itself.
         /// </summary>
-        public Token PeekNextToken(Token.Types[] expectedTypes = null)
+        public Token PeekNextToken(params Token.Types[] expectedTypes)
         {
             Token token = GetNextToken(expectedTypes);
 
@@ -139,11 +159,11 @@ namespace Scripting
         }
 
         /// <summary>
-        /// At end of input this returns null when expectedTypes is null. When expectedTypes is
+        /// At end of input this returns null when expectedTypes is null or empty. When expectedTypes is
         /// given, end of input and a token of any other type both throw. An invalid character
         /// always throws, whatever expectedTypes holds.
         /// </summary>
-        public Token GetNextToken(Token.Types[] expectedTypes = null)
+        public Token GetNextToken(params Token.Types[] expectedTypes)
         {
             Token token = null;
 
@@ -707,7 +727,7 @@ namespace Scripting
                     "Invalid token \"" + ((token as InvalidCharToken).Char) + "\"");
             }
 
-            if (expectedTypes != null)
+            if (expectedTypes != null && expectedTypes.Length > 0)
             {
                 if (token == null)
                 {

@@ -103,10 +103,10 @@ namespace Scripting
         int xmlHandle = stack.PopInt().Value;
         ResourceManager objectManager = stack.Parent.Script.ResourceManager;
         MyXml xml = GetXml( objectManager, xmlHandle );
-        xml.Clone();
+        MyXml clone = xml.Clone();
         // The value returned is a freshly registered handle, distinct from the handle that was
         // passed in.
-        return new Int( objectManager.Register( xml ) );
+        return new Int( objectManager.Register( clone ) );
       }
       public override FunctionDescription Description { get { return new FunctionDescription( this, "Clones the XML and returns it by handle.\nWhen done using the cloned XML, ReleaseXml() it.",
         new List<FunctionDescription.Parameter>

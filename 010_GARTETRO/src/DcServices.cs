@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Net;
 using System.IO;
+using Path = System.IO.Path;
 using System.Text;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
+using Response = Obnenex.Http.Response;
 
 namespace GARTETRO
 {

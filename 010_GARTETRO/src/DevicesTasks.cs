@@ -363,11 +363,12 @@ namespace GARTETRO
 
     public override void Run()
     {
-      // This returns before base.Run, unlike every other path in these tasks. Whatever base.Run
-      // does on completion is therefore skipped when the arguments are invalid.
+      // Invalid arguments are refused without contacting the device; base.Run still completes the
+      // task.
       if ( _invalidArguments )
       {
         Error = new Obnenex.Error( Obnenex.Error.Codes.OperationNotSupported, string.Format( "{0} refused: invalid arguments", this ) );
+        base.Run();
         return;
       }
       try
@@ -395,7 +396,8 @@ namespace GARTETRO
             deviceInfo = null;
 
             bool newDhcp = _dhcp;
-            System.Net.IPAddress newIPAddress = _ipAddress;
+            // With DHCP the new address is unknown, so the old address is kept for the new entry.
+            System.Net.IPAddress newIPAddress = newDhcp ? ipAddress : _ipAddress;
             System.Net.IPAddress newSubnetMask = _subnetMask;
             System.Net.IPAddress newDefaultGateway = _defaultGateway;
 

@@ -155,7 +155,7 @@ namespace GARTETRO {
 			}
 
 			override public string Name {
-				get { return string.Format("Backup {0}", _device.GetNameAndIPAddress()); }
+				get { return string.Format("Download all parameters {0}", _device.GetNameAndIPAddress()); }
 				set { base.Info = value; }
 			}
 

@@ -179,7 +179,7 @@ namespace GARTETRO
             public override string Name
             {
                 // The setter writes Info, not Name.
-                get => $"Backup {_device.GetNameAndIPAddress()}";
+                get => $"Paste parameters {_device.GetNameAndIPAddress()}";
                 set => base.Info = value;
             }
             public override string Info

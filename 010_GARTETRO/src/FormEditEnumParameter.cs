@@ -108,7 +108,7 @@ namespace GARTETRO
                     comboBoxInput.Items.Add(item);
                 }
             }
-            comboBoxInput.Text = _value.CastToString();
+            comboBoxInput.Text = _value.CastToString().Value;
 
             // Editing needs write permission in the program and a writable parameter; OK depends
             // only on the parameter.

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
+using Path = System.IO.Path;
 using System.Diagnostics;
 using System.Drawing;
 using Obnenex;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Path = System.IO.Path;
 using System.Collections.Generic;
 using Obnenex;
 using Http = Obnenex.Http;

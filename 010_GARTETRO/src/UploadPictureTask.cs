@@ -22,7 +22,7 @@ namespace GARTETRO
         public UploadPictureTask(List<Device> devices, int videoInput, int channel, string filename) : base()
         {
             _devices = devices; _videoInput = videoInput; _channel = channel; _filename = filename;
-            Name = "Backup";
+            Name = "Upload picture";
             Description = "Uploading overlay picture to the given devices";
         }
         //--------------------------------------------------------------------------

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Obnenex;
 using System.IO;
+using Path = System.IO.Path;
 
 namespace GARTETRO
 {

@@ -36,7 +36,42 @@ namespace Obnenex
       TaskError,
       ServerUnavailable,
       NotSupported,
-      Exception
+      Exception,
+      DeviceNotFound,
+      AlreadyStarted,
+      ConflictError,
+      DatabaseError,
+      HttpError,
+      FileError,
+      IOError,
+      BadParameter,
+
+      // Other names of the codes above (they share the value, so they compare equal).
+      Other = Failed, UnspecifiedError = Failed, Fail = Failed, UNKNOWN = Failed, Generic = Failed, General = Failed,
+      General_Error = Failed, GeneralError = Failed, Error = Failed, ERROR = Failed, OperationFailed = Failed,
+      MethodFailed = Failed, DeviceRequestFailed = Failed, GetFaultLog = Failed,
+      ErrorProcessing = Exception, UnknownException = Exception, ContextInvalid = Exception,
+      ProgramError = ProgrammingError, LogicError = ProgrammingError, Internal = ProgrammingError,
+      InternalError = ProgrammingError, INTERNAL = ProgrammingError, INTERNAL_ERROR = ProgrammingError,
+      OperationNotSupported = NotSupported, UnsupportedCommand = NotSupported, UnsupportedFunction = NotSupported,
+      BadResponse = InvalidResponse, ResponseInvalid = InvalidResponse, INVALID_RESPONSE = InvalidResponse,
+      UnexpectedResponse = InvalidResponse, UNEXPECTED_RESPONSE = InvalidResponse, UnexpectedReply = InvalidResponse,
+      UnexpectedResult = InvalidResponse, IsapiInvalidResponse = InvalidResponse, INT_ISAPI_BAD_CONTENT = InvalidResponse,
+      INVALID_FORMAT = InvalidResponse, BadFormat = InvalidResponse, FormatError = InvalidResponse,
+      ReadError = InvalidResponse, DeviceMalfunction = InvalidResponse, InvalidMessage = InvalidResponse,
+      ResponseNull = NoResponse, NO_RESPONSE = NoResponse, NoDeviceResponse = NoResponse,
+      ABORTED = Aborted, ABORT = Aborted, USER_ABORT = Aborted, Terminated = Aborted, Canceled = Aborted, ThreadAborted = Aborted,
+      TIMEOUT = Timeout, TimeoutError = Timeout,
+      DeviceNotConnected = ConnectError, CommunicatioError = ConnectError,
+      DeviceProtocol = ProtocolError, APIError = ProtocolError,
+      LostAccess = Refused, SecurityError = Refused,
+      Http = HttpError,
+      FILE_READ_ERROR = FileError,
+      IO = IOError,
+      InvalidParameters = BadParameter, InvalidArguments = BadParameter, InvalidArgument = BadParameter,
+      INVALID_ARG = BadParameter, ParameterInvalid = BadParameter, DataInvalid = BadParameter,
+      InvalidObject = BadParameter, InvalidDeviceHandle = BadParameter,
+      NotFound = DeviceNotFound
     }
 
     /// <summary>
@@ -84,6 +119,14 @@ namespace Obnenex
         case Codes.ServerUnavailable: return "Server unavailable";        
         case Codes.NotSupported: return "Not supported";        
         case Codes.Exception: return "Exception";
+        case Codes.DeviceNotFound: return "Device not found";
+        case Codes.AlreadyStarted: return "Already started";
+        case Codes.ConflictError: return "Conflict error";
+        case Codes.DatabaseError: return "Database error";
+        case Codes.HttpError: return "HTTP error";
+        case Codes.FileError: return "File error";
+        case Codes.IOError: return "I/O error";
+        case Codes.BadParameter: return "Bad parameter";
         // Values outside the enum fall back to their number, e.g. (Codes)42 gives "Code 42".
         default: return String.Format("Code {0}", (int)code);
       }

@@ -29,7 +29,7 @@ namespace Obnenex
         {
             // Any non-OK code yields a plain Response, whatever the function, so callers must not
             // expect the derived type on failure.
-            if (errorCode != (int)ErrorCode.OK)
+            if (errorCode != (int)Message.ErrorCode.OK)
             {
                 return new Response(FileSystemOperationMessage.Service, function, errorCode, errorMessage);
             }

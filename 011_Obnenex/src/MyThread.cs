@@ -24,7 +24,7 @@ namespace Obnenex
 		/// The default -1 turns off dead detection, since the watchdog only times out values above
 		/// zero. A value of 0 selects the watchdog's default.
 		/// </summary>
-		public MyThread( string name, Callback startedCallback, Callback idleCallback, Callback stoppingCallback, Callback stoppedCallback, int watchdogTimeoutTime = -1 )
+		public MyThread( string name, Callback startedCallback, Callback idleCallback, Callback stoppingCallback = null, Callback stoppedCallback = null, int watchdogTimeoutTime = -1 )
 		{
 			_name = string.IsNullOrEmpty( name ) ? "NonameThread" : name;
 			if( Debug ) SystemLog.Debug( string.Format( "MyThread.Constructor( {0} )", _name ), false );

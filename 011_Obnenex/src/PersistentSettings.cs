@@ -19,7 +19,7 @@ namespace Obnenex
 		{
 			get
 			{
-				return Path.GetDirectoryName ( Application.ExecutablePath );
+				return System.IO.Path.GetDirectoryName ( Application.ExecutablePath );
 			}
 		}
 
@@ -27,7 +27,7 @@ namespace Obnenex
 		{
 			get
 			{
-				return Path.GetFileNameWithoutExtension ( Application.ExecutablePath );
+				return System.IO.Path.GetFileNameWithoutExtension ( Application.ExecutablePath );
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace Obnenex
 		{
 			get
 			{
-				return Path.Combine ( CommonAppDataFolder, AppExeFname );
+				return System.IO.Path.Combine ( CommonAppDataFolder, AppExeFname );
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace Obnenex
 		/// </summary>
 		public static bool TestExeFolderWriteAccess ()
 		{
-			string tmpFname = Path.Combine ( AppExeFolder, string.Format ( "{0}.tmp", DateTime.Now.ToString ( "yyyy-MM-dd_HHmmss" ) ) );
+			string tmpFname = System.IO.Path.Combine ( AppExeFolder, string.Format ( "{0}.tmp", DateTime.Now.ToString ( "yyyy-MM-dd_HHmmss" ) ) );
 			if ( File.Exists ( tmpFname ) )
 			{
 				try { File.Delete ( tmpFname ); }
@@ -106,7 +106,7 @@ namespace Obnenex
 
 			try
 			{
-				string fn = Path.Combine ( exeFolder, exeFname );
+				string fn = System.IO.Path.Combine ( exeFolder, exeFname );
 				sb.AppendFormat ( "Delete file \"{0}\"\n", fn );
 				File.Delete ( fn );
 			}
@@ -117,7 +117,7 @@ namespace Obnenex
 
 			try
 			{
-				string fn = Path.Combine ( appDataFolder, exeFname );
+				string fn = System.IO.Path.Combine ( appDataFolder, exeFname );
 				sb.AppendFormat ( "Delete file \"{0}\"\n", fn );
 				File.Delete ( fn );
 			}
@@ -255,7 +255,7 @@ namespace Obnenex
 			Reset ();
 			if ( !string.IsNullOrEmpty ( _readFolder1 ) )
 			{
-				string fname = Path.Combine ( _readFolder1, _filename );
+				string fname = System.IO.Path.Combine ( _readFolder1, _filename );
 				SystemLog.Info ( string.Format ( "PersistentSettings.Read(): reading from file {0}", fname ), false );
 				MyXml xml = new MyXml ( RootName );
 				if ( xml.ReadFile ( fname ) )
@@ -265,7 +265,7 @@ namespace Obnenex
 			}
 			if ( !string.IsNullOrEmpty ( _readFolder2 ) )
 			{
-				string fname = Path.Combine ( _readFolder2, _filename );
+				string fname = System.IO.Path.Combine ( _readFolder2, _filename );
 				SystemLog.Info ( string.Format ( "PersistentSettings.Read(): reading from file {0}", fname ), false );
 				MyXml xml = new MyXml ( RootName );
 				if ( xml.ReadFile ( fname ) )
@@ -311,7 +311,7 @@ namespace Obnenex
 		{
 			if ( _xml != null && !string.IsNullOrEmpty ( _writeFolder ) )
 			{
-				string fname = Path.Combine ( _writeFolder, _filename );
+				string fname = System.IO.Path.Combine ( _writeFolder, _filename );
 				SystemLog.Info ( string.Format ( "PersistentSettings.Write(): writing to file {0}", fname ), false );
 				_xml.WriteFile ( fname );
 			}

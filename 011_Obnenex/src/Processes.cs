@@ -92,7 +92,7 @@ namespace Obnenex {
     /// Runs "shutdown /s /t 0": power off with a zero-second delay.
     /// </summary>
     public ShutdownCommand():
-     base(new List<string>{"shutdown", "/s", "/t", "0"}) {
+     base(ProcessMessage.ShutdownFunction, new List<string>{"shutdown", "/s", "/t", "0"}) {
     }
 
     public static Command DecodeProcessShutdownCommand(MyXmlNode commandNode) {
@@ -112,7 +112,7 @@ namespace Obnenex {
     /// Same as ShutdownCommand but with /r, so the machine restarts with no delay.
     /// </summary>
     public RebootCommand():
-     base(new List<string>{"shutdown", "/r", "/t", "0"}) {
+     base(ProcessMessage.RebootFunction, new List<string>{"shutdown", "/r", "/t", "0"}) {
     }
 
     public static Command DecodeProcessRebootCommand(MyXmlNode commandNode) {

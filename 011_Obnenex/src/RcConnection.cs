@@ -285,8 +285,8 @@ namespace Obnenex
         {
             RcClient _client;
             TcpClient _tcpClient;
-            Task _task;
-            public StartAsyncTask(RcClient client, TcpClient tcpClient, Task task)
+            System.Threading.Tasks.Task _task;
+            public StartAsyncTask(RcClient client, TcpClient tcpClient, System.Threading.Tasks.Task task)
             {
                 _client = client;
                 _tcpClient = tcpClient;
@@ -346,7 +346,7 @@ namespace Obnenex
                 TcpClient tcpClient = new TcpClient();
                 try
                 {
-                    Task task = tcpClient.ConnectAsync(_hostname, _port);
+                    System.Threading.Tasks.Task task = tcpClient.ConnectAsync(_hostname, _port);
                     if (task != null) { retVal = new StartAsyncTask(this, tcpClient, task); }
                     else { base.Stop(); }
                 }

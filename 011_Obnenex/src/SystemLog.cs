@@ -87,7 +87,9 @@ namespace Obnenex
 			/// <summary>
 			/// Log entries marked Error, Warning, Info and Debug.
 			/// </summary>
-			Debug
+			Debug,
+			// Other names of the levels above.
+			Minimal = Errors, Normal = Warnings, Verbose = Info, Hardware = Debug
 		}
 
 		/// <summary>

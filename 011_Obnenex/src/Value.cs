@@ -28,6 +28,7 @@ namespace Obnenex
             OK,
             ReadPending,
             WritePending,
+            Default = OK,
         }
 
         // Supported value types.
@@ -50,6 +51,13 @@ namespace Obnenex
             DateTimeValue,
             TimeSpanValue,
             EnumStringValue,
+
+            // Other names of the types above.
+            Int = IntValue, Bool = BoolValue, String = StringValue,
+            ByteValueType = ByteValue, CharValueType = CharValue, IntValueType = IntValue, LongValueType = LongValue,
+            FloatValueType = FloatValue, DoubleValueType = DoubleValue, BoolValueType = BoolValue,
+            StringValueType = StringValue, IPValueType = IPAddressValue, DateValueType = DateTimeValue,
+            TimeValueType = TimeSpanValue, StringListValueType = EnumStringValue,
         }
 
         // Error strings.

@@ -615,9 +615,9 @@ namespace Obnenex
             /// int.MinValue. A definition built in code with defaults therefore reports "minimum
             /// value 0".
             /// </summary>
-            public IntDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, int minValue = 0, int maxValue = int.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
+            public IntDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, int min = 0, int max = int.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
                 :
-                base(readDelegate, writeDelegate, new IntValue(minValue), new IntValue(maxValue), format, unit)
+                base(readDelegate, writeDelegate, new IntValue(min), new IntValue(max), format, unit)
             { }
 
             public IntDefinition(IntDefinition definition)
@@ -923,9 +923,9 @@ namespace Obnenex
         {
             public const string AttrTypeValue = "Double";
 
-            public DoubleDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, double minValue = 0d, double maxValue = double.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
+            public DoubleDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, double min = 0d, double max = double.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
                 :
-                base(readDelegate, writeDelegate, new DoubleValue(minValue), new DoubleValue(maxValue), format, unit)
+                base(readDelegate, writeDelegate, new DoubleValue(min), new DoubleValue(max), format, unit)
             { }
 
             public DoubleDefinition(DoubleDefinition definition)
@@ -1032,7 +1032,7 @@ namespace Obnenex
             private const string TagFalseText = "FalseText";
             private const string TagTrueText = "TrueText";
                                     
-            public BoolDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, string falseText = DefaultFalseText, string trueText = DefaultTrueText)
+            public BoolDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, string falseText = DefaultFalseText, string trueText = DefaultTrueText)
                 :
                 base(new BoolValue(), readDelegate, writeDelegate)
             {
@@ -1106,7 +1106,7 @@ namespace Obnenex
             private const string TagMinLength = "MinLength";
             private const string TagMaxLength = "MaxLength";
             
-            public StringDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, int minLength = 0, int maxLength = int.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
+            public StringDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, int minLength = 0, int maxLength = int.MaxValue, string format = DefaultFormat, string unit = DefaultUnit)
                 :
                 base(new StringValue(new string(' ', minLength)), readDelegate, writeDelegate, format, unit)
             {
@@ -1216,7 +1216,7 @@ namespace Obnenex
         {
             public const string AttrTypeValue = "IPAddress";
 
-            public IPAddressDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, string format = DefaultFormat)
+            public IPAddressDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, string format = DefaultFormat)
                 :
                 base(new IPAddressValue(), readDelegate, writeDelegate, format)
             { }
@@ -1285,7 +1285,7 @@ namespace Obnenex
 
             private const string TagSeparator = "Separator";
             
-            public StringListDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, char separator = DefaultSeparator, string format = DefaultFormat)
+            public StringListDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate = null, char separator = DefaultSeparator, string format = DefaultFormat)
                 :
                 base(new StringValue(), readDelegate, writeDelegate, format)
             {
@@ -1366,11 +1366,11 @@ namespace Obnenex
 
             private const string TagStringListVariableRelativePath = "StringListVariableRelativePath";
 
-            public EnumStringDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, List<string> list, string format = DefaultFormat, string unit = DefaultUnit)
+            public EnumStringDefinition(ReadDelegate readDelegate, WriteDelegate writeDelegate, List<string> enumList, string format = DefaultFormat, string unit = DefaultUnit)
                 :
                 base(new StringValue(), readDelegate, writeDelegate, format, unit)
             {
-                List = list;
+                List = enumList;
                 _stringListVariableRelativePath = null;
             }
 
@@ -1584,7 +1584,7 @@ namespace Obnenex
             }
         }
         
-        public Variable(string name, Value value, Definition definition)
+        public Variable(string name, Value value, Definition definition = null)
         {
             _name = name;
             _value = value;

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using Obnenex;
-using Obnenex.Http;
-using Obnenex.Http.Client;
+using static Obnenex.Http;
+using static Obnenex.Http.Client;
 using HttpResponse = Obnenex.Http.Client.Response;
 
 namespace Isapi.PtzCtrl {

@@ -1,7 +1,7 @@
 using System;
 using Obnenex;
-using Obnenex.Http;
-using Obnenex.Http.Client;
+using static Obnenex.Http;
+using static Obnenex.Http.Client;
 using HttpResponse = Obnenex.Http.Client.Response;
 
 namespace Isapi.PtzCtrl {

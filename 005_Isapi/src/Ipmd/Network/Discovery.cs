@@ -1,9 +1,8 @@
 using System;
 
 using Obnenex;
-using Obnenex.Http;
-using Obnenex.Http.Client;
-using Obnenex.Http.pdu;
+using static Obnenex.Http;
+using static Obnenex.Http.Client;
 
 namespace Isapi.Ipmd.Network
 {

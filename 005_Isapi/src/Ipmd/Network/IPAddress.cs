@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Network
 {
@@ -27,7 +27,7 @@ namespace Isapi.Ipmd.Network
         /// result is a GetRequest.Response; on any failure it is a plain Isapi.Response that
         /// carries the error.
         /// </summary>
-        public class GetRequest : Ipmd.Request
+        public class GetRequest : Isapi.Request
         {
             /// <summary>
             /// Success wrapper that holds the decoded data. Callers must check the runtime type
@@ -110,7 +110,7 @@ namespace Isapi.Ipmd.Network
         /// Sends the whole encoded IPAddress with PUT. The device reply is reduced to a status by
         /// StatusResponse.
         /// </summary>
-        public class WriteRequest : Ipmd.Request
+        public class WriteRequest : Isapi.Request
         {
             #region Request
 

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Obnenex;
-using Obnenex.Http;
-using Obnenex.Http.Client;
-using Obnenex.Http.pdu;
+using static Obnenex.Http;
+using static Obnenex.Http.Client;
 
 namespace Isapi.Ipmd.Network
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Network
 {
@@ -22,7 +22,7 @@ namespace Isapi.Ipmd.Network
 
         #region Response
 
-        public class GetRequest : Ipmd.Request
+        public class GetRequest : Isapi.Request
         {
             public class Response : Isapi.Response
             {
@@ -88,7 +88,7 @@ namespace Isapi.Ipmd.Network
             #endregion
         }
 
-        public class WriteRequest : Ipmd.Request
+        public class WriteRequest : Isapi.Request
         {
             #region Request
 

@@ -1,6 +1,6 @@
 using System;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Network
 {
@@ -12,7 +12,7 @@ namespace Isapi.Ipmd.Network
     {
         #region Response
 
-        public class GetRequest : Ipmd.Request
+        public class GetRequest : Isapi.Request
         {
             public class Response : Isapi.Response
             {

@@ -1,5 +1,5 @@
 using Obnenex;
-using Obnenex.Http.Client;
+using static Obnenex.Http.Client;
 using System;
 
 namespace Isapi.Ipmd.Network {
@@ -140,7 +140,7 @@ namespace Isapi.Ipmd.Network {
                 var xml = new MyXml(null);
                 // Encodes into the document root so the request body has NetworkInterface as its
                 // top element.
-                Encode(networkInterface, xml.Root);
+                NetworkInterface.Encode(networkInterface, xml.Root);
                 return xml.WriteText(false);
             }
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Streaming {
 

@@ -1,6 +1,6 @@
 using System;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Streaming {
 /// <summary>

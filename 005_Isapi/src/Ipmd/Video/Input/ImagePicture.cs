@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Obnenex;
-using Obnenex.Http;
+using static Obnenex.Http;
 
 namespace Isapi.Ipmd.Video.Input {
 
