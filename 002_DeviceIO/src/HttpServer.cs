@@ -174,7 +174,7 @@ namespace DeviceIO
             // method repeatedly.
             if (_tcpListener.Pending())
             {
-                TcpClient tcpClient = _tcpListener.AcceptTcpClient();
+                System.Net.Sockets.TcpClient tcpClient = _tcpListener.AcceptTcpClient();
 
                 if (Debug) SystemLog.Debug(string.Format("{0}: Incoming TCP connection from {1}", ThisString, tcpClient.Client.RemoteEndPoint.ToString()), false);
 

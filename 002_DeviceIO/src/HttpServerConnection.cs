@@ -14,14 +14,14 @@ namespace DeviceIO
             GET, PUT, POST
         };
 
-        private TcpClient m_tcpClient;
+        private System.Net.Sockets.TcpClient m_tcpClient;
         private string m_remoteEndPointString;
         private Stream m_inputStream = null;
         private StreamWriter m_outputStream = null;
         private Obnenex.MyThread m_parseThread = null;
         private Obnenex.ThreadSafeQueue<HttpServerRequest> m_requestQueue = new Obnenex.ThreadSafeQueue<HttpServerRequest>();
 
-        public HttpServerConnection(Port port, TcpClient tcpClient) :
+        public HttpServerConnection(Port port, System.Net.Sockets.TcpClient tcpClient) :
             base(port)
         {
             m_tcpClient = tcpClient;
@@ -51,7 +51,7 @@ namespace DeviceIO
                 Obnenex.SystemLog.Error(string.Format("DeviceIO.~HttpServerConnection: not disposed!"));
             }
         }
-        public TcpClient TcpClient
+        public System.Net.Sockets.TcpClient TcpClient
         {
             get
             {
@@ -332,7 +332,9 @@ namespace DeviceIO
                     }
                     if (ic == -1)
                     {
-                        System.Threading.Thread.Sleep(1);
+                        //  end of stream: the client closed the connection
+                        run = false;
+                        result = "";
                         continue;
                     }
 

@@ -7,7 +7,7 @@ namespace DeviceIO
     public class HttpServerRequest
     {
         private HttpServerConnection m_connection;
-        private TcpClient m_tcpClient;
+        private System.Net.Sockets.TcpClient m_tcpClient;
         private HttpServerConnection.HttpMethod m_httpMethod;
         private string m_httpUrl;
         private string m_httpProtocolVersionString;
@@ -15,7 +15,7 @@ namespace DeviceIO
         private StreamReader m_contentStream;
         private StreamWriter m_outputStream;
 
-        public HttpServerRequest(HttpServerConnection connection, TcpClient tcpClient, HttpServerConnection.HttpMethod httpMethod, string httpUrl, string httpProtocolVersionString, Dictionary<string, string> httpHeaders, StreamReader contentStream, StreamWriter outputStream)
+        public HttpServerRequest(HttpServerConnection connection, System.Net.Sockets.TcpClient tcpClient, HttpServerConnection.HttpMethod httpMethod, string httpUrl, string httpProtocolVersionString, Dictionary<string, string> httpHeaders, StreamReader contentStream, StreamWriter outputStream)
         {
             if (HttpServerConnection.Debug) Obnenex.SystemLog.Debug(string.Format("HttpServerRequest.Constructor( {0}, {1}, {2} {3} )", connection, tcpClient.Client.RemoteEndPoint, httpMethod, httpUrl));
             m_connection = connection;
@@ -32,7 +32,7 @@ namespace DeviceIO
         {
             return m_connection;
         }
-        public TcpClient GetTcpClient()
+        public System.Net.Sockets.TcpClient GetTcpClient()
         {
             return m_tcpClient;
         }

@@ -25,6 +25,8 @@ namespace DeviceIO
       new KeyValuePair<string, object>("GetPresets", new Message.Decoder(PtzGetPresetsCommand.Decode, PtzGetPresetsResponse.Decode)),
       new KeyValuePair<string, object>("ClearPreset", new Message.Decoder(PtzClearPresetCommand.Decode, PtzResponse.DecodeStatus)),
       new KeyValuePair<string, object>("ClearPresets", new Message.Decoder(PtzClearPresetsCommand.Decode, PtzResponse.DecodeStatus)),
+      new KeyValuePair<string, object>("GotoHomePosition", new Message.Decoder(PtzGotoHomePositionCommand.Decode, PtzResponse.DecodeStatus)),
+      new KeyValuePair<string, object>("SetHomePosition", new Message.Decoder(PtzSetHomePositionCommand.Decode, PtzResponse.DecodeStatus)),
       new KeyValuePair<string, object>("ControlAux", new Message.Decoder(PtzControlAuxCommand.Decode, PtzResponse.DecodeStatus)),
       new KeyValuePair<string, object>("ControlFocus", new Message.Decoder(PtzControlFocusCommand.Decode, PtzResponse.DecodeStatus)),
       new KeyValuePair<string, object>("ControlIris", new Message.Decoder(PtzControlIrisCommand.Decode, PtzResponse.DecodeStatus)),

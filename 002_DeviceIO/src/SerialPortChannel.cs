@@ -12,7 +12,7 @@ namespace DeviceIO {
 public class SerialPortChannel : Channel {
 	public static bool Debug = false;
 	#region Fields
-	SerialPort m_serialPort = null;
+	System.IO.Ports.SerialPort m_serialPort = null;
 	#endregion
 
 
@@ -46,7 +46,7 @@ public class SerialPortChannel : Channel {
 		if (!IsOpened()) {
 			// Id is used as the port name, for example "COM3"; Settings must be
 			// SerialPortChannelSettings or this line throws NullReferenceException.
-			m_serialPort = new SerialPort(Id, 
+			m_serialPort = new System.IO.Ports.SerialPort(Id, 
 											(Settings as SerialPortChannelSettings).Baudrate, 
 											(Settings as SerialPortChannelSettings).Parity, 
 											(Settings as SerialPortChannelSettings).Databits, 

@@ -17,6 +17,16 @@ namespace DeviceIO
         public const string TagSubnetMask = "SubnetMask";
         public const string TagDefaultGateway = "DefaultGateway";
 
+        /// <summary>
+        /// Error codes a driver answers with; the numbers are those of Error.Codes, so they read
+        /// back as the same codes in any Response.
+        /// </summary>
+        public enum Type
+        {
+            Refused = (int)Obnenex.Error.Codes.Refused,
+            Error = (int)Obnenex.Error.Codes.Failed
+        }
+
         bool _dhcp;
         IPAddress _ipAddress;
         IPAddress _subnetMask;

@@ -14,7 +14,6 @@ public class SystemMessage {
 	/// <summary>
 	/// Functions whose reply carries only status use SystemResponse.DecodeStatus; the others have a
 	/// dedicated response decoder. A function must be listed here for its messages to decode.
-	/// FactoryDefaults has no entry, so its command is not reachable through this table.
 	/// </summary>
 	public static readonly Obnenex.ObjectTree Decoders = new Obnenex.ObjectTree(
 																new List<KeyValuePair<string,Object>>() {
@@ -47,6 +46,10 @@ public class SystemMessage {
 																		, new Obnenex.Message.Decoder(SystemGetNetworkSettingsCommand.Decode, SystemGetNetworkSettingsResponse.Decode)
 																		)
 																	, new KeyValuePair<string, Object>
+																		( "FactoryDefaults"
+																		, new Obnenex.Message.Decoder(SystemFactoryDefaultsCommand.Decode, SystemResponse.DecodeStatus)
+																		)
+																	, new KeyValuePair<string, Object>
 																		( "ChangeNetworkSettings"
 																		, new Obnenex.Message.Decoder(SystemChangeNetworkSettingsCommand.Decode, SystemResponse.DecodeStatus)
 																		)
@@ -73,6 +76,14 @@ public class SystemMessage {
 																	, new KeyValuePair<string, Object>
 																		( "RestoreFromFile"
 																		, new Obnenex.Message.Decoder(SystemRestoreFromFileCommand.Decode, SystemResponse.DecodeStatus)
+																		)
+																	, new KeyValuePair<string, Object>
+																		( "CanBackupToFolder"
+																		, new Obnenex.Message.Decoder(SystemCanBackupToFolderCommand.Decode, SystemCanBackupToFolderResponse.Decode)
+																		)
+																	, new KeyValuePair<string, Object>
+																		( "CanBackupToFile"
+																		, new Obnenex.Message.Decoder(SystemCanBackupToFileCommand.Decode, SystemCanBackupToFileResponse.Decode)
 																		)
 																	, new KeyValuePair<string, Object>
 																		( "CanUpgradeFirmwareFromFolder"

@@ -725,7 +725,7 @@ If this is true, then the function must stop.",
             {
                 // Pop order is the reverse of the argument order, so settings comes first and
                 // functionName second.
-                string settings= stack.PopString().Value;
+                int settings= stack.PopInt().Value;
                 string functionName= stack.PopString().Value;
 
                 Identifier identifier= stack.Parent.GetIdentifier(functionName);
@@ -736,9 +736,11 @@ If this is true, then the function must stop.",
                     ScriptFunction scriptFunction= identifier as ScriptFunction;
                     if(scriptFunction!=null)
                     {
-                        // The argument goes onto the caller's own stack, which is then handed to
-                        // the function directly.
-                        stack.Push(new String(settings));
+                        // The arguments of StartThread's signature (int thread, int settings) go
+                        // onto the caller's own stack, which is then handed to the function
+                        // directly. Thread handle 0: the function runs in no thread of its own.
+                        stack.Push(new Int(0));
+                        stack.Push(new Int(settings));
                         try
                         {
                             scriptFunction.New().GetValue(stack);

@@ -1,6 +1,5 @@
 using DeviceIO;
 using Isapi;
-using Isapi.Entities;
 using System;
 
 namespace GARTETRO

@@ -6,9 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using GARTETRO.MyExtensions;
 
-using Obnenex = GARTETRO.ObnenexApi;
 
 #endregion usings
 

@@ -16,6 +16,7 @@ using int64 = System.Int64;
 using String = Scripting.String;
 using Double = Scripting.Double;
 using Void = Scripting.Void;
+using Value = Scripting.Value;
 
 using Obnenex;
 

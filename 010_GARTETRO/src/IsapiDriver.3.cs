@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Isapi;
 using NetUtils;
-using Ptz;
 using Obnenex;
 
 namespace GARTETRO

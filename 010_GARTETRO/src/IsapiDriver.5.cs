@@ -2,10 +2,8 @@ using System;
 using System.Net;
 using System.Reflection;
 using Obnenex;
-using Obnenex.HvSpace;
-using Obnenex.Multimedia;
+using static Obnenex.HvSpace;
 using DeviceIO;
-using CALVIEWERLib;
 
 namespace GARTETRO
 {

@@ -1,4 +1,4 @@
-using Obnenex.Variable;
+using static Obnenex.Variable;
 using System.Collections.Generic;
 
 namespace GARTETRO

@@ -4,7 +4,6 @@ using Obnenex;
 using Variable = Obnenex.Variable;
 using VarDef = Obnenex.Variable.Definition;
 using VarFactory = Obnenex.Variable.Factory;
-using VarDataType = Obnenex.Variable.DataType;
 
 namespace GARTETRO
 {

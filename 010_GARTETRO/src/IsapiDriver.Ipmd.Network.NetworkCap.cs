@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Isapi;
-using SystemLog;
 using Obnenex;
 
 namespace GARTETRO

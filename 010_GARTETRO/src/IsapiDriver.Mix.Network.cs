@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Obnenex;
-using GARTETRO.Driver;
 using Variable = Obnenex.Variable;
-using ISysType = Obnenex.ISysType;
 
 namespace GARTETRO
 {
-	partial class IsapiDriver : global::GARTETRO.Driver.Driver
+	partial class IsapiDriver : Driver
 	{
 		//
 		//////////////// Read and write parameters ///////////////////

@@ -1,6 +1,5 @@
 using System;
 using Isapi;
-using SystemLog;
 using Obnenex;
 
 namespace GARTETRO

@@ -1,6 +1,5 @@
 using System;
 using NetUtils;
-using Scripting;
 using Obnenex;
 
 using _Driver = GARTETRO.Driver;

@@ -3,6 +3,8 @@ using static GARTETRO.Utilities;
 using static Obnenex.Log;
 using static Obnenex.Error;
 using System.IO;
+using DateTime = System.DateTime;
+using TimeSpan = System.TimeSpan;
 using Obnenex;
 using Scripting;
 using ObnenexDriver;

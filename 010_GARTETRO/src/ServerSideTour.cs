@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PtzUtils;
-using ServiceContracts;
 using Obnenex;
 
 namespace GARTETRO

@@ -1,10 +1,7 @@
 using System;
 
-using Triple;
 using Scripting;
-using ObnenexDriver;
 using Obnenex;
-using static Obnenex.Database.Schema;
 
 namespace GARTETRO
 {

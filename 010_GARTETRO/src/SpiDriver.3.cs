@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using Obnenex;
 using NetUtils;
 using Isapi;
-using PtzUtils;
 
-using Obnenex.FileUtils;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnenex;
-using Obnenex.Variable;
+using static Obnenex.Variable;
 
 namespace GARTETRO
 {

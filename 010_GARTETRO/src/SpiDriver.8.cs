@@ -4,8 +4,7 @@ using System.Net.Sockets;
 using Obnenex;
 using MxSocket;
 using Isapi;
-using PtzUtils;
-using Snmp;
+using Response = Obnenex.Response;
 using System.Text;
 using System.Net.NetworkInformation;
 

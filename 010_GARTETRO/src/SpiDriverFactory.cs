@@ -1,4 +1,3 @@
-using ObnenexDriver;
 using Obnenex;
 using static Obnenex.Error;
 

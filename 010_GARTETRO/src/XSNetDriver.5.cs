@@ -2,10 +2,6 @@
 
 using System;
 using Obnenex;
-using DPS = DeviceIO.PathSystem;
-using SD = GARTETRO.SharedDefs;
-using SP = GARTETRO.SharedProcs;
-using XSDP = GARTETRO.XSDriverProcs;
 using T = GARTETRO.XSNetDriver.Terminal;
 
 #endregion

@@ -4,11 +4,9 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Threading; 
 using NetUtils;
-using AccessControlCommon;
 using DeviceIO;
 using Obnenex;
-using Obnenex.Variable;
-using SnmpUtils;
+using static Obnenex.Variable;
 
 namespace GARTETRO {
 	public partial class XSNetDriver : Driver {

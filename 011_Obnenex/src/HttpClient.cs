@@ -190,6 +190,8 @@ namespace Obnenex
 				{
 					webRequest.MaximumAutomaticRedirections = MaximumAutomaticRedirections;
 				}
+				// Devices are reached directly, not through a proxy of the environment.
+				webRequest.Proxy = null;
 				// Devices do not answer "Expect: 100-continue"; the body goes out at once.
 				webRequest.ServicePoint.Expect100Continue = false;
 				if (timeoutMilliseconds != DefaultTimeout)

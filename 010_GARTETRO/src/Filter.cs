@@ -1,0 +1,1 @@
+namespace GARTETRO { public class Filter : System.Collections.Generic.List<System.Net.IPAddress> { } }
