@@ -1,6 +1,5 @@
 using NetUtils;
 using Obnenex;
-using SystemLog;
 using System.Net;
 
 /* Depends on:

@@ -235,8 +235,9 @@ namespace MxSocket
                 return null;
             }
 
+            // The ')' follows the frames text directly, so it may stand right at cursor.
             separator = encoded.IndexOf(')', cursor);
-            if (separator <= cursor)
+            if (separator < cursor)
             {
                 return null;
             }

@@ -112,6 +112,10 @@ namespace MxSocket
         private Socket _mxSocket = null;
         private Obnenex.MyThread _mxSocketReceiverThread = null;
 
+        // Sockets and threads receiving the broadcasts on the MX port (see OpenBroadcastSockets).
+        private System.Collections.Generic.List<Socket> _broadcastSockets = new System.Collections.Generic.List<Socket>();
+        private System.Collections.Generic.List<Obnenex.MyThread> _broadcastReceiverThreads = new System.Collections.Generic.List<Obnenex.MyThread>();
+
         private Obnenex.RcServer _rcServer = null;
         
         private bool _disposed = false;
@@ -206,7 +210,10 @@ namespace MxSocket
             try
             {
                 // Binding to the interface address ties both sending and receiving to that one
-                // network.
+                // network. The port is this program's alone, so that a second instance fails here
+                // (it uses ConnectionType Client instead); Mono sets ReuseAddress on new sockets,
+                // so it is cleared first.
+                this._mxSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);
                 this._mxSocket.Bind(new IPEndPoint(this.Network.InterfaceAddress, MxSocket_LocalPort));
             }
             catch (Exception exception)
@@ -231,6 +238,8 @@ namespace MxSocket
             // half-configured socket.
             this.StartMxSocketReceiverThread();
 
+            this.OpenBroadcastSockets();
+
             return null;
         }
 
@@ -241,6 +250,8 @@ namespace MxSocket
         /// </summary>
         private void CloseMxSocket()
         {
+            this.CloseBroadcastSockets();
+
             try
             {
                 this._mxSocket.Close();
@@ -342,6 +353,141 @@ namespace MxSocket
             {
                 // Any exception ends the loop, including closing the socket and exceptions thrown
                 // by the owner's ReceivedPdu.
+                thread.StopRequest();
+            }
+        }
+
+
+        /// <summary>
+        /// On Linux (and other Unix systems) a socket bound to a unicast address receives no
+        /// broadcast datagram, while on Windows the MX socket above receives the broadcasts that
+        /// arrive on its interface. So on Unix the broadcasts on the MX port are read by sockets of
+        /// their own, bound to the network's broadcast address and to the limited broadcast
+        /// address. They share those addresses with the other networks and programs (ReuseAddress)
+        /// and only receive: sending stays with the MX socket. A broadcast address that cannot be
+        /// bound is left out; the MX socket works without it.
+        /// </summary>
+        private void OpenBroadcastSockets()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix && Environment.OSVersion.Platform != PlatformID.MacOSX)
+            {
+                return;
+            }
+
+            IPAddress[] addresses = new IPAddress[] { this.Network.BroadcastAddress, NetUtils.Network.LimitedBroadcastAddress };
+            foreach (IPAddress address in addresses)
+            {
+                if (address == null || Obnenex.IPUtils.CompareIPAddresses(address, this.Network.InterfaceAddress) == 0)
+                {
+                    continue;
+                }
+
+                Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                try
+                {
+                    socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                    socket.Bind(new IPEndPoint(address, MxSocket_LocalPort));
+                }
+                catch (Exception exception)
+                {
+                    if (Debug) Obnenex.Log.Debug(this.Log, string.Format("{0}.OpenBroadcastSockets: can't bind {1}: {2}", this, address, exception.Message));
+                    try
+                    {
+                        socket.Close();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    continue;
+                }
+
+                Obnenex.MyThread thread = new Obnenex.MyThread(
+                    "MxSocketBroadcastReceiver",
+                    null,
+                    delegate (Obnenex.MyThread t) { this.BroadcastSocketReceiverThreadIdle(t, socket); },
+                    null,
+                    null,
+                    -1);
+
+                this._broadcastSockets.Add(socket);
+                this._broadcastReceiverThreads.Add(thread);
+                thread.Start();
+            }
+        }
+
+        /// <summary>
+        /// As CloseMxSocket: the sockets are closed first, which ends the blocking receives, and
+        /// then the threads are stopped.
+        /// </summary>
+        private void CloseBroadcastSockets()
+        {
+            foreach (Socket socket in this._broadcastSockets)
+            {
+                try
+                {
+                    socket.Close();
+                }
+                catch (Exception)
+                {
+                }
+            }
+            this._broadcastSockets.Clear();
+
+            foreach (Obnenex.MyThread thread in this._broadcastReceiverThreads)
+            {
+                try
+                {
+                    thread.Stop(-1);
+                }
+                catch (Exception)
+                {
+                }
+                try
+                {
+                    thread.Dispose();
+                }
+                catch (Exception)
+                {
+                }
+            }
+            this._broadcastReceiverThreads.Clear();
+        }
+
+        /// <summary>
+        /// Like MxSocketReceiverThreadIdle, for one broadcast socket. Every network of this host
+        /// has such sockets, and the limited broadcasts reach all of them, so a datagram is taken
+        /// only when it comes from this network or from no network of this host, as on Windows
+        /// only the socket of the interface it arrived on would take it.
+        /// </summary>
+        private void BroadcastSocketReceiverThreadIdle(Obnenex.MyThread thread, Socket socket)
+        {
+            try
+            {
+                byte[] buffer = new byte[65536];
+                EndPoint ep = new IPEndPoint(IPAddress.Any, 0);
+
+                int bytes = socket.ReceiveFrom(buffer, ref ep);
+
+                if (bytes > 0)
+                {
+                    IPAddress from = (ep as IPEndPoint).Address;
+                    if (Obnenex.IPUtils.CompareIPAddresses(from, this._owner.Network.InterfaceAddress) != 0
+                        && (this._owner.Network.HasHostAddress(from) || NetUtils.Network.Adapters.FindNetworkByHostAddress(from) == null))
+                    {
+                        Pdu pdu = Pdu.DecodeFromBuffer(buffer, 0, bytes);
+                        if (pdu != null)
+                        {
+                            this._owner.ReceivedPdu(new IncomingPdu(pdu, from));
+                        }
+                    }
+                }
+                else
+                {
+                    thread.StopRequest();
+                }
+            }
+            catch
+            {
                 thread.StopRequest();
             }
         }

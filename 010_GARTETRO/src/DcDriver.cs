@@ -488,14 +488,14 @@ namespace GARTETRO
 				{
 					string reason = "Device is Offline";
 					SystemLog.Warning($"{this}.SystemFactoryDefaults: Refused: {reason}");
-					return NewResponse(command, (uint)Error.Codes.Other, reason);
+					return NewResponse(command, (int)Error.Codes.Other, reason);
 				}
 				SystemFactoryDefaultsCommand systemFactoryDefaultsCommand = command as SystemFactoryDefaultsCommand;
 				if (systemFactoryDefaultsCommand == null)
 				{
 					string reason = "Invalid command";
 					SystemLog.Warning($"{this}.SystemFactoryDefaults: Refused: {reason}");
-					return NewResponse(command, (uint)Error.Codes.Other, reason);
+					return NewResponse(command, (int)Error.Codes.Other, reason);
 				}
 
 				bool keepNetworkSettings = systemFactoryDefaultsCommand.KeepNetworkSettings;
@@ -519,7 +519,7 @@ namespace GARTETRO
 					string message = $"{this}.ChangePassword: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 
 				SystemChangePasswordCommand systemChangePasswordCommand = command as SystemChangePasswordCommand;
@@ -529,7 +529,7 @@ namespace GARTETRO
 					string message = $"{this}.ChangePassword: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				string newPassword = systemChangePasswordCommand.NewPassword;
 
@@ -549,14 +549,14 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.CanBackupToFolder: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			SystemCanBackupToFolderCommand systemCanBackupToFolderCommand = command as SystemCanBackupToFolderCommand;
 			if (systemCanBackupToFolderCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.CanBackupToFolder: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			string folder = systemCanBackupToFolderCommand.Folder;
@@ -581,7 +581,7 @@ namespace GARTETRO
 					string message = $"{this}.BackupToFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				SystemBackupToFolderCommand systemBackupToFolderCommand = command as SystemBackupToFolderCommand;
 				if (systemBackupToFolderCommand == null)
@@ -590,7 +590,7 @@ namespace GARTETRO
 					string message = $"{this}.BackupToFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				string folder = systemBackupToFolderCommand.Folder;
 
@@ -614,7 +614,7 @@ namespace GARTETRO
 					string message = $"{this}.RestoreFromFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				SystemRestoreFromFolderCommand systemRestoreFromFolderCommand = command as SystemRestoreFromFolderCommand;
 				if (systemRestoreFromFolderCommand == null)
@@ -623,7 +623,7 @@ namespace GARTETRO
 					string message = $"{this}.RestoreFromFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				string folder = systemRestoreFromFolderCommand.Folder;
 				bool keepNetworkSettings = systemRestoreFromFolderCommand.KeepNetworkSettings;
@@ -645,14 +645,14 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.CanUpgradeFirmwareFromFile: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			SystemCanUpgradeFirmwareFromFileCommand systemCanUpgradeFirmwareFromFileCommand = command as SystemCanUpgradeFirmwareFromFileCommand;
 			if (systemCanUpgradeFirmwareFromFileCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.CanUpgradeFirmwareFromFile: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			string filename = systemCanUpgradeFirmwareFromFileCommand.Filename;
@@ -666,14 +666,14 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.CanUpgradeFirmwareFromFolder: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			SystemCanUpgradeFirmwareFromFolderCommand systemCanUpgradeFirmwareFromFolderCommand = command as SystemCanUpgradeFirmwareFromFolderCommand;
 			if (systemCanUpgradeFirmwareFromFolderCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.CanUpgradeFirmwareFromFolder: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			string folder = systemCanUpgradeFirmwareFromFolderCommand.Folder;
@@ -693,7 +693,7 @@ namespace GARTETRO
 					message = $"{this}.UpgradeFirmwareFromFile: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				SystemUpgradeFirmwareFromFileCommand systemUpgradeFirmwareFromFileCommand = command as SystemUpgradeFirmwareFromFileCommand;
 				if (systemUpgradeFirmwareFromFileCommand == null)
@@ -702,7 +702,7 @@ namespace GARTETRO
 					message = $"{this}.UpgradeFirmwareFromFile: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 
 				string filename = systemUpgradeFirmwareFromFileCommand.Filename;
@@ -710,7 +710,7 @@ namespace GARTETRO
 				message = $"{this}.UpgradeFirmwareFromFile: Refused: {reason}";
 				SystemLog.Warning(message);
 				log.Warning(message);
-				return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+				return NewResponse(command, (int)Error.Codes.Other, reason, log);
 			}
 		}
 
@@ -724,7 +724,7 @@ namespace GARTETRO
 					string message = $"{this}.UpgradeFirmwareFromFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 				SystemUpgradeFirmwareFromFolderCommand systemUpgradeFirmwareFromFolderCommand = command as SystemUpgradeFirmwareFromFolderCommand;
 				if (systemUpgradeFirmwareFromFolderCommand == null)
@@ -733,7 +733,7 @@ namespace GARTETRO
 					string message = $"{this}.UpgradeFirmwareFromFolder: Refused: {reason}";
 					SystemLog.Warning(message);
 					log.Warning(message);
-					return NewResponse(command, (uint)Error.Codes.Other, reason, log);
+					return NewResponse(command, (int)Error.Codes.Other, reason, log);
 				}
 
 				string folder = systemUpgradeFirmwareFromFolderCommand.Folder;
@@ -780,13 +780,13 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.GetVideoInputs: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (!(command is ImagingGetVideoInputsCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.GetVideoInputs: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			List<VideoInput> videoInputs = null;
@@ -841,13 +841,13 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.GetVideoRtspUris: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (!(command is ImagingGetRtspUrisCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.GetVideoRtspUris: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			ImagingGetRtspUrisCommand imagingGetRtspUrisCommand = command as ImagingGetRtspUrisCommand;
 			int videoInput = imagingGetRtspUrisCommand.VideoInput;
@@ -922,13 +922,13 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGetCapabilities: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (!(command is PtzGetCapabilitiesCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGetCapabilities: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			PtzCapabilities capabilities = new PtzCapabilities();
@@ -959,20 +959,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzContinuousMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzContinuousMoveCommand ptzContinuousMoveCommand = command as PtzContinuousMoveCommand;
 			if (ptzContinuousMoveCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzContinuousMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzContinuousMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Check if there are the parameters to proceed with PTZ control
@@ -1006,20 +1006,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzAbsoluteMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzAbsoluteMoveCommand ptzAbsoluteMoveCommand = command as PtzAbsoluteMoveCommand;
 			if (ptzAbsoluteMoveCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzAbsoluteMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzAbsoluteMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Get request
@@ -1060,12 +1060,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1076,20 +1076,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzRelativeMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzRelativeMoveCommand ptzRelativeMoveCommand = command as PtzRelativeMoveCommand;
 			if (ptzRelativeMoveCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzRelativeMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzRelativeMove: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			string uri = "";
@@ -1128,12 +1128,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1144,20 +1144,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGetStatus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGetStatusCommand ptzGetStatusCommand = command as PtzGetStatusCommand;
 			if (ptzGetStatusCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGetStatus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGetStatus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Get request
@@ -1169,12 +1169,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 
 			double zoom = double.NaN;
@@ -1226,20 +1226,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGetPanPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGetPanPositionCommand ptzGetPanPositionCommand = command as PtzGetPanPositionCommand;
 			if (ptzGetPanPositionCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGetPanPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGetPanPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Get request
@@ -1251,12 +1251,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 
 			double pan = double.NaN;
@@ -1284,20 +1284,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGetTiltPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGetTiltPositionCommand ptzGetTiltPositionCommand = command as PtzGetTiltPositionCommand;
 			if (ptzGetTiltPositionCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGetTiltPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGetTiltPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Get request
@@ -1309,12 +1309,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 
 			double tilt = double.NaN;
@@ -1340,20 +1340,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGetZoomPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGetZoomPositionCommand ptzGetZoomPositionCommand = command as PtzGetZoomPositionCommand;
 			if (ptzGetZoomPositionCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGetZoomPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGetZoomPosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 
 			// Get request
@@ -1365,12 +1365,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 
 			double zoom = double.NaN;
@@ -1398,27 +1398,27 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzSetPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzSetPresetCommand ptzSetPresetCommand = command as PtzSetPresetCommand;
 			if (ptzSetPresetCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzSetPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzSetPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			// A preset without a number is refused before anything is sent.
 			if ((ptzSetPresetCommand.Preset == null) || !ptzSetPresetCommand.Preset.HasNumber)
 			{
 				string reason = "Missing preset number";
 				SystemLog.Warning($"{this}.PtzSetPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			int number = ptzSetPresetCommand.Preset.Number;
 
@@ -1435,26 +1435,26 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGotoPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGotoPresetCommand ptzGotoPresetCommand = command as PtzGotoPresetCommand;
 			if (ptzGotoPresetCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGotoPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGotoPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if ((ptzGotoPresetCommand.Preset == null) || !ptzGotoPresetCommand.Preset.HasNumber)
 			{
 				string reason = "Missing preset number";
 				SystemLog.Warning($"{this}.PtzGotoPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			int number = ptzGotoPresetCommand.Preset.Number;
 
@@ -1471,26 +1471,26 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzGotoPresetCommand ptzGotoPresetCommand = command as PtzGotoPresetCommand;
 			if (ptzGotoPresetCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if ((ptzGotoPresetCommand.Preset == null) || !ptzGotoPresetCommand.Preset.HasNumber)
 			{
 				string reason = "Missing preset number";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			int number = ptzGotoPresetCommand.Preset.Number;
 			string uri = string.Format("/cgi-bin/com/ptzconfig.cgi?removeserverpresetno={0}", number);
@@ -1507,19 +1507,19 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzGotoHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (!(command is PtzGotoHomePositionCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzGotoHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzGotoHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			string uri = "/cgi-bin/com/ptz.cgi?move=home";
 			Exception catchedException;
@@ -1527,12 +1527,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1543,19 +1543,19 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzSetHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (!(command is PtzGotoHomePositionCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzSetHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzSetHomePosition: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			string uri = "/cgi-bin/com/ptzconfig.cgi?home=yes";
 			Exception catchedException;
@@ -1563,12 +1563,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1579,20 +1579,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzControlFocus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzControlFocusCommand ptzControlFocusCommand = command as PtzControlFocusCommand;
 			if (ptzControlFocusCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzControlFocus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzControlFocus: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			FocusControls focusControl = ptzControlFocusCommand.FocusControl;
 			StringBuilder uri = new StringBuilder();
@@ -1620,7 +1620,7 @@ namespace GARTETRO
 					{
 						string reason = $"Invalid focus control {focusControl}";
 						SystemLog.Warning($"{this}.PtzControlFocus: Refused: {reason}");
-						return NewResponse(command, (uint)Error.Codes.Other, reason);
+						return NewResponse(command, (int)Error.Codes.Other, reason);
 					}
 			}
 			Exception catchedException;
@@ -1628,12 +1628,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1644,20 +1644,20 @@ namespace GARTETRO
 			{
 				string reason = "Device is Offline";
 				SystemLog.Warning($"{this}.PtzControlIris: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			PtzControlIrisCommand ptzControlIrisCommand = command as PtzControlIrisCommand;
 			if (ptzControlIrisCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzControlIris: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
 			{
 				string reason = "PTZ is not supported";
 				SystemLog.Warning($"{this}.PtzControlIris: Refused: {reason}");
-				return NewResponse(command, (uint)Error.Codes.Other, reason);
+				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
 			IrisControls irisControl = ptzControlIrisCommand.IrisControl;
 			StringBuilder uri = new StringBuilder();
@@ -1679,7 +1679,7 @@ namespace GARTETRO
 					{
 						string reason = $"Invalid iris control {irisControl}";
 						SystemLog.Warning($"{this}.PtzControlIris: Refused: {reason}");
-						return NewResponse(command, (uint)Error.Codes.Other, reason);
+						return NewResponse(command, (int)Error.Codes.Other, reason);
 					}
 			}
 			Exception catchedException;
@@ -1687,12 +1687,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			return NewOkResponse(command);
 		}
@@ -1857,7 +1857,7 @@ namespace GARTETRO
 			_spiParameters = new Obnenex.Variables();
 
 			// Create root node
-			_spiParameters.Root = new Obnenex.Variable(null, null, new RootDefinition());
+			_spiParameters.Root = new Obnenex.Variable(null, (Value)null, new RootDefinition());
 			_spiParameters.Root.Tag = this;
 		}
 
@@ -1917,12 +1917,12 @@ namespace GARTETRO
 			if (catchedException != null)
 			{
 				string reason = $"Exception: {catchedException.Message}";
-				return command.NewResponse((uint)Error.Codes.HttpError, reason);
+				return command.NewResponse((int)Error.Codes.HttpError, reason);
 			}
 			else if (response == null)
 			{
 				string reason = "No response";
-				return command.NewResponse((uint)Error.Codes.NoResponse, reason);
+				return command.NewResponse((int)Error.Codes.NoResponse, reason);
 			}
 			// null means success; callers return any non-null response as the error.
 			return null;

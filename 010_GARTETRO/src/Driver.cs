@@ -380,7 +380,7 @@ namespace GARTETRO
 			this._parameters = new Variables();
 			// The root node has no name or value and carries RootDefinition. Its Tag points back
 			// at this driver.
-			this._parameters.Root = new Variable(null, null, new RootDefinition());
+			this._parameters.Root = new Variable(null, (Value)null, new RootDefinition());
 			this._parameters.Root.Tag = this;
 		}
 		/// <summary>

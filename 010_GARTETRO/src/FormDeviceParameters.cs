@@ -279,7 +279,7 @@ namespace GARTETRO
         {
             // re-create parameters
             _parameters = new Variables();
-            _parameters.Root = new Variable(null, null, null);
+            _parameters.Root = new Variable(null, (Value)null, null);
 
             // update device parameters
             UpdateAllParametersTask task = new UpdateAllParametersTask(Device, _parameters);

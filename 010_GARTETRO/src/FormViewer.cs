@@ -4,7 +4,6 @@ namespace GARTETRO
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using Obnenex;
-	using PtzUtils;
 
 	/// <summary>
 	/// Live video player.

@@ -4524,7 +4524,7 @@ namespace GARTETRO
 				try { task.Dispose(); } catch (Exception) {	}	
 
 				// return result, or default = "Info" string
-				return new String(string.IsNullOrEmpty(result) ? SystemLog.LogLevelStrings[(int)SystemLog.LogLevel.Info] : result);
+				return new String(string.IsNullOrEmpty(result) ? SystemLog.LogLevelStrings[(int)SystemLog.LogLevels.Info] : result);
 			}
 
 			public override FunctionDescription Description

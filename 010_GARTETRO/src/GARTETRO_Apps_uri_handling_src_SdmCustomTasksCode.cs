@@ -773,8 +773,8 @@ namespace GARTETRO
         {
             if (!String.IsNullOrEmpty(auxControlString))
             {
-                if (auxControlString.ToLower() == "on") return Obnenex.DeviceIO.AuxControls.On;
-                if (auxControlString.ToLower() == "off") return Obnenex.DeviceIO.AuxControls.Off;
+                if (auxControlString.ToLower() == "on") return DeviceIO.AuxControls.On;
+                if (auxControlString.ToLower() == "off") return DeviceIO.AuxControls.Off;
             }
             return DeviceIO.AuxControls.Off;
         }
@@ -836,11 +836,11 @@ namespace GARTETRO
         {
             if (!String.IsNullOrEmpty(focusControlString))
             {
-                if (focusControlString.ToLower() == "auto") return Obnenex.DeviceIO.FocusControls.Auto;
-                if (focusControlString.ToLower() == "manual") return Obnenex.DeviceIO.FocusControls.Manual;
-                if (focusControlString.ToLower() == "near") return Obnenex.DeviceIO.FocusControls.Near;
-                if (focusControlString.ToLower() == "far") return Obnenex.DeviceIO.FocusControls.Far;
-                if (focusControlString.ToLower() == "stop") return Obnenex.DeviceIO.FocusControls.Stop;
+                if (focusControlString.ToLower() == "auto") return DeviceIO.FocusControls.Auto;
+                if (focusControlString.ToLower() == "manual") return DeviceIO.FocusControls.Manual;
+                if (focusControlString.ToLower() == "near") return DeviceIO.FocusControls.Near;
+                if (focusControlString.ToLower() == "far") return DeviceIO.FocusControls.Far;
+                if (focusControlString.ToLower() == "stop") return DeviceIO.FocusControls.Stop;
             }
             return DeviceIO.FocusControls.Stop;
         }
@@ -902,11 +902,11 @@ namespace GARTETRO
         {
             if (!String.IsNullOrEmpty(irisControlString))
             {
-                if (irisControlString.ToLower() == "auto") return Obnenex.DeviceIO.IrisControls.Auto;
-                if (irisControlString.ToLower() == "manual") return Obnenex.DeviceIO.IrisControls.Manual;
-                if (irisControlString.ToLower() == "open") return Obnenex.DeviceIO.IrisControls.Open;
-                if (irisControlString.ToLower() == "close") return Obnenex.DeviceIO.IrisControls.Close;
-                if (irisControlString.ToLower() == "stop") return Obnenex.DeviceIO.IrisControls.Stop;
+                if (irisControlString.ToLower() == "auto") return DeviceIO.IrisControls.Auto;
+                if (irisControlString.ToLower() == "manual") return DeviceIO.IrisControls.Manual;
+                if (irisControlString.ToLower() == "open") return DeviceIO.IrisControls.Open;
+                if (irisControlString.ToLower() == "close") return DeviceIO.IrisControls.Close;
+                if (irisControlString.ToLower() == "stop") return DeviceIO.IrisControls.Stop;
             }
             return DeviceIO.IrisControls.Stop;
         }

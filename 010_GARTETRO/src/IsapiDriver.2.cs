@@ -53,7 +53,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.id = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV1_TrapReceiversX_id, trapReceiverId),
+                        string.Format(ParamPath_SnmpV1_TrapReceiversX_id, trapReceiverId),
                         ref hasAny, ref hasAll,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -65,7 +65,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.ReceiverAddress = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV1_TrapReceiversX_ReceiverAddress, trapReceiverId),
+                        string.Format(ParamPath_SnmpV1_TrapReceiversX_ReceiverAddress, trapReceiverId),
                         ref hasAny, ref has_ReceiverAddress,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -77,7 +77,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.notificationType = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV1_TrapReceiversX_notificationType, trapReceiverId),
+                        string.Format(ParamPath_SnmpV1_TrapReceiversX_notificationType, trapReceiverId),
                         ref hasAny, ref has_notificationType,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -89,7 +89,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.communityString = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV1_TrapReceiversX_communityString, trapReceiverId),
+                        string.Format(ParamPath_SnmpV1_TrapReceiversX_communityString, trapReceiverId),
                         ref hasAny, ref hasAll,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -187,7 +187,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.ReceiverAddress = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV2_TrapReceiversX_ReceiverAddress, trapReceiverId),
+                        string.Format(ParamPath_SnmpV2_TrapReceiversX_ReceiverAddress, trapReceiverId),
                         ref hasAny, ref has_ReceiverAddress,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -199,7 +199,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.notificationType = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV2_TrapReceiversX_notificationType, trapReceiverId),
+                        string.Format(ParamPath_SnmpV2_TrapReceiversX_notificationType, trapReceiverId),
                         ref hasAny, ref has_notificationType,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;
@@ -211,7 +211,7 @@ namespace GARTETRO
                 try
                 {
                     ipmdTrapReceiver.communityString = CollectVariable(
-                        string.Format(this.ParamPath_SnmpV2_TrapReceiversX_communityString, trapReceiverId),
+                        string.Format(ParamPath_SnmpV2_TrapReceiversX_communityString, trapReceiverId),
                         ref hasAny, ref hasAll,
                         modifiedOnly, clearModified, results)
                         .CastToString().Value;

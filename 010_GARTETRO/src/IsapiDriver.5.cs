@@ -46,7 +46,7 @@ namespace GARTETRO
 
             bool forceUpdate = cmd.ForcedUpdate;
 
-            var videoInput = VideoInput.One;
+            var videoInput = 1;
 
             // Get PTZ status from encoder
             Isapi.PtzCtrl.Status status;
@@ -109,7 +109,7 @@ namespace GARTETRO
 
             bool forceUpdate = cmd.ForcedUpdate;
 
-            var videoInput = VideoInput.One;
+            var videoInput = 1;
 
             // Get PTZ status from encoder
             Isapi.PtzCtrl.Status status;
@@ -167,7 +167,7 @@ namespace GARTETRO
 
             bool forceUpdate = cmd.ForcedUpdate;
 
-            var videoInput = VideoInput.One;
+            var videoInput = 1;
 
             // Get PTZ status from encoder
             Isapi.PtzCtrl.Status status;
@@ -231,7 +231,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            const VideoInput videoInput = VideoInput.One;
+            const int videoInput = 1;
             // The number is sent as plain decimal text with "D" and no padding, for example 7
             // becomes "7" and -3 becomes "-3".
             int presetId = cmd.Preset.Number;
@@ -276,7 +276,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            const VideoInput videoInput = VideoInput.One;
+            const int videoInput = 1;
             int presetId = cmd.Preset.Number;
 
             var response = Isapi.PtzCtrl.Commands.GotoPreset(GetClient(), videoInput, presetId.ToString("D"));
@@ -321,7 +321,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            const VideoInput videoInput = VideoInput.One;
+            const int videoInput = 1;
             int presetId = cmd.Preset.Number;
 
             var response = Isapi.PtzCtrl.Commands.ClearPreset(GetClient(), videoInput, presetId.ToString("D"));
@@ -357,7 +357,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            const VideoInput videoInput = VideoInput.One;
+            const int videoInput = 1;
 
             var response = Isapi.PtzCtrl.Commands.GotoHomePosition(GetClient(), videoInput);
             return GetResponseFromIsapiStatusResponse(command, response);
@@ -393,7 +393,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            const VideoInput videoInput = VideoInput.One;
+            const int videoInput = 1;
 
             var response = Isapi.PtzCtrl.Commands.SetHomePosition(GetClient(), videoInput);
             return GetResponseFromIsapiStatusResponse(command, response);
@@ -449,6 +449,20 @@ namespace GARTETRO
         #endregion
 
         #region Helper methods
+
+        /// <summary>
+        /// Turns the device's ResponseStatus reply into the command's response: OK for status OK,
+        /// the status check's error otherwise. With rebootRequiredIsOK, status RebootRequired
+        /// (7) also counts as OK: the device took the request and applies it at its next reboot,
+        /// as reboot, factory reset and network writes answer.
+        /// </summary>
+        Response GetResponseFromIsapiStatusResponse(Command command, Isapi.Response response, bool rebootRequiredIsOK = false)
+        {
+            if (rebootRequiredIsOK && Isapi.ResponseStatus.IsRebootRequired(response))
+                return NewOkResponse(command);
+
+            return NewResponse(command, Isapi.ResponseStatus.CheckResponseStatus(response));
+        }
 
         /// <summary>
         /// Creates the client lazily on first use and reuses it afterwards. The device address,

@@ -589,4 +589,16 @@ namespace GARTETRO
         }
         #endregion // VarDefDB
     }
+
+    /// <summary>
+    /// Lets a List of KeyValuePair take { key, value } collection initialisers, as VarDefDB's
+    /// records are written.
+    /// </summary>
+    static class KeyValuePairListExtensions
+    {
+        public static void Add<TKey, TValue>(this List<KeyValuePair<TKey, TValue>> list, TKey key, TValue value)
+        {
+            list.Add(new KeyValuePair<TKey, TValue>(key, value));
+        }
+    }
 }

@@ -77,6 +77,7 @@ namespace GARTETRO
 					new Service.Function ("Reboot",						SystemReboot),
 					new Service.Function ("FactoryDefaults",			SystemFactoryDefaults),
 					new Service.Function ("GetNetworkSettings",			GetNetworkSettings),
+					new Service.Function ("ChangeNetworkSettings",		ChangeNetworkSettings),
 					new Service.Function ("CanBackupToFolder",			CanBackupToFolder),
 					new Service.Function ("BackupToFolder",				BackupToFolder),
 					new Service.Function ("RestoreFromFolder",			RestoreFromFolder),
@@ -89,7 +90,8 @@ namespace GARTETRO
 				new Service ("Imaging", new System.Collections.Generic.List<Service.Function>()
 				{
 					new Service.Function ("GetVideoInputs",				GetVideoInputs),
-					new Service.Function ("GetRtspUris",				GetVideoRtspUris)
+					new Service.Function ("GetRtspUris",				GetVideoRtspUris),
+					new Service.Function ("UploadPicture",				UploadPicture)
 				}),
 				new Service ("Ptz", new System.Collections.Generic.List<Service.Function>()
 				{

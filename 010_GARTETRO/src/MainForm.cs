@@ -282,7 +282,7 @@ namespace GARTETRO
                 string agreementFile = Path.Combine(Program.Options.Settings.WriteFolder, Program.Options.EulaAgreementFilename);
                 // If the user refuses the EULA, the form closes. Close goes through FormClosing
                 // like any other close.
-                if (!Obnenex.Eula.GetAgreement(Application.ProductName, Program.Options.EulaFilename, agreementFile))
+                if (!Obnenex.Eula.GetAgreement(Application.ProductName, Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), Program.Options.EulaFilename), agreementFile))
                 {
                     Close();
                 }
@@ -4769,7 +4769,7 @@ Most likely, this means that the Obnenex Controls SDK is not installed.
 
             Obnenex.Variables srcParameters = new Obnenex.Variables();
             // An empty root variable is the container that the parameter download fills.
-            srcParameters.Root = new Obnenex.Variable(null, null, null);
+            srcParameters.Root = new Obnenex.Variable(null, (Obnenex.Value)null, null);
 
             FormDeviceParameters.UpdateAllParametersTask task = new FormDeviceParameters.UpdateAllParametersTask(srcDevice, srcParameters);
             Obnenex.FormWorker form = new Obnenex.FormWorker(new Obnenex.TaskWorker(task) { Name = "Copy parameters" });

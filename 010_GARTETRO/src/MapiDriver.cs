@@ -751,7 +751,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.SystemReboot: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             Exception catchedException;
@@ -778,7 +778,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.SystemFactoryDefaults: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             SystemFactoryDefaultsCommand c = command as SystemFactoryDefaultsCommand;
@@ -786,7 +786,7 @@ namespace GARTETRO
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.SystemFactoryDefaults: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             string mapiParamValue = c.KeepNetworkSettings ?
@@ -820,10 +820,10 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.GetNetworkSettings: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
-            return NewResponse(command, Error.Codes.NotImplemented, "Not implemented");
+            return NewResponse(command, (int)Error.Codes.NotImplemented, "Not implemented");
         }
 
         private Response ChangeNetworkSettings(Command command)
@@ -832,10 +832,10 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.ChangeNetworkSettings: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
-            return NewResponse(command, Error.Codes.NotImplemented, "Not implemented");
+            return NewResponse(command, (int)Error.Codes.NotImplemented, "Not implemented");
         }
 
         private Response GetVideoInputs(Command command)
@@ -844,14 +844,14 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.GetVideoInputs: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (!(command is ImagingGetVideoInputsCommand))
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.GetVideoInputs: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             List<VideoInput> videoInputs = null;
@@ -906,7 +906,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.GetVideoRtspUris: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             ImagingGetRtspUrisCommand c = command as ImagingGetRtspUrisCommand;
@@ -914,7 +914,7 @@ namespace GARTETRO
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.GetVideoRtspUris: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             int videoInput = c.VideoInput;
@@ -1015,14 +1015,14 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.PtzGetCapabilities: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (!(command is PtzGetCapabilitiesCommand))
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.PtzGetCapabilities: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             PtzCapabilities ptzCapabilities = new PtzCapabilities();
@@ -1053,7 +1053,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.PtzContinuousMove: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             PtzContinuousMoveCommand c = command as PtzContinuousMoveCommand;
@@ -1061,14 +1061,14 @@ namespace GARTETRO
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.PtzContinuousMove: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
             {
                 const string reason = "PTZ is not supported";
                 SystemLog.Warning(string.Format("{0}.PtzContinuousMove: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             // Only the first PTZ unit is ever addressed.
@@ -1115,7 +1115,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.PtzSetPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             PtzSetPresetCommand c = command as PtzSetPresetCommand;
@@ -1123,14 +1123,14 @@ namespace GARTETRO
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.PtzSetPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
             {
                 const string reason = "PTZ is not supported";
                 SystemLog.Warning(string.Format("{0}.PtzSetPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             // A missing preset number is refused before any request, so the device never receives
@@ -1140,7 +1140,7 @@ namespace GARTETRO
             {
                 const string reason = "Missing preset number";
                 SystemLog.Warning(string.Format("{0}.PtzSetPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             int num = 1;
@@ -1163,7 +1163,7 @@ namespace GARTETRO
             {
                 const string reason = "Device is Offline";
                 SystemLog.Warning(string.Format("{0}.PtzGotoPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             PtzGotoPresetCommand c = command as PtzGotoPresetCommand;
@@ -1171,14 +1171,14 @@ namespace GARTETRO
             {
                 const string reason = "Invalid command";
                 SystemLog.Warning(string.Format("{0}.PtzGotoPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (SpiParamIntValue(SpiParamPath_PtzCount, 0, true) == 0)
             {
                 const string reason = "PTZ is not supported";
                 SystemLog.Warning(string.Format("{0}.PtzGotoPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             if (c.Preset == null
@@ -1186,7 +1186,7 @@ namespace GARTETRO
             {
                 const string reason = "Missing preset number";
                 SystemLog.Warning(string.Format("{0}.PtzGotoPreset: Refused: {1}", this, reason));
-                return NewResponse(command, Error.Codes.Refused, reason);
+                return NewResponse(command, (int)Error.Codes.Refused, reason);
             }
 
             int num = 1;
@@ -1884,12 +1884,12 @@ namespace GARTETRO
             if (catchedException != null)
             {
                 string reason = string.Format("Exception: {0}", catchedException.Message);
-                return command.NewResponse(Error.Codes.Exception, reason);
+                return command.NewResponse((int)Error.Codes.Exception, reason);
             }
             if (response == null)
             {
                 const string reason = "No response";
-                return command.NewResponse(Error.Codes.NoResponse, reason);
+                return command.NewResponse((int)Error.Codes.NoResponse, reason);
             }
 
             return null;
@@ -2029,7 +2029,7 @@ namespace GARTETRO
             // The SPI tree's root carries the driver in Tag, as the main tree does, so Read_Param
             // and Write_Param can find the driver.
             _spiParameters = new Variables();
-            _spiParameters.Root = new Variable(null, null, new RootDefinition());
+            _spiParameters.Root = new Variable(null, (Value)null, new RootDefinition());
             _spiParameters.Root.Tag = this;
         }
 

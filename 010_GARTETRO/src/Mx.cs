@@ -87,7 +87,7 @@ namespace GARTETRO
                 string userLabel2,
                 string softwareArticleCode,
                 int moduleAddress, int parentModuleAddress,
-                Pdu pdu) : base(DetectionType, network, ipAddress, null, null, false, false, Server.MxSocket_RemotePort, 80, null, null, GetFriendlyName(articleCode, serialNumber, userLabel1, userLabel2), "Obnenex", productName, productDescription, serialNumber, null, productVersion, null)
+                Pdu pdu) : base(Mx.DetectionType, network, ipAddress, null, null, false, false, Server.MxSocket_RemotePort, 80, null, null, GetFriendlyName(articleCode, serialNumber, userLabel1, userLabel2), "Obnenex", productName, productDescription, serialNumber, null, productVersion, null)
             {
                 this._mid = mid;
                 this._modAddr = modAddr;
@@ -106,7 +106,7 @@ namespace GARTETRO
             /// "North" give "CamNorth". Without label 1, label 2 is ignored and the result is the
             /// article code and serial, e.g. "A1-123". If everything is empty, the result is "".
             /// </summary>
-            private static string GetFriendlyName(string articleCode, string serialNumber, string userLabel1, string userLabel2)
+            internal static string GetFriendlyName(string articleCode, string serialNumber, string userLabel1, string userLabel2)
             {
                 if (!string.IsNullOrEmpty(userLabel1))
                 {
@@ -595,7 +595,7 @@ namespace GARTETRO
                 System.Threading.Thread.Sleep(1);
                 Frames frames = new Frames();
                 frames.Add(new Frame(1, 0xFF, Frame.Actions.Get, null));
-                Pdu pdu = new Pdu(Pdu.Types.Req, 0xFFFF, GetNextReqId(), GetNextNs(), 0xFFFF, frames);
+                Pdu pdu = new Pdu(Pdu.Types.Request, 0xFFFF, GetNextReqId(), GetNextNs(), 0xFFFF, frames);
                 SendPdu(pdu, _broadcastAddress);
 
                 System.Threading.Thread.Sleep(1);
@@ -614,7 +614,7 @@ namespace GARTETRO
                 frames.Add(new Frame(1, 0x09, Frame.Actions.Get, null));
                 frames.Add(new Frame(1, 0x0A, Frame.Actions.Get, null));
                 frames.Add(new Frame(1, 0x0B, Frame.Actions.Get, null));
-                pdu = new Pdu(Pdu.Types.Req, 0xFFFF, GetNextReqId(), GetNextNs(), 0xFFFF, frames);
+                pdu = new Pdu(Pdu.Types.Request, 0xFFFF, GetNextReqId(), GetNextNs(), 0xFFFF, frames);
                 SendPdu(pdu, _broadcastAddress);
             }
 

@@ -41,7 +41,7 @@ namespace GARTETRO
             // The identification frames must come before the get frames so that the intended
             // module is the one that answers.
             base.GetRequestFrames(frames);
-            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.ACTION_GET);
+            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.Get);
         }
     }
 }

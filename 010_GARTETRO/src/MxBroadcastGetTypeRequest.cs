@@ -40,7 +40,7 @@ namespace GARTETRO
         {
             // The identification frames come first, then the type queries for the parameter names.
             base.GetRequestFrames(frames);
-            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.ACTION_GET_TYPE);
+            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.GetType);
         }
     }
 }

@@ -47,9 +47,9 @@ namespace GARTETRO
                     // the group and variable parts of the name go into the frame.
                     if (TryParseParamName(f.Key, out int paramModAddr, out int paramMid, out int paramGrp, out int paramVar))
                     {
-                        // Identification values are sent as multicast sets so that the intended
+                        // Identification values are sent as Identify frames so that the intended
                         // module on the network recognises itself before the frames that follow.
-                        frames.Add(new MxSocket.Frame(paramGrp, paramVar, MxSocket.Frame.Actions.ACTION_MULTICAST_SET, TextToData(f.Value)));
+                        frames.Add(new MxSocket.Frame(paramGrp, paramVar, MxSocket.Frame.Actions.Identify, TextToData(f.Value)));
                     }
                 }
             }

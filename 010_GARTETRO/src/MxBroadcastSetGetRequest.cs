@@ -43,7 +43,7 @@ namespace GARTETRO
             // The identification frames are added first, then the set/get frames, keeping the
             // identify-then-act order.
             base.GetRequestFrames(frames);
-            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.ACTION_SET_GET);
+            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.SetGet);
         }
     }
 }

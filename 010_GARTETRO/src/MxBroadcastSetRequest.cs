@@ -46,7 +46,7 @@ namespace GARTETRO
             // The identification frames must come first so that the set frames that follow reach
             // the intended module.
             base.GetRequestFrames(frames);
-            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.ACTION_SET);
+            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.Set);
         }
     }
 }

@@ -203,5 +203,93 @@ namespace GARTETRO
                 return sb.ToString();
             }
         }
+
+
+        /// <summary>
+        /// Individual item (field) on a line of the CSV config file.
+        /// </summary>
+        public class Token
+        {
+            /// <summary>
+            /// Text of the item
+            /// </summary>
+            private String _text;
+
+
+            /// <summary>
+            /// Standard constructor
+            /// </summary>
+            /// <param name="text">Text of the item</param>
+            public Token(String text)
+            {
+                _text = text;
+            }
+
+
+            /// <summary>
+            /// Text of the item
+            /// </summary>
+            public String Text
+            {
+                get { return _text; }
+            }
+
+
+            /// <summary>
+            /// Read the item that starts at startIndex and ends before the next separator or at the
+            /// end of the text.
+            /// </summary>
+            /// <param name="text">The text to read from</param>
+            /// <param name="startIndex">Where the item starts</param>
+            /// <param name="trim">Trim white space around the item</param>
+            /// <param name="separators">Characters that end an item</param>
+            /// <param name="allowEmpty">Accept an empty item, e.g. between two separators</param>
+            /// <param name="nextIndex">Where the next item starts, past the separator</param>
+            /// <param name="token">The item read</param>
+            /// <returns>False at the end of the text, or for an empty item that is not allowed</returns>
+            public static bool TryParse(String text, int startIndex, bool trim, char[] separators, bool allowEmpty, out int nextIndex, out Token token)
+            {
+                nextIndex = startIndex;
+                token = null;
+                if (text == null || startIndex < 0 || startIndex >= text.Length)
+                {
+                    return false;
+                }
+
+                int end = (separators != null && separators.Length > 0) ? text.IndexOfAny(separators, startIndex) : -1;
+                if (end < 0)
+                {
+                    end = text.Length;
+                    nextIndex = end;
+                }
+                else
+                {
+                    nextIndex = end + 1;
+                }
+
+                String item = text.Substring(startIndex, end - startIndex);
+                if (trim)
+                {
+                    item = item.Trim();
+                }
+                if (item.Length == 0 && !allowEmpty)
+                {
+                    return false;
+                }
+
+                token = new Token(item);
+                return true;
+            }
+
+
+            /// <summary>
+            /// Convert to human readable form
+            /// </summary>
+            /// <returns>The text of the item</returns>
+            public override string ToString()
+            {
+                return _text;
+            }
+        }
     }
 }

@@ -39,9 +39,9 @@ namespace GARTETRO
         /// <param name="frames">Frames to be filled</param>
         protected override void GetRequestFrames(MxSocket.Frames frames)
         {
-            // Each name becomes an ACTION_GET frame, so the module answers with the current
+            // Each name becomes a Get frame, so the module answers with the current
             // values.
-            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.ACTION_GET);
+            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.Get);
         }
     }
 }

@@ -39,8 +39,8 @@ namespace GARTETRO
         /// <param name="frames">Frames to be filled</param>
         protected override void GetRequestFrames(MxSocket.Frames frames)
         {
-            // ACTION_GET_TYPE frames ask for the type of each parameter rather than its value.
-            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.ACTION_GET_TYPE);
+            // GetType frames ask for the type of each parameter rather than its value.
+            GetRequestFrames(frames, _paramNames, MxSocket.Frame.Actions.GetType);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Obnenex;
+using Token = GARTETRO.MxCsvFile.Token;
 
 
 namespace GARTETRO
@@ -184,11 +185,10 @@ namespace GARTETRO
         {
             try
             {
-                // Parse reports a malformed line by returning null, not by throwing, so this can
-                // return true with module set to null; callers must check module as well as the
-                // result.
+                // Parse reports a malformed line by returning null, not by throwing; that counts as
+                // an unparsable line.
                 module = MxModule.Parse(line);
-                return true;
+                return module != null;
             }
             catch
             {

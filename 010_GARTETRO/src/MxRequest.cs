@@ -247,7 +247,7 @@ namespace GARTETRO
 
         protected Pdu GetRequestPdu()
         {
-            return new Pdu(Pdu.Types.Request, _mid, _reqId, (int)Pdu.RequestReplyFlags.NoFlags, _modAddr, GetRequestFrames());
+            return new Pdu(Pdu.Types.Request, _mid, _reqId, 0, _modAddr, GetRequestFrames());
         }
 
         protected Frames GetRequestFrames()
@@ -319,9 +319,9 @@ namespace GARTETRO
                     {
                         // Only reads with a wildcard group or variable make a wildcard request;
                         // wildcards in the module address or mid, or in write frames, do not.
-                        case Frame.Actions.ReadVarInt32:
-                        case Frame.Actions.ReadVarDouble:
-                        case Frame.Actions.ReadVarString:
+                        case Frame.Actions.Get:
+                        case Frame.Actions.SetGet:
+                        case Frame.Actions.GetType:
                             // This is a request to READ a value
                             if (frame.IsAnyGrp() || frame.IsAnyVar())
                             {
@@ -346,21 +346,21 @@ namespace GARTETRO
                 {
                     switch (requestFrame.Action)
                     {
-                        case Frame.Actions.ReadVarInt32:
-                        case Frame.Actions.ReadVarDouble:
+                        case Frame.Actions.Get:
+                        case Frame.Actions.SetGet:
                             // This is a request to READ a value
                             if (!requestFrame.IsAnyGrp() && !requestFrame.IsAnyVar())
                             {
                                 // If Grp and Var are not wildcards, receipt of such a variable is expected
-                                checklist.Add(new Frame(requestFrame.Grp, requestFrame.Var, Frame.Actions.ReplyVarInt32, null));
+                                checklist.Add(new Frame(requestFrame.Grp, requestFrame.Var, Frame.Actions.Value, null));
                             }
                             break;
-                        case Frame.Actions.ReadVarString:
+                        case Frame.Actions.GetType:
                             // This is a request to READ a value
                             if (!requestFrame.IsAnyGrp() && !requestFrame.IsAnyVar())
                             {
                                 // If Grp and Var are not wildcards, receipt of such a variable is expected
-                                checklist.Add(new Frame(requestFrame.Grp, requestFrame.Var, Frame.Actions.ReplyVarString, null));
+                                checklist.Add(new Frame(requestFrame.Grp, requestFrame.Var, Frame.Actions.Type, null));
                             }
                             break;
                     }
@@ -487,12 +487,12 @@ namespace GARTETRO
                 switch (action)
                 {
                     // An integer reply is stored as its text in a StringValue, with no definition.
-                    case Frame.Actions.ReplyVarInt32:
+                    case Frame.Actions.Value:
                         string sValue = frame.GetDataAsString();
                         Variable variable_string = new Variable(paramName, new StringValue(sValue), null);
                         _results.Add(variable_string);
                         break;
-                    case Frame.Actions.ReplyVarString:
+                    case Frame.Actions.Type:
                         // Convert received text to variable definition and to variable.
                         // Example mxaccess+type <=> 'W.V', 'RW.S', 'R.V', 'R.B', ...
                         //         text          <=> 'default "{0}" "The epg name"' ...

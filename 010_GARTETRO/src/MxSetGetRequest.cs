@@ -41,8 +41,8 @@ namespace GARTETRO
         /// <param name="frames">Frames to be filled</param>
         protected override void GetRequestFrames(MxSocket.Frames frames)
         {
-            // ACTION_SET_GET writes each value and asks for it back in the same frame.
-            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.ACTION_SET_GET);
+            // SetGet writes each value and asks for it back in the same frame.
+            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.SetGet);
         }
     }
 }

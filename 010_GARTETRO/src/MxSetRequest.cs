@@ -41,8 +41,8 @@ namespace GARTETRO
         /// <param name="frames">Frames to be filled</param>
         protected override void GetRequestFrames(MxSocket.Frames frames)
         {
-            // Each variable becomes an ACTION_SET frame; this request asks for no read-back.
-            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.ACTION_SET);
+            // Each variable becomes a Set frame; this request asks for no read-back.
+            GetRequestFrames(frames, _parameters, MxSocket.Frame.Actions.Set);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace GARTETRO
             Obnenex.Timer initTime = new Obnenex.Timer();
             try
             {
-                ModulesTxtFile modules = ModulesTxtFile.Read();
+                MxModules modules = ModulesTxtFile.Read();
                 _modules = VariablesTxtFile.Read( modules );
             }
             catch { }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obnenex;
+using Token = GARTETRO.MxCsvFile.Token;
 
 namespace GARTETRO
 {

@@ -1811,12 +1811,8 @@ namespace GARTETRO
 
 		// MxDriver debugging
 
-		const string SettingsPath_DebugMxDriver = "Drivers/MX/Debug";
+		const string SettingsPath_DebugMxDriver = "Drivers/MX/DebugDriver";
 
-		/// <summary>
-		/// This property shares the key "Drivers/MX/Debug" with DebugMx, so both read and write the
-		/// same stored value.
-		/// </summary>
 		public static readonly bool Default_DebugMxDriver = false;
 
 		public bool DebugMxDriver
@@ -2115,7 +2111,7 @@ namespace GARTETRO
 
 					// Add any new drivers that aren't listed in the settings to the end of the list; except for drivers in the exclude list
 
-					foreach(string driverName in Driver.Manager.DriverNames.Keys)
+					foreach(string driverName in Driver.Manager.DriverNames)
 					{
 						// Drivers registered with Driver.Manager but absent from the order are
 						// appended in dictionary key order. The exclude list only stops such new
@@ -2450,6 +2446,7 @@ namespace GARTETRO
 			MxDriverDirectRequestResponseTimeoutMilliseconds = MxDriver.GetDirect_ResponseTimeoutMilliseconds;
 			MxDriver.GetWildcard_ResponseTimeoutMilliseconds = MxDriverWildcardRequestResponseTimeoutMilliseconds;
 			MxDriverWildcardRequestResponseTimeoutMilliseconds = MxDriver.GetWildcard_ResponseTimeoutMilliseconds;
+			DcLegacy.Debug = DebugDcLegacy;
 			DebugDcLegacy = DcLegacy.Debug;
 			UseSelectedNetworks = UseSelectedNetworks;
 			// When the user has not asked to limit scanning to selected networks, every adapter is

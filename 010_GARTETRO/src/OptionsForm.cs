@@ -5,7 +5,7 @@ using System.IO;
 using System.Net;
 using System.Windows.Forms;
 
-using Obnenex.SystemLog;
+using static Obnenex.SystemLog;
 
 using MxSocket;
 
@@ -1463,7 +1463,7 @@ namespace GARTETRO
             this.listViewCredentials.Size = new Size(381, 380);
             this.listViewCredentials.TabIndex = 201;
             this.listViewCredentials.UseCompatibleStateImageBehavior = false;
-            this.listViewCredentials.View = View.Details;
+            this.listViewCredentials.View = System.Windows.Forms.View.Details;
             this.listViewCredentials.SelectedIndexChanged += new EventHandler(this.listViewCredentials_SelectedIndexChanged);
 
             this.columnHeaderUsername.Text = "Username";

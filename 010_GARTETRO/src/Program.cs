@@ -427,6 +427,7 @@ namespace GARTETRO
 			DeviceDetector.Manager.RegisterDetector ("ISAPI");
 			DeviceDetector.Manager.RegisterDetector ("MX");
 			DeviceDetector.Manager.RegisterDetector ("DcLegacy");
+			DeviceDetector.Manager.RegisterDetector ("Sunell");
 			DeviceDetector.Manager.RestoreFromSettings (Options.Settings);
 
 			// Called after the drivers and detectors are registered, since the order is determined

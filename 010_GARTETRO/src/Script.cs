@@ -1,14 +1,12 @@
 using System;
-using static GARTETRO.Utilities;
 using static Obnenex.Log;
 using static Obnenex.Error;
 using System.IO;
 using DateTime = System.DateTime;
 using TimeSpan = System.TimeSpan;
+using Exception = System.Exception;
 using Obnenex;
 using Scripting;
-using ObnenexDriver;
-using Parser;
 
 namespace GARTETRO
 {

@@ -439,6 +439,7 @@ namespace GARTETRO
 		{
 			protected const string EndValue = "SNMP End-of-MIB-View";
 			public const string NoSuchObjectValue = "{SNMP No-Such-Object}";
+			public const string NoSuchInstanceValue = "{SNMP No-Such-Instance}";
 
 			private SnmpDriver _driver;
 			private bool _disposed = false;
@@ -742,6 +743,10 @@ namespace GARTETRO
 			{
 				List<Vb> vbs = _Get( oid, pduType );
 				if ( vbs == null || vbs.Count == 0 ) return null;
+				// A v2c agent answers a Get on an object or instance it lacks with a no-such value
+				// rather than an error status: that is no value, as in v1, so the ".0" fallback runs.
+				string value = vbs[ 0 ].Value.ToString();
+				if ( value == NoSuchObjectValue || value == NoSuchInstanceValue ) return null;
 				return vbs[ 0 ];
 			}
 

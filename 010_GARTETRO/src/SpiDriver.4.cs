@@ -134,7 +134,7 @@ namespace GARTETRO
                 // The results list is thrown away; the lookup relies on the response handler
                 // having added the parameter to the cache, which is why the cache is read a second
                 // time on success.
-                if (GetParams( "Variable", new List<string> { spiParamPath }, results).IsOK())
+                if (Error.IsOK(GetParams( "Variable", new List<string> { spiParamPath }, results)))
                 {
                     result = GetParameterByPath(spiParamPath);
                 }
@@ -185,7 +185,7 @@ namespace GARTETRO
             return HandleParamResponseLines(responseLines, results, false);
         }
 
-        private Error HandleParamResponseLines(List<string> responseLines, List<Variable> results, bool includeDefinitions)
+        private Error HandleParamResponseLines(List<string> responseLines, List<Variable> results, bool includeDefinitions = false)
         {
             // A missing or empty response counts as success, so an empty reply to a write is not
             // reported as a failure.
@@ -466,7 +466,7 @@ namespace GARTETRO
             }
             var results = new List<Variable>();
             // All changed values go in one write. If the write fails, no reboot is attempted.
-            if (WriteParameters(vars, results).IsError())
+            if (Error.IsError(WriteParameters(vars, results)))
             {
                 var message = "Failed to change network settings";
                 SystemLog.Error(String.Format("{0}.ChangeNetworkSettings: Failed: {1}", this, message));
@@ -511,7 +511,7 @@ namespace GARTETRO
             // The new name is passed through as given, with no length or content check here.
             vars.Add(new Variable(ParamPath_DeviceName, new StringValue(cmd.Name)));
             var results = new List<Variable>();
-            if (WriteParameters(vars, results).IsError())
+            if (Error.IsError(WriteParameters(vars, results)))
             {
                 var message = "Failed to change device name";
                 SystemLog.Error(String.Format("{0}.ChangeDeviceName: Failed: {1}", this, message));

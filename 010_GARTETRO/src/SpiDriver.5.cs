@@ -831,10 +831,10 @@ namespace GARTETRO
             // refused before a request is sent.
             switch (auxControl)
             {
-                case AuxControls.AuxOff:
+                case AuxControls.Off:
                     request.AppendFormat("&SetAuxOff={0}", auxNumber);
                     break;
-                case AuxControls.AuxOn:
+                case AuxControls.On:
                     request.AppendFormat("&SetAuxOn={0}", auxNumber);
                     break;
                 default:

@@ -49,10 +49,10 @@ namespace GARTETRO
             // FocusFar yields "/api/ptz.cgi?PTZNumber=1&FocusSpeed=-100".
             switch (focus)
             {
-                case DeviceIO.FocusControls.FocusNear:
+                case DeviceIO.FocusControls.Near:
                     serial.AppendFormat("&FocusSpeed={0}", 100);
                     break;
-                case DeviceIO.FocusControls.FocusFar:
+                case DeviceIO.FocusControls.Far:
                     serial.AppendFormat("&FocusSpeed={0}", -100);
                     break;
                 case DeviceIO.FocusControls.Stop:

@@ -165,7 +165,7 @@ namespace GARTETRO
 			Variable param = GetParamByPath(xsnetParamPath, updateIfNotFound);
 			if (param != null)
 			{
-				try { returnValue = (param.Value.CastToInt() as IntegerValue).Value; }
+				try { returnValue = (param.Value.CastToInt() as IntValue).Value; }
 				catch (Exception) { }
 			}
 			return returnValue;

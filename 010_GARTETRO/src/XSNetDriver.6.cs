@@ -246,9 +246,9 @@ namespace GARTETRO
                 Obnenex.SystemLog.Error($"{MethodBase.GetCurrentMethod().Name}: invalid arguments");
                 return false;
             }
-            // The enabled form of this setting is the command "spanning-tree root". The tree path
-            // is named GuardRoot, but the device keyword is different.
-            if (this.ExecuteCommand(MethodBase.GetCurrentMethod().Name, (enable ? "" : "no ") + "spanning-tree root", Terminal.Mode.InterfaceConfiguration, interfaceName) == null)
+            // The enabled form of this setting is the command "spanning-tree guard root", the
+            // line that the running-config parser reads back.
+            if (this.ExecuteCommand(MethodBase.GetCurrentMethod().Name, (enable ? "" : "no ") + "spanning-tree guard root", Terminal.Mode.InterfaceConfiguration, interfaceName) == null)
                 return false;
             this.AddParam(String.Format(ParamPath_InterfaceXSpanningTreeGuardRoot, interfaceName), new BoolValue(enable), VarDef_InterfaceXSpanningTreeGuardRoot);
             return true;

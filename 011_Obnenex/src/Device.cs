@@ -1047,7 +1047,8 @@ namespace Obnenex
       Offline,
       Disconnected,
       Connecting,
-      Connected
+      Connected,
+      ForcedOffline = Offline // the program's name for a device that is not started
     }
     private States _state = States.Offline;
 

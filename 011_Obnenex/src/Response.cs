@@ -30,7 +30,7 @@ namespace Obnenex
 
 		public static class ErrorLevels
 		{
-			public const int Error = (int)Obnenex.Error.Codes.Failed;
+			public const int Error = (int)Obnenex.Error.Codes.Refused;
 		}
 
 		public static class CommandResultCodes
