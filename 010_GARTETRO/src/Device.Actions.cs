@@ -381,15 +381,29 @@ namespace GARTETRO
 		}
 
 		/// <summary>
-		/// Progress (0 to 100) of the long operation the driver is busy with; 0 when unknown.
+		/// Progress (0 to 100) of the long operation the driver is busy with; 0 when unknown. The
+		/// driver is asked even while the device is not connected, e.g. while it reboots during a
+		/// firmware upgrade.
 		/// </summary>
 		public int GetProgress()
 		{
-			if (!CanGetProgress())
+			Driver driver;
+			lock (_lock)
+			{
+				driver = _driver;
+			}
+			if (driver == null || !driver.HasService(SystemMessage.Service, SystemGetProgressCommand.Function))
 			{
 				return 0;
 			}
-			SystemGetProgressResponse response = Execute(new SystemGetProgressCommand()) as SystemGetProgressResponse;
+			SystemGetProgressResponse response = null;
+			try
+			{
+				response = driver.ExecuteCommand(new SystemGetProgressCommand()) as SystemGetProgressResponse;
+			}
+			catch (Exception)
+			{
+			}
 			return (response != null && response.IsOK()) ? response.Progress : 0;
 		}
 

@@ -95,6 +95,10 @@ namespace GARTETRO
                 okButton.Enabled = false;
             }
 
+            // A last empty row takes the space left, so the rows above keep their own height.
+            tableLayoutPanelDetails.RowCount++;
+            tableLayoutPanelDetails.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+
             tableLayoutPanelDetails.ResumeLayout(true);
         }
 

@@ -73,7 +73,7 @@ namespace Obnenex
             buttonDisagree.Click += new EventHandler(buttonDisagree_Click);
 
             panelButtons.Dock = DockStyle.Bottom;
-            panelButtons.Height = 48;
+            panelButtons.Size = new Size(584, 48);
             panelButtons.Controls.Add(buttonAgree);
             panelButtons.Controls.Add(buttonDisagree);
 
