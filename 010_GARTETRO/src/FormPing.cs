@@ -227,8 +227,7 @@ namespace GARTETRO
                 _minRoundtripTime = Math.Min(_minRoundtripTime, reply.RoundtripTime);
                 _maxRoundtripTime = Math.Max(_maxRoundtripTime, reply.RoundtripTime);
                 _totalRoundtripTime += reply.RoundtripTime;
-                line = string.Format("Reply from {0}: bytes={1} time={2}ms{3}", reply.Address, (reply.Buffer != null) ? reply.Buffer.Length : 0,
-                    reply.RoundtripTime, (reply.Options != null) ? string.Format(" TTL={0}", reply.Options.Ttl) : "");
+                line = string.Format("Reply from {0}: time={1}ms", reply.Address, reply.RoundtripTime);
             }
             else if (reply.Status == IPStatus.TimedOut)
             {

@@ -859,7 +859,7 @@ namespace GARTETRO
 
 			// Device MAC address
 			AddParam(ParamPath_MacAddress, new StringValue(switchMacAddress), VarDef_MacAddress);
-			GetDeviceInfo().MacAddress = switchMacAddress;
+			GetDeviceInfo(true).MacAddress = switchMacAddress;
 
 			// Interface MAC addresses
 			foreach (KeyValuePair<string, string> interfaceMacAddress in interfaceMacAddressList)
