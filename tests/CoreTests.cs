@@ -7,6 +7,9 @@ using Obnenex;
 using Path = System.IO.Path;
 using Xunit;
 
+// Several tests start the program's global managers (devices, MX channel): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	public class MyXmlTests

@@ -565,6 +565,14 @@ namespace GARTETRO
 						Variable parameter = GetParameterByPath(path);
 						Variable.Definition definition = (parameter != null && parameter.HasDefinition()) ? parameter.GetDefinition() : null;
 
+						// A bool may come as the texts that its definition gives it, e.g. "Off" and "On".
+						Variable.BoolDefinition boolDefinition = definition as Variable.BoolDefinition;
+						if (boolDefinition != null)
+						{
+							if (string.Equals(text, boolDefinition.TrueText, StringComparison.OrdinalIgnoreCase)) text = true.ToString();
+							else if (string.Equals(text, boolDefinition.FalseText, StringComparison.OrdinalIgnoreCase)) text = false.ToString();
+						}
+
 						// A text that the definition's value type does not take is kept as text.
 						Value value;
 						try
@@ -623,9 +631,13 @@ namespace GARTETRO
 					return _driver.NewResponse(command, _driver.GetTestConnectionError(new Error(Error.Codes.InvalidParameters)));
 				}
 
-				// The module must answer its identification.
+				// The module must answer its identification; one that does not cannot be connected.
 				List<Variable> results = new List<Variable>();
 				Error error = _driver.GetIdentification(results, _holder);
+				if (Error.IsTimeout(error))
+				{
+					error = new Error(Error.Codes.ConnectError, error.Message);
+				}
 				if (Error.IsError(error))
 				{
 					return _driver.NewResponse(command, _driver.GetTestConnectionError(error));
