@@ -12,6 +12,10 @@ namespace MxSocket
     /// opens no UDP port: every Pdu goes through the RC server of such an instance at
     /// ClientConnectionServerAddress.
     /// The settings are read when Start runs, so they must be set before it.
+    /// The port can be opened only once, so all the started Adapters of one network in this process
+    /// (the MX detector's and the MX channel's) share one Connection: the first opens it, with its
+    /// own settings, the last one stopped closes it, and every one of them raises ReceivedPdu for
+    /// every Pdu received.
     /// </summary>
     public class Adapter : IDisposable
     {
@@ -43,6 +47,13 @@ namespace MxSocket
         public static bool DebugClient = false;
         public static bool DebugClientSendPdu = false;
         public static bool DebugClientRcMessages = false;
+
+        /// <summary>
+        /// The started Adapters, replaced as a whole under StartedAdaptersLock, so that the receiver
+        /// threads read it without a lock (a Stop holding the lock waits for those threads).
+        /// </summary>
+        private static volatile Adapter[] StartedAdapters = new Adapter[0];
+        private static readonly object StartedAdaptersLock = new object();
 
     #endregion
 
@@ -198,17 +209,25 @@ namespace MxSocket
                 return false;
             }
 
-            Connection connection = new Connection(this);
-            Obnenex.Error error = connection.Start();
-            if (Obnenex.Error.IsError(error))
+            lock (StartedAdaptersLock)
             {
-                Obnenex.Log.Error(this._log, string.Format("{0}.Start: {1}", this, error.GetMessageEx()));
-                connection.Dispose();
-                return false;
-            }
+                Adapter started = Array.Find(StartedAdapters, x => x._network.HasInterfaceAddress(this._network.InterfaceAddress));
+                Connection connection = (started != null) ? started._connection : new Connection(this);
+                if (started == null)
+                {
+                    Obnenex.Error error = connection.Start();
+                    if (Obnenex.Error.IsError(error))
+                    {
+                        Obnenex.Log.Error(this._log, string.Format("{0}.Start: {1}", this, error.GetMessageEx()));
+                        connection.Dispose();
+                        return false;
+                    }
+                }
 
-            this._connection = connection;
-            return true;
+                this._connection = connection;
+                StartedAdapters = new System.Collections.Generic.List<Adapter>(StartedAdapters) { this }.ToArray();
+                return true;
+            }
         }
 
         /// <summary>
@@ -216,24 +235,29 @@ namespace MxSocket
         /// </summary>
         public void Stop()
         {
-            Connection connection = this._connection;
-            if (connection != null)
+            lock (StartedAdaptersLock)
             {
-                try
-                {
-                    connection.Stop();
-                }
-                catch (Exception)
-                {
-                }
-                try
-                {
-                    connection.Dispose();
-                }
-                catch (Exception)
-                {
-                }
+                Connection connection = this._connection;
+                StartedAdapters = Array.FindAll(StartedAdapters, x => x != this);
                 this._connection = null;
+                // The connection stays open while another Adapter shares it.
+                if (connection != null && !Array.Exists(StartedAdapters, x => x._connection == connection))
+                {
+                    try
+                    {
+                        connection.Stop();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    try
+                    {
+                        connection.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
         }
 
@@ -267,14 +291,24 @@ namespace MxSocket
         }
 
         /// <summary>
-        /// Called by the connection for every Pdu received.
+        /// Called by the connection for every Pdu received; raised on every Adapter sharing it. A
+        /// handler's exception goes no further, so it cannot end the receiving of the others.
         /// </summary>
-        internal void OnReceivedPdu(IncomingPdu incomingPdu)
+        internal static void OnReceivedPdu(Connection connection, IncomingPdu incomingPdu)
         {
-            ReceivedPduEventHandler handler = this.ReceivedPdu;
-            if (handler != null)
+            foreach (Adapter adapter in StartedAdapters)
             {
-                handler(this, new ReceivedPduEventArgs(incomingPdu.Pdu, incomingPdu.From));
+                ReceivedPduEventHandler handler = adapter.ReceivedPdu;
+                if (adapter._connection == connection && handler != null)
+                {
+                    try
+                    {
+                        handler(adapter, new ReceivedPduEventArgs(incomingPdu.Pdu, incomingPdu.From));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
         }
 

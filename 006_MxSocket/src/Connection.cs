@@ -4,10 +4,11 @@ using System.Net;
 namespace MxSocket
 {
     /// <summary>
-    /// The working part of one started Adapter. With ConnectionType None or Server it owns the
-    /// Server (the UDP socket, and in Server mode the RC server), with Client it owns the Client
-    /// (the RC connection to another instance). A thread hands the RC messages that arrive at the
-    /// RC server or client to their handlers. The settings are read from the owning Adapter.
+    /// The working part of the started Adapters of one network (see Adapter). With ConnectionType
+    /// None or Server it owns the Server (the UDP socket, and in Server mode the RC server), with
+    /// Client it owns the Client (the RC connection to another instance). A thread hands the RC
+    /// messages that arrive at the RC server or client to their handlers. The settings are read
+    /// from the owning Adapter, the one that started it.
     /// </summary>
     public class Connection : IDisposable
     {
@@ -311,7 +312,7 @@ namespace MxSocket
                 server.DispatchReceivedPduOverRcClients(incomingPdu);
             }
 
-            this._owner.OnReceivedPdu(incomingPdu);
+            Adapter.OnReceivedPdu(this, incomingPdu);
         }
 
     #endregion
