@@ -21,6 +21,9 @@ namespace Tests
 
 		public IsapiPeer()
 		{
+			// Mono's web requests and HttpListener run on the thread pool, which earlier tests' device
+			// threads may keep busy; give it room so that the peer and the client are not starved.
+			ThreadPool.SetMinThreads(32, 32);
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			Port = ((IPEndPoint)probe.LocalEndpoint).Port;

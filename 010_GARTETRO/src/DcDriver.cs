@@ -1545,7 +1545,7 @@ namespace GARTETRO
 				SystemLog.Warning($"{this}.PtzSetHomePosition: Refused: {reason}");
 				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
-			if (!(command is PtzGotoHomePositionCommand))
+			if (!(command is PtzSetHomePositionCommand))
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzSetHomePosition: Refused: {reason}");

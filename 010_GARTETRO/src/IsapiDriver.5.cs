@@ -375,9 +375,8 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            // This handler accepts the same command type as PtzGotoHomePosition, so any command
-            // passed here must be a PtzGotoHomePositionCommand or it is refused as invalid.
-            var cmd = command as PtzGotoHomePositionCommand;
+            // Any command passed here must be a PtzSetHomePositionCommand or it is refused as invalid.
+            var cmd = command as PtzSetHomePositionCommand;
             if (cmd == null)
             {
                 const String message = "Invalid command";

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using GARTETRO;
+using Xunit;
+using Path = System.IO.Path;
+
+namespace Tests
+{
+	/// <summary>The DC camera stand-in at 10.77.0.3:18201 (user admin, password admin).</summary>
+	public sealed class DcCameraFixture : IDisposable
+	{
+		public const string Address = "10.77.0.3";
+		public const int Port = 18201;
+		private readonly NetworkStandIn _camera = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "camera.py") +
+			$" --proto dc --addr {Address} --port {Port} --name \"Dc Test Cam\" --model DC-1000 --firmware 2.4.1 --mac 02:00:11:22:33:44",
+			$"listening on {Address}:{Port}");
+
+		public void Dispose()
+		{
+			_camera.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// The DC driver end to end, as Program.Begin joins it (Options, message services, device
+	/// manager, driver "DC"), against stubs/camera.py --proto dc.
+	/// </summary>
+	[Collection("Settings")]
+	public class DcDriverTests : IClassFixture<DcCameraFixture>, IDisposable
+	{
+		private readonly List<Device> _devices = new List<Device>();
+
+		public DcDriverTests(DcCameraFixture camera)
+		{
+			if (Program.Options == null)
+				Program.Options = new Options();
+			DeviceIO.SystemMessage.RegisterService();
+			DeviceIO.PtzMessage.RegisterService();
+			DeviceIO.ImagingMessage.RegisterService();
+			Obnenex.Device.Manager.Start(4);
+			if (!Driver.Manager.DriverNames.Contains("DC"))
+				Driver.Manager.RegisterDriver("DC", new DcDriverFactory());
+		}
+
+		public void Dispose()
+		{
+			foreach (Device device in _devices)
+				device.Dispose();
+			Obnenex.Device.Manager.Stop();
+		}
+
+		private Device Connect(string password)
+		{
+			Device device = new Device("", DcCameraFixture.Address, DcCameraFixture.Port, "admin", password, false, "DC", null);
+			_devices.Add(device);
+			for (int i = 0; i < 150 && !device.IsConnected() && device.ConnectionError == null; i++)
+				Thread.Sleep(100);
+			return device;
+		}
+
+		[Fact]
+		public void ADcDeviceConnectsAndShowsNameModelMacAndFirmware()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			Device.Info info = device.GetInfo();
+			Assert.Equal("DC", info.CurrentDriverName);
+			Assert.Equal("Dc Test Cam", info.Name);
+			Assert.Equal("DC-1000", info.ModelName);
+			Assert.Equal("02:00:11:22:33:44", info.MacAddress);
+			Assert.Equal("2.4.1", info.FirmwareVersion);
+		}
+
+		[Fact]
+		public void TheParametersWindowListsTheDevicesParameters()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			Assert.True(device.CanEditParameters());
+			// what FormDeviceParameters.UpdateAllParametersTask reads
+			List<Obnenex.Variable> parameters = device.UpdateAllParameters(true);
+			Assert.NotNull(parameters);
+			Dictionary<string, string> values = parameters.ToDictionary(p => p.GetPath('.'), p => p.Value.CastToString().Value);
+			Assert.Equal("DC-1000", values["Brand.ProdShortName"]);
+			Assert.Equal("Dc Test Cam", values["Network.HostName"]);
+			Assert.Equal(DcCameraFixture.Address, values["Network.IPAddress"]);
+			Assert.Equal("2.4.1", values["Properties.Firmware.Version"]);
+			Assert.Contains("Image.I0.Appearance.Brightness", values.Keys);
+			Assert.All(parameters, p => Assert.NotNull(p.GetDefinition()));
+		}
+
+		[Fact]
+		public void AParameterWriteIsReportedBackByTheDevice()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			string brightness = (20 + DateTime.Now.Second).ToString();
+			List<Obnenex.Variable> written = device.WriteParameters(new List<Obnenex.Variable>
+				{ new Obnenex.Variable("Image.I0.Appearance.Brightness", new Obnenex.StringValue(brightness)) });
+			Assert.NotNull(written);
+			// what FormDeviceParameters.UpdateParametersTask reads back
+			List<Obnenex.Variable> readBack = device.UpdateParameters(new List<string> { "Image.*" }, true);
+			Assert.NotNull(readBack);
+			Assert.Equal(brightness, readBack.Single(p => p.GetPath('.') == "Image.I0.Appearance.Brightness").Value.CastToString().Value);
+		}
+
+		[Fact]
+		public void AWrongPasswordGivesTheLoginError()
+		{
+			Device device = Connect("wrong");
+			Assert.False(device.IsConnected());
+			Assert.NotNull(device.ConnectionError);
+			Assert.Contains("401", device.ConnectionError.ToString());
+		}
+	}
+
+	/// <summary>
+	/// The DcLegacy detector (UDP broadcast to 6666, replies on 6667) against
+	/// stubs/discovery.py --protocols dclegacy at 10.77.0.3. It broadcasts, so it must not run
+	/// beside other broadcasting tests.
+	/// </summary>
+	[Collection("Broadcast")]
+	public class DcLegacyDetectorTests
+	{
+		[Fact]
+		public void TheDcLegacyDetectorFindsTheStandIn()
+		{
+			using (new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "discovery.py") +
+				" --addr 10.77.0.3 --protocols dclegacy --name \"Legacy Cam\" --model DC-200 --project ptz --http-port 18201 --mac 02:00:55:66:77:88",
+				"discovery for"))
+			{
+				if (!DeviceDetector.Manager.HasDetector("DcLegacy"))
+					DeviceDetector.Manager.RegisterDetector("DcLegacy");
+				// only this detector: the others broadcast too
+				Dictionary<string, bool> enabled = DeviceDetector.Manager.DetectorNames.ToDictionary(n => n, n => DeviceDetector.Manager.IsDetectorEnabled(n));
+				foreach (string name in enabled.Keys)
+					DeviceDetector.Manager.EnableDetector(name, name == "DcLegacy");
+				if (DeviceDetector.IsStarted())
+					DeviceDetector.Stop();
+				DeviceDetector.Start();
+				try
+				{
+					DeviceDetector.DetectedDevice found = null;
+					for (int i = 0; i < 80 && found == null; i++)
+					{
+						Thread.Sleep(100);
+						found = DeviceDetector.GetDetectedDevices().FirstOrDefault(d => d.DetectionType == "DcLegacy" && d.IPAddress.ToString() == "10.77.0.3");
+					}
+					Assert.NotNull(found);
+					Assert.Equal("Legacy Cam", found.Name);
+					Assert.Equal("DC-200", found.ModelName);
+					Assert.Equal("ptz", found.ProductType);
+					Assert.Equal("02:00:55:66:77:88", found.MacAddress);
+					Assert.Equal(18201, found.Port);
+					Assert.Equal("255.255.255.0", found.SubnetMask.ToString());
+					Assert.Equal("10.77.0.1", found.DefaultGateway.ToString());
+					Assert.NotNull(found.Network);
+				}
+				finally
+				{
+					DeviceDetector.Stop();
+					foreach (KeyValuePair<string, bool> pair in enabled)
+						DeviceDetector.Manager.EnableDetector(pair.Key, pair.Value);
+				}
+			}
+		}
+	}
+}
