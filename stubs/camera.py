@@ -538,7 +538,7 @@ class Camera:
                     "Audio": {"enabled": False, "audioInputChannelID": 1, "audioCompressionType": "G.711ulaw"}}))
             x["ImageOverlayList/%d" % n] = xel("ImageOverlayList", {"ImageOverlay": xel("ImageOverlay", {
                 "id": 1, "enabled": False, "imageName": "", "positionX": 0, "positionY": 0,
-                "transparentColorEnabled": False, "transparentColor": "000000", "imageWidth": 0, "imageHeight": 0})})
+                "transparentColorEnabled": 0, "transparentColor": "000000", "imageWidth": 0, "imageHeight": 0})})
             x["ImageModeList/%d" % n] = xel("ImageModeList", {"ImageMode": [
                 xel("ImageMode", {"type": t, "brightnessLevel": b, "contrastLevel": 50, "sharpnessLevel": 50,
                                   "saturationLevel": 50, "hueLevel": 50, "deNoiseLevel": 50})

@@ -16,64 +16,78 @@ namespace Tests
 	{
 		public readonly int Port;
 		public string DeviceName = "Cam1";
-		private readonly HttpListener _listener = new HttpListener();
+		private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
 		private readonly Thread _thread;
 
 		public IsapiPeer()
 		{
-			// Mono's web requests and HttpListener run on the thread pool, which earlier tests' device
-			// threads may keep busy; give it room so that the peer and the client are not starved.
-			ThreadPool.SetMinThreads(32, 32);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			_listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-			_listener.AuthenticationSchemes = AuthenticationSchemes.Basic;
 			_listener.Start();
+			Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
 			_thread = new Thread(Serve) { IsBackground = true };
 			_thread.Start();
 		}
 
 		private void Serve()
 		{
-			while (_listener.IsListening)
+			while (true)
 			{
-				HttpListenerContext context;
-				try { context = _listener.GetContext(); }
+				TcpClient client;
+				try { client = _listener.AcceptTcpClient(); }
 				catch (Exception) { return; }
-				HttpListenerBasicIdentity identity = context.User?.Identity as HttpListenerBasicIdentity;
-				string body = "";
-				int status = 200;
-				if (identity == null || identity.Name != "admin" || identity.Password != "secret")
-					status = 401;
-				else if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath == "/ISAPI/System/deviceInfo")
-					body = "<?xml version=\"1.0\"?><DeviceInfo><deviceName>" + DeviceName + "</deviceName><model>CAM-1000</model><serialNumber>SN0001</serialNumber><macAddress>00:11:22:33:44:55</macAddress><firmwareVersion>V1.2</firmwareVersion></DeviceInfo>";
-				else if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath == "/ISAPI/Streaming/channels")
-					body = "<?xml version=\"1.0\"?><StreamingChannelList><StreamingChannel><id>101</id><channelName>" + DeviceName + "</channelName></StreamingChannel><StreamingChannel><id>102</id><channelName>sub</channelName></StreamingChannel></StreamingChannelList>";
-				else if (context.Request.HttpMethod == "PUT" && context.Request.Url.AbsolutePath == "/ISAPI/System/deviceInfo")
+				using (client)
+				using (NetworkStream stream = client.GetStream())
 				{
-					string sent = new StreamReader(context.Request.InputStream).ReadToEnd();
-					int start = sent.IndexOf("<deviceName>"), end = sent.IndexOf("</deviceName>");
-					string name = start < 0 || end < 0 ? "" : sent.Substring(start + 12, end - start - 12);
-					int code = name.Length == 0 || name.Length > 32 ? 6 : 1;
-					if (code == 1)
-						DeviceName = name;
-					body = "<?xml version=\"1.0\"?><ResponseStatus><requestURL>/ISAPI/System/deviceInfo</requestURL><statusCode>" + code + "</statusCode><statusString>" + (code == 1 ? "OK" : "Bad XML Content") + "</statusString><subStatusCode>" + (code == 1 ? "ok" : "badXmlContent") + "</subStatusCode></ResponseStatus>";
+					StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+					string[] request = (reader.ReadLine() ?? "").Split(' ');
+					string authorization = null, line;
+					int length = 0;
+					while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+					{
+						if (line.StartsWith("Authorization: Basic "))
+							authorization = Encoding.ASCII.GetString(Convert.FromBase64String(line.Substring(21)));
+						if (line.StartsWith("Content-Length: "))
+							length = int.Parse(line.Substring(16));
+					}
+					char[] sent = new char[length];
+					for (int read = 0; read < length; )
+						read += reader.Read(sent, read, length - read);
+					string status, body = Answer(request.Length > 1 ? request[0] + " " + request[1] : "", authorization, new string(sent), out status);
+					byte[] bytes = Encoding.UTF8.GetBytes(body);
+					string head = "HTTP/1.1 " + status + "\r\nContent-Type: application/xml\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n" +
+						(status.StartsWith("401") ? "WWW-Authenticate: Basic realm=\"peer\"\r\n" : "") + "\r\n";
+					byte[] headBytes = Encoding.ASCII.GetBytes(head);
+					stream.Write(headBytes, 0, headBytes.Length);
+					stream.Write(bytes, 0, bytes.Length);
 				}
-				else
-					status = 404;
-				context.Response.StatusCode = status;
-				byte[] bytes = Encoding.UTF8.GetBytes(body);
-				context.Response.ContentType = "application/xml";
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
 			}
+		}
+
+		private string Answer(string request, string authorization, string sent, out string status)
+		{
+			status = "200 OK";
+			if (authorization != "admin:secret")
+				status = "401 Unauthorized";
+			else if (request == "GET /ISAPI/System/deviceInfo")
+				return "<?xml version=\"1.0\"?><DeviceInfo><deviceName>" + DeviceName + "</deviceName><model>CAM-1000</model><serialNumber>SN0001</serialNumber><macAddress>00:11:22:33:44:55</macAddress><firmwareVersion>V1.2</firmwareVersion></DeviceInfo>";
+			else if (request == "GET /ISAPI/Streaming/channels")
+				return "<?xml version=\"1.0\"?><StreamingChannelList><StreamingChannel><id>101</id><channelName>" + DeviceName + "</channelName></StreamingChannel><StreamingChannel><id>102</id><channelName>sub</channelName></StreamingChannel></StreamingChannelList>";
+			else if (request == "PUT /ISAPI/System/deviceInfo")
+			{
+				int start = sent.IndexOf("<deviceName>"), end = sent.IndexOf("</deviceName>");
+				string name = start < 0 || end < 0 ? "" : sent.Substring(start + 12, end - start - 12);
+				int code = name.Length == 0 || name.Length > 32 ? 6 : 1;
+				if (code == 1)
+					DeviceName = name;
+				return "<?xml version=\"1.0\"?><ResponseStatus><requestURL>/ISAPI/System/deviceInfo</requestURL><statusCode>" + code + "</statusCode><statusString>" + (code == 1 ? "OK" : "Bad XML Content") + "</statusString><subStatusCode>" + (code == 1 ? "ok" : "badXmlContent") + "</subStatusCode></ResponseStatus>";
+			}
+			else
+				status = "404 Not Found";
+			return "";
 		}
 
 		public void Dispose()
 		{
-			_listener.Close();
+			_listener.Stop();
 		}
 	}
 

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using GARTETRO;
+using Xunit;
+using Path = System.IO.Path;
+
+namespace Tests
+{
+	/// <summary>The ISAPI camera stand-in at 10.77.0.4:18301 (user admin, password admin, Digest).</summary>
+	public sealed class IsapiCameraFixture : IDisposable
+	{
+		public const string Address = "10.77.0.4";
+		public const int Port = 18301;
+		public const string Name = "Isapi Test Cam";
+		private readonly NetworkStandIn _camera = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "camera.py") +
+			$" --proto isapi --addr {Address} --port {Port} --name \"{Name}\" --model DS-2000 --firmware V5.5.0 --mac 02:00:44:55:66:77",
+			$"listening on {Address}:{Port}");
+
+		public void Dispose()
+		{
+			_camera.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// The ISAPI driver end to end, as Program.Begin joins it (Options, message services, device
+	/// manager, driver "ISAPI"), against stubs/camera.py --proto isapi.
+	/// </summary>
+	[Collection("Settings")]
+	public class IsapiDriverTests : IClassFixture<IsapiCameraFixture>, IDisposable
+	{
+		private readonly List<Device> _devices = new List<Device>();
+
+		public IsapiDriverTests(IsapiCameraFixture camera)
+		{
+			if (Program.Options == null)
+				Program.Options = new Options();
+			DeviceIO.SystemMessage.RegisterService();
+			DeviceIO.PtzMessage.RegisterService();
+			DeviceIO.ImagingMessage.RegisterService();
+			Obnenex.Device.Manager.Start(4);
+			if (!Driver.Manager.HasDriver("ISAPI"))
+				Driver.Manager.RegisterDriver("ISAPI", new IsapiDriverFactory());
+		}
+
+		public void Dispose()
+		{
+			foreach (Device device in _devices)
+				device.Dispose();
+			Obnenex.Device.Manager.Stop();
+		}
+
+		private Device Connect(string password)
+		{
+			Device device = new Device("", IsapiCameraFixture.Address, IsapiCameraFixture.Port, "admin", password, false, "ISAPI", null);
+			_devices.Add(device);
+			return NetworkStandIn.WaitForDevice(device, 15);
+		}
+
+		[Fact]
+		public void AnIsapiDeviceConnectsAndShowsNameModelMacAndFirmware()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			Device.Info info = device.GetInfo();
+			Assert.Equal("ISAPI", info.CurrentDriverName);
+			Assert.Equal(IsapiCameraFixture.Name, info.Name);
+			Assert.Equal("DS-2000", info.ModelName);
+			Assert.Equal("02:00:44:55:66:77", info.MacAddress);
+			// the driver shows firmwareVersion and firmwareReleasedDate as one text
+			Assert.StartsWith("V5.5.0 ", info.FirmwareVersion);
+		}
+
+		[Fact]
+		public void TheParametersWindowListsTheDevicesParameters()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			Assert.True(device.CanEditParameters());
+			// what FormDeviceParameters.UpdateAllParametersTask reads
+			List<Obnenex.Variable> parameters = device.UpdateAllParameters(true);
+			Assert.NotNull(parameters);
+			Dictionary<string, string> values = parameters.ToDictionary(p => p.GetPath('.'), p => p.Value.CastToString().Value);
+			Assert.Equal(IsapiCameraFixture.Name, values["General.UnitName"]);
+			Assert.Equal("DS-2000", values["General.Brand.ModelName"]);
+			Assert.Equal("02:00:44:55:66:77", values["Network.1.MacAddress"]);
+			Assert.Equal(IsapiCameraFixture.Address, values["Network.1.CurrentIpAddress"]);
+			Assert.Equal("1920", values["Streaming.Channels.101.Video.VideoResolutionWidth"]);
+			Assert.All(parameters, p => Assert.NotNull(p.GetDefinition()));
+		}
+
+		[Fact]
+		public void ANameWrittenToTheDeviceIsReportedBackByIt()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			string name = "Lobby " + DateTime.Now.Second;
+			try
+			{
+				List<Obnenex.Variable> written = device.WriteParameters(new List<Obnenex.Variable>
+					{ new Obnenex.Variable("General.UnitName", new Obnenex.StringValue(name)) });
+				Assert.NotNull(written);
+				// a second connection reads the device's own deviceInfo afresh
+				Device again = Connect("admin");
+				Assert.True(again.IsConnected(), $"not connected: {again.ConnectionError}");
+				Assert.Equal(name, again.GetInfo().Name);
+				List<Obnenex.Variable> readBack = again.UpdateParameters(new List<string> { "General.UnitName" }, true);
+				Assert.Equal(name, readBack.Single().Value.CastToString().Value);
+			}
+			finally
+			{
+				device.WriteParameters(new List<Obnenex.Variable>
+					{ new Obnenex.Variable("General.UnitName", new Obnenex.StringValue(IsapiCameraFixture.Name)) });
+			}
+		}
+
+		[Fact]
+		public void AWrongPasswordGivesTheLoginError()
+		{
+			Device device = Connect("wrong");
+			Assert.False(device.IsConnected());
+			Assert.NotNull(device.ConnectionError);
+			Assert.Contains("401", device.ConnectionError.ToString());
+		}
+	}
+
+	/// <summary>
+	/// The ISAPI (SADP, UDP 37020) and UPnP (SSDP M-SEARCH on 239.255.255.250:1900, then the
+	/// description over HTTP on 18302) detectors against stubs/discovery.py at 10.77.0.4. They
+	/// multicast, so they must not run beside other broadcasting tests.
+	/// </summary>
+	[Collection("Broadcast")]
+	public class IsapiAndUpnpDetectorTests : IDisposable
+	{
+		private readonly NetworkStandIn _responder = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "discovery.py") +
+			" --addr 10.77.0.4 --protocols sadp,ssdp --name \"Found Cam\" --model DS-2000 --serial SN4242 --brand Maker" +
+			" --description \"Dome camera\" --firmware V5.5.0 --http-port 18301 --desc-port 18302 --mac 02:00:44:55:66:77",
+			"discovery for");
+
+		public void Dispose()
+		{
+			_responder.Dispose();
+		}
+
+		private static DeviceDetector.DetectedDevice Detect(string detector)
+		{
+			if (!DeviceDetector.Manager.HasDetector(detector))
+				DeviceDetector.Manager.RegisterDetector(detector);
+			// only this detector: the others broadcast too
+			Dictionary<string, bool> enabled = DeviceDetector.Manager.DetectorNames.ToDictionary(n => n, n => DeviceDetector.Manager.IsDetectorEnabled(n));
+			foreach (string name in enabled.Keys)
+				DeviceDetector.Manager.EnableDetector(name, name == detector);
+			if (DeviceDetector.IsStarted())
+				DeviceDetector.Stop();
+			DeviceDetector.Start();
+			try
+			{
+				DeviceDetector.DetectedDevice found = null;
+				for (int i = 0; i < 100 && found == null; i++)
+				{
+					Thread.Sleep(100);
+					found = DeviceDetector.GetDetectedDevices().FirstOrDefault(d => d.DetectionType == detector && d.IPAddress.ToString() == "10.77.0.4");
+				}
+				return found;
+			}
+			finally
+			{
+				DeviceDetector.Stop();
+				foreach (KeyValuePair<string, bool> pair in enabled)
+					DeviceDetector.Manager.EnableDetector(pair.Key, pair.Value);
+			}
+		}
+
+		[Fact]
+		public void TheIsapiDetectorFindsTheStandInBySadp()
+		{
+			DeviceDetector.DetectedDevice found = Detect("ISAPI");
+			Assert.NotNull(found);
+			Assert.Equal("DS-2000", found.ProductType);
+			Assert.Equal("SN4242", found.SerialNumber);
+			Assert.Equal("02-00-44-55-66-77", found.MacAddress);
+			Assert.Equal("V5.5.0", found.FirmwareVersion);
+			Assert.Equal(18301, found.Port);
+			Assert.Equal("255.255.255.0", found.SubnetMask.ToString());
+			Assert.Equal("10.77.0.1", found.DefaultGateway.ToString());
+			Assert.NotNull(found.Network);
+		}
+
+		[Fact]
+		public void TheUpnpDetectorFindsTheStandInBySsdpAndItsDescription()
+		{
+			DeviceDetector.DetectedDevice found = Detect("UPnP");
+			Assert.NotNull(found);
+			Assert.Equal("Found Cam", found.Name);
+			Assert.Equal("Maker", found.ManufacturerName);
+			Assert.Equal("DS-2000", found.ModelName);
+			Assert.Equal("Dome camera", found.ProductType);
+			Assert.Equal("SN4242", found.SerialNumber);
+			Assert.NotNull(found.Network);
+		}
+	}
+}
