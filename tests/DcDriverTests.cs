@@ -156,6 +156,7 @@ namespace Tests
 					Assert.Equal("DC-200", found.ModelName);
 					Assert.Equal("ptz", found.ProductType);
 					Assert.Equal("02:00:55:66:77:88", found.MacAddress);
+					Assert.Equal("020055667788", found.SerialNumber);
 					Assert.Equal(18201, found.Port);
 					Assert.Equal("255.255.255.0", found.SubnetMask.ToString());
 					Assert.Equal("10.77.0.1", found.DefaultGateway.ToString());

@@ -44,6 +44,10 @@ namespace NetUtils
 						normalizedMacString += string.Format("{0}{1}{2}", ii > 0 ? separator : "", uppercaseMacString[ii], uppercaseMacString[ii + 1]);
 					}
 				}
+				else
+				{
+					normalizedMacString = uppercaseMacString;
+				}
 			}
 			return normalizedMacString;
 		}

@@ -18,6 +18,5 @@ namespace UPNPLib
         string Description { get; }
         string SerialNumber { get; }
         string PresentationURL { get; }
-        string UniqueDeviceName { get; }
     }
 }
