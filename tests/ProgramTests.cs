@@ -143,6 +143,18 @@ namespace Tests
 				Assert.True(device.CanReboot());
 				Assert.False(device.CanIdentify());
 				Assert.False(device.CanChangeNetworkSettings());
+				using (RebootDevicesTask reboot = new RebootDevicesTask(new List<Device> { device }))
+				{
+					reboot.Log = new Obnenex.Log();
+					reboot.Run();
+					Assert.True(reboot.IsOK());
+					Assert.Contains("reboot completed successfully", reboot.Log.ToString());
+				}
+				using (FactoryDefaultsTask reset = new FactoryDefaultsTask(new List<Device> { device }, true))
+				{
+					reset.Run();
+					Assert.False(reset.IsOK());
+				}
 				device.ForcedOffline = true;
 				Assert.False(device.CanReboot());
 			}

@@ -3,23 +3,8 @@ using System.Collections.Generic;
 
 namespace GARTETRO
 {
-	public class FactoryDefaultsTask : Obnenex.Task
+	public class FactoryDefaultsTask : DevicesActionTask
 	{
-		/// <summary>
-		/// The maximum number of device threads that are allowed to run in parallel.
-		/// </summary>
-		public static int NumberOfThreads = DefaultNumberOfThreads;
-
-		/// <summary>
-		/// The maximum number of device threads that are allowed to run in parallel.
-		/// </summary>
-		public const int DefaultNumberOfThreads = 8;
-
-		/// <summary>
-		/// The devices to handle.
-		/// </summary>
-		private List<Device> _devices;
-
 		/// <summary>
 		/// True to keep the network settings of the devices.
 		/// </summary>
@@ -29,244 +14,39 @@ namespace GARTETRO
 		private bool _keepNetworkSettings;
 
 		/// <summary>
-		/// The task that handles the device tasks in parallel.
-		/// </summary>
-		private Obnenex.Tasks _tasks;
-
-		/// <summary>
 		/// Initializes a new factory defaults task for the given devices.
 		/// </summary>
 		/// <param name="devices">The devices to reset to factory defaults.</param>
 		/// <param name="keepNetworkSettings">True to keep the network settings of the devices.</param>
 		public FactoryDefaultsTask(List<Device> devices, bool keepNetworkSettings)
+			: base(devices, "Factory defaults", "Resetting the given devices to factory defaults")
 		{
-			_devices = devices;
 			_keepNetworkSettings = keepNetworkSettings;
-
-			Name = "Factory defaults";
-			Description = "Resetting the given devices to factory defaults";
 		}
 
-		/// <summary>
-		/// Performs the operation on all devices in parallel.
-		/// </summary>
-		public override void Run ()
+		protected override string ActionText
 		{
-			ProgressEnabled = true;
-			CancelEnabled = true;
-
-			// Limit the maximum number of simultaneous device threads
-			using (Obnenex.Task.Scheduler scheduler = new Obnenex.Task.Scheduler (NumberOfThreads))
-			{
-				// Start the scheduler
-				if (scheduler.Start())
-				{
-					Obnenex.Log.Info (Log, String.Format ("{0} started", Name), false);
-					Obnenex.Log.WriteLine (Log, "", true);
-
-					// Create a separate task for each device
-					List<Obnenex.Task> deviceTasks = new List<Obnenex.Task>();
-					foreach (Device device in _devices)
-					{
-						// Every device task writes into this task's Log.
-						deviceTasks.Add(new DeviceTask (device, _keepNetworkSettings, Log));
-					}
-
-					// Run the device tasks in parallel
-					using (_tasks = new Obnenex.Tasks(deviceTasks, scheduler))
-					{
-						_tasks.Log = Log;
-						_tasks.Run ();
-						// Copied inside the using block so the result is read before the task set
-						// is disposed.
-						Error = _tasks.Error;
-					}
-					// Cleared after disposal so Info, Progress and Aborting fall into their catch
-					// paths rather than use the disposed task set.
-					_tasks = null;
-
-					// Dispose of all device tasks
-					foreach (Obnenex.Task task in deviceTasks)
-					{
-						// A failing Dispose is ignored so the remaining tasks are still disposed
-						// and the scheduler is still stopped.
-						try { task.Dispose (); }
-						catch (Exception) {}
-					}
-
-					// Stop the scheduler
-					scheduler.Stop ();
-
-					// Done
-					if (Obnenex.Error.IsOK (Error))
-						Obnenex.Log.Info (Log, String.Format ("{0} completed successfully", Name), false);
-					else
-						Obnenex.Log.Info (Log, String.Format ("{0} completed with error {1}", Name, Error), false);
-				}
-
-				// Failed to start scheduler
-				else
-					Obnenex.Log.Error (Log, String.Format ("Failed to start local task scheduler"), false);
-			}
-
-			// Done
-			base.Run ();
+			get { return "reset to factory defaults"; }
 		}
 
-		/// <summary>
-		/// Gets the info of the ongoing device communication operation.
-		/// </summary>
-		public override string Info 
+		protected override string GetStartLine(Device device)
 		{
-			// _tasks is null before Run creates it and after Run clears it, so the catch then
-			// reports "Complete." instead of throwing.
-			get 
-			{
-				try 
-				{ 
-					return _tasks.Info; 
-				}
-				catch (Exception) 
-				{ 
-					return "Complete."; 
-				}
-			}
-			set 
-			{
-				base.Info = value;
-			}
+			return String.Format ("{0} reset to factory defaults{1}.", device.GetNameAndIPAddress(), _keepNetworkSettings ? ", keeping the network settings" : "");
 		}
 
-		/// <summary>
-		/// The progress of the current communication operation, in percentage 0 .. 100%.
-		/// </summary>
-		public override int Progress 
+		protected override bool Perform(Device device, Obnenex.Log log)
 		{
-			get 
-			{
-				// Same null handling as Info: outside Run the progress reads as 100.
-				try 
-				{ 
-					return _tasks.Progress; 
-				}
-				catch (Exception) 
-				{ 
-					return 100; 
-				}
-			}
-			set
-			{
-				base.Progress = value;
-			}
+			return device.FactoryDefaults (_keepNetworkSettings, log);
 		}
 
-		/// <summary>
-		/// Aborts the communication operation.
-		/// </summary>
-		/// <returns>True if the operation is aborted, False if it cannot be aborted.</returns>
-		public override bool Aborting()
+		protected override void Succeeded(Device device, Obnenex.Log log)
 		{
-			if (!base.Aborting())
-				return false;
-
-			// _tasks may be null when abort comes before or after the parallel run; the abort is
-			// still logged and reported.
-			try 
+			// Without its network settings the device comes back at an unknown
+			// address, so its entry is taken offline until it is detected again.
+			if (!_keepNetworkSettings)
 			{
-				_tasks.Aborting();
-			}
-			catch (Exception) 
-			{
-			}
-
-			Obnenex.Log.WriteLine (Log, "", true);
-			Obnenex.Log.Info (Log, String.Format ("{0} aborted", Name), false);
-			// Overrides any error already set, so an aborted job always reports Aborted.
-			Error = new Obnenex.Error (Obnenex.Error.Codes.Aborted);
-			return true;
-		}
-
-		private class DeviceTask : Obnenex.Task
-		{
-			private Device _device;
-			private bool _keepNetworkSettings;
-
-			public DeviceTask (Device device, bool keepNetworkSettings, Obnenex.Log ownerLog)
-			{
-				_device = device;
-				_keepNetworkSettings = keepNetworkSettings;
-
-				// Local output channel
-				Log = ownerLog;
-			}
-
-			public override void Run()
-			{
-				// Each device writes to its own log, which is appended to the shared log in one
-				// step at the end, so lines from parallel resets stay grouped per device.
-				using (Obnenex.Log threadLog = new Obnenex.Log())
-				{
-					bool success = false;
-					Obnenex.Log.WriteLine (threadLog, String.Format ("{0} reset to factory defaults{1}.", _device.GetNameAndIPAddress(), _keepNetworkSettings ? ", keeping the network settings" : ""), false);
-
-					// Perform the factory defaults operation
-					try
-					{
-						// An exception leaves success false, so it is logged and reported as
-						// OperationFailed like any other failed reset.
-						success = _device.FactoryDefaults (_keepNetworkSettings, threadLog);
-					}
-					catch (Exception) 
-					{
-					}
-					if (success)
-					{ 
-						Obnenex.Log.WriteLine (threadLog, String.Format ("{0} reset to factory defaults completed successfully.", _device.GetNameAndIPAddress()), false);
-
-						// Without its network settings the device comes back at an unknown
-						// address, so its entry is taken offline until it is detected again.
-						if (!_keepNetworkSettings)
-						{
-							_device.ForcedOffline = true;
-							Obnenex.Log.WriteLine (threadLog, String.Format ("{0} is marked as forced offline.", _device.GetNameAndIPAddress()), false);
-						}
-					}
-					else
-					{
-						Obnenex.Log.Error (threadLog, String.Format ("{0} reset to factory defaults operation failed.", _device.GetNameAndIPAddress()), false);
-						Error = new Obnenex.Error (Obnenex.Error.Codes.OperationFailed);
-					}
-					Obnenex.Log.WriteLine (threadLog, "", true);
-
-					// Log the operation result
-					Obnenex.Log.Append (Log, threadLog);
-				}
-
-				base.Run();
-			}
-
-			public override string Name 
-			{
-				get
-				{
-					return String.Format ("Factory defaults {0}", _device.GetNameAndIPAddress());
-				}
-				set
-				{
-					base.Info = value;
-				}
-			}
-
-			public override string Info 
-			{
-				get
-				{
-					return _device.GetNameAndIPAddress();
-				}
-				set
-				{
-					base.Info = value;
-				}
+				device.ForcedOffline = true;
+				Obnenex.Log.WriteLine (log, String.Format ("{0} is marked as forced offline.", device.GetNameAndIPAddress()), false);
 			}
 		}
 	}
