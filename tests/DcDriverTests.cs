@@ -37,14 +37,7 @@ namespace Tests
 
 		public DcDriverTests(DcCameraFixture camera)
 		{
-			if (Program.Options == null)
-				Program.Options = new Options();
-			DeviceIO.SystemMessage.RegisterService();
-			DeviceIO.PtzMessage.RegisterService();
-			DeviceIO.ImagingMessage.RegisterService();
-			Obnenex.Device.Manager.Start(4);
-			if (!Driver.Manager.DriverNames.Contains("DC"))
-				Driver.Manager.RegisterDriver("DC", new DcDriverFactory());
+			NetworkStandIn.StartProgramParts();
 		}
 
 		public void Dispose()
@@ -58,9 +51,7 @@ namespace Tests
 		{
 			Device device = new Device("", DcCameraFixture.Address, DcCameraFixture.Port, "admin", password, false, "DC", null);
 			_devices.Add(device);
-			for (int i = 0; i < 150 && !device.IsConnected() && device.ConnectionError == null; i++)
-				Thread.Sleep(100);
-			return device;
+			return NetworkStandIn.WaitForDevice(device, 15);
 		}
 
 		[Fact]

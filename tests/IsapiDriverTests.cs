@@ -35,14 +35,7 @@ namespace Tests
 
 		public IsapiDriverTests(IsapiCameraFixture camera)
 		{
-			if (Program.Options == null)
-				Program.Options = new Options();
-			DeviceIO.SystemMessage.RegisterService();
-			DeviceIO.PtzMessage.RegisterService();
-			DeviceIO.ImagingMessage.RegisterService();
-			Obnenex.Device.Manager.Start(4);
-			if (!Driver.Manager.HasDriver("ISAPI"))
-				Driver.Manager.RegisterDriver("ISAPI", new IsapiDriverFactory());
+			NetworkStandIn.StartProgramParts();
 		}
 
 		public void Dispose()

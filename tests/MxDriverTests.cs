@@ -31,11 +31,7 @@ namespace Tests
 				NetworkStandIn.Repo, Address), "MX module mid");
 			// the MX socket adapters read their settings from the program's options
 			_options = Program.Options;
-			if (Program.Options == null)
-				Program.Options = new Options();
 			NetworkStandIn.StartProgramParts();
-			if (!Driver.Manager.HasDriver("MX"))
-				Driver.Manager.RegisterDriver("MX", new MxDriverFactory());
 			MxChannel.Manager.Start();
 			MxVarDefDb.Start();
 			_registeredDetector = DeviceDetector.Manager.RegisterDetector("MX");

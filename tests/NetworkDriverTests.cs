@@ -75,16 +75,26 @@ namespace Tests
 			return dir != null ? dir.FullName : throw new Exception("GARTETRO.sln not found above the test assembly");
 		}
 
+		/// <summary>
+		/// What Program.Begin sets up for the drivers: Options, the message services, the device
+		/// manager and the drivers.
+		/// </summary>
 		public static void StartProgramParts()
 		{
-			Obnenex.Device.Manager.Start(4);
+			// the drivers' device info strips the program's brands from model names (Options.OurBrands)
+			if (Program.Options == null)
+				Program.Options = new Options();
 			DeviceIO.SystemMessage.RegisterService();
 			DeviceIO.PtzMessage.RegisterService();
 			DeviceIO.ImagingMessage.RegisterService();
-			if (!Driver.Manager.HasDriver("SNMP"))
-				Driver.Manager.RegisterDriver("SNMP", new SnmpDriverFactory());
-			if (!Driver.Manager.HasDriver("XSNet"))
-				Driver.Manager.RegisterDriver("XSNet", new XSNetDriverFactory());
+			Obnenex.Device.Manager.Start(4);
+			Dictionary<string, Driver.Factory> drivers = new Dictionary<string, Driver.Factory> {
+				{ "SPI", new SpiDriverFactory() }, { "ISAPI", new IsapiDriverFactory() }, { "DC", new DcDriverFactory() },
+				{ "MX", new MxDriverFactory() }, { "SNMP", new SnmpDriverFactory() }, { "MAPI", new MapiDriverFactory() },
+				{ "XSNet", new XSNetDriverFactory() } };
+			foreach (KeyValuePair<string, Driver.Factory> driver in drivers)
+				if (!Driver.Manager.HasDriver(driver.Key))
+					Driver.Manager.RegisterDriver(driver.Key, driver.Value);
 		}
 
 		/// <summary>

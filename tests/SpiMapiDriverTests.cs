@@ -26,14 +26,7 @@ namespace Tests
 			_driverName = driverName;
 			_camera = new NetworkStandIn(string.Format("python3 {0}/stubs/camera.py --proto {1} --addr {2} --port {3} --name \"{4}\" --model {5} --firmware 4.5.6 --mac 02:02:0a:4d:00:02 --user admin --password secret --ptz",
 				NetworkStandIn.Repo, proto, Address, port, name, model), "listening on");
-			// the driver's device info strips the program's brands from model names (Options.OurBrands)
-			if (Program.Options == null)
-				Program.Options = new Options();
 			NetworkStandIn.StartProgramParts();
-			if (!Driver.Manager.HasDriver("SPI"))
-				Driver.Manager.RegisterDriver("SPI", new SpiDriverFactory());
-			if (!Driver.Manager.HasDriver("MAPI"))
-				Driver.Manager.RegisterDriver("MAPI", new MapiDriverFactory());
 		}
 
 		public Device NewDevice(string password)
