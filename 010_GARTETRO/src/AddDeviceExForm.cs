@@ -293,10 +293,6 @@ namespace GARTETRO
 
         private void AddDeviceExForm_Load(object sender, EventArgs e)
         {
-            // The Details dialog works on this separate copy. IsDriverDetailsEditChanged compares
-            // it with _driverDetails to decide whether anything was edited.
-            _driverDetailsEditCopy = _driverDetails != null ? (_driverDetails.Clone() as Driver.Details) : null;
-
             comboBoxDriver.Items.Clear();
             // The auto-detect entry must stay at index 0, because SelectedDriverName treats index
             // 0 as an empty driver name. Only enabled drivers are listed after it.
@@ -365,6 +361,13 @@ namespace GARTETRO
             // comboBoxDriver.Enabled. A disabled combo is cleared, and the stored name is kept.
             SelectedDriverName = _driverName;
             _driverNameChanged = false;
+
+            // The Details dialog works on this separate copy, made after the selection above so
+            // the device's own details, if it has any, replace the defaults its
+            // SelectedIndexChanged put there. IsDriverDetailsEditChanged compares it with
+            // _driverDetails to decide whether anything was edited.
+            if (_driverDetails != null)
+                _driverDetailsEditCopy = _driverDetails.Clone() as Driver.Details;
 
             buttonDriverDetails.Enabled = IsDriverDetailsEditEnabled();
             _driverDetailsChanged = false;
@@ -463,8 +466,8 @@ namespace GARTETRO
         private void comboBoxDriver_SelectedIndexChanged(object sender, EventArgs e)
         {
             // This runs on every selection change, including the one SelectedDriverName makes
-            // during Load. The edit copy then holds the selected driver's defaults, or null for
-            // auto-detect.
+            // during Load, after which Load puts the device's own details back. Otherwise the
+            // edit copy then holds the selected driver's defaults, or null for auto-detect.
             _driverDetailsEditCopy = GetSelectedDriverDefaultDetails();
             UpdateControls();
         }

@@ -274,11 +274,14 @@ namespace GARTETRO
                 return;
             }
 
+            ResetReceiverTimeoutTimer();
+
             switch (_receiverState)
             {
             case ReceiverStates.WaitForBoundary:
                 if (line.StartsWith(BoundaryPrefix))
                 {
+                    ResetHeaders();
                     _receiverState = ReceiverStates.ReceiveHeaders;
                 }
                 break;
@@ -299,10 +302,20 @@ namespace GARTETRO
                 }
                 break;
 
-            // Everything after the body starts, including a later "--" line, is appended as
-            // content until HandleReceiverTimeout closes it.
+            // Everything after the body starts is appended as content until the next "--" line,
+            // which delivers it and starts the next part's headers, or HandleReceiverTimeout
+            // closes it.
             case ReceiverStates.ReceiveContent:
-                _receivedContent.AppendLine(line);
+                if (line.StartsWith(BoundaryPrefix))
+                {
+                    ReceivedContent(_receivedContent.ToString().Trim());
+                    ResetHeaders();
+                    _receiverState = ReceiverStates.ReceiveHeaders;
+                }
+                else
+                {
+                    _receivedContent.AppendLine(line);
+                }
                 break;
             }
         }
@@ -531,8 +544,8 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// A body is delivered only here, once the receive deadline has passed. A header block
-        /// still open at that point is abandoned, and the receiver waits for the next boundary.
+        /// A body still open once the receive deadline has passed is delivered here. A header
+        /// block still open at that point is abandoned, and the receiver waits for the next boundary.
         /// </summary>
         private void HandleReceiverTimeout()
         {

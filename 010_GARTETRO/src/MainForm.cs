@@ -280,11 +280,12 @@ namespace GARTETRO
             if (Obnenex.PersistentSettings.IsPortableDeployment())
             {
                 string agreementFile = Path.Combine(Program.Options.Settings.WriteFolder, Program.Options.EulaAgreementFilename);
-                // If the user refuses the EULA, the form closes. Close goes through FormClosing
-                // like any other close.
+                // If the user refuses the EULA, the form closes and nothing more of the start
+                // runs. Close goes through FormClosing like any other close.
                 if (!Obnenex.Eula.GetAgreement(Application.ProductName, Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), Program.Options.EulaFilename), agreementFile))
                 {
                     Close();
+                    return;
                 }
             }
 
@@ -4217,16 +4218,7 @@ Press OK to continue.", new object[] { }),
 
                     // A single error, such as one device with no backup or a model mismatch, stops
                     // the restore for every selected device.
-                    if (errorMessages.Lines.Count > 0)
-                    {
-                        if (!silent)
-                        {
-                            Obnenex.MyMessageBox.Show(this, "Cannot proceed, following error(s):",
-                                errorMessages, null,
-                                "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                        }
-                    }
-                    else
+                    if (errorMessages.Lines.Count == 0)
                     {
                         bool proceed = true;
 
@@ -4272,6 +4264,13 @@ Press OK to continue.", new object[] { }),
                         }
                     }
                 }
+            }
+
+            if (errorMessages.Lines.Count > 0 && !silent)
+            {
+                Obnenex.MyMessageBox.Show(this, "Cannot proceed, following error(s):",
+                    errorMessages, null,
+                    "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             return success;
