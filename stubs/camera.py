@@ -16,14 +16,19 @@ static address when it is one of the namespace's addresses). Backup returns the 
 bytes (magic "SICF" + zlib JSON) and restore loads them back. A firmware image is received with its
 progress kept; a line "version=X" inside its first 4 KB becomes the firmware version at the next
 reboot (no such line: the version stays). Passwords are checked with Basic or Digest (401 if wrong).
+RTSP (RtspHandler): on the port(s) of the RTSP URIs that it hands out, it answers OPTIONS and DESCRIBE
+of those URIs only (an SDP with the codec and, for ISAPI, the picture size; no media is sent).
+The SPI family also serves its event stream /api/events.cgi (Events): each change that it sees (a
+parameter written, a PTZ request, identify, reboot) goes out as one text/xml <UnitEvents> part.
 Run it only in the devices' namespace, e.g.
   stubs/netns.sh dev python3 stubs/camera.py --proto isapi --addr 10.77.0.2 --port 80 --ptz
 """
 import argparse, base64, copy, hashlib, ipaddress, json, os, re, resource, socket, struct, sys
-import threading, time, zlib
+import queue, select, socketserver, threading, time, zlib
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
-from urllib.parse import unquote
+from urllib.parse import unquote, urlsplit
+from xml.sax.saxutils import escape
 
 ALLOWED_ADDRS = {"10.77.0.%d" % i for i in range(2, 6)}   # the devices' namespace
 BLOB_MAGIC = b"SICF"
@@ -718,6 +723,8 @@ class Handler(BaseHTTPRequestHandler):
             log("%s %s %s -> 401 (%s)" % (self.client_address[0], method, self.path[:120],
                                           "no login" if "Authorization" not in self.headers else "wrong login"))
             return
+        if cam.proto == "spi" and path == Events.PATH and method == "GET":
+            return cam.events.serve(self)
         cam.after = None
         try:
             status, ctype, out, note = getattr(self, "route_" + cam.proto)(method, path, query, body)
@@ -768,6 +775,8 @@ class Handler(BaseHTTPRequestHandler):
                 real, err = table.write(name, value or "")
                 shown = (table.p[real].get() if table.p[real].readable else value) if not err else None
                 lines.append("#error.%s=%s" % (real, err) if err else "%s=%s" % (real, shown))
+                if not err:
+                    self.cam.events.publish("ParameterChanged", Name=real, Value=shown)
         return lines
 
     def spi_ptz(self, items):
@@ -819,12 +828,14 @@ class Handler(BaseHTTPRequestHandler):
             return self.text(self.spi_write(t, pairs), note="%d written" % len(pairs))
         if path == "/api/reboot.cgi":
             cam.after = cam.reboot
+            cam.events.publish("Reboot")
             return self.text(["Reboot=OK"], note="rebooting")
         if path == "/api/identify.cgi":
             cam.identify_until = time.time() + 10
+            cam.events.publish("Identify", Seconds=10)
             return self.text(["Identify=OK"], note="identifying for 10 s")
         if path == "/api/ptz.cgi":
-            return self.spi_ptz(items)
+            return cam.events.ptz(items, self.spi_ptz(items))
         if path == "/params/get.cgi":
             return self.text(self.spi_read(t, [k for k, v in items]))
         if path == "/params/set.cgi":
@@ -1367,6 +1378,184 @@ class Handler(BaseHTTPRequestHandler):
         return st(4, "notSupport", 404, "unknown PTZ request")
 
 
+# ---------------------------------------------------------------------------------------- RTSP
+class RtspServer(socketserver.ThreadingTCPServer):
+    daemon_threads = True
+    allow_reuse_address = True
+
+
+class RtspHandler(socketserver.StreamRequestHandler):
+    """RTSP/1.0 for the video player's stand-in control: OPTIONS and DESCRIBE of the stream URIs that
+    the camera hands out now (the SPI family's VideoInput.N.<codec>.S.Rtsp.* parameters; ISAPI's
+    enabled streaming channels on the RTSP port of its admin accesses). DESCRIBE answers an SDP with
+    the codec and, where the camera knows it, the picture size (a=x-dimensions); no media is sent.
+    Other URIs: 404; other methods: 501. The connection stays open until the client closes it."""
+    cam = None
+    REASONS = {200: "OK", 400: "Bad Request", 404: "Not Found", 501: "Not Implemented"}
+
+    @classmethod
+    def streams(cls):
+        """{(host, port, path): (codec, (width, height) or None)} of the RTSP URIs handed out now."""
+        cam, out = cls.cam, {}
+        with cam.lock:
+            if cam.proto == "isapi":
+                port = next((int(e.findtext("portNo")) for e in cam.x["AdminAccessProtocolList"]
+                             if e.findtext("protocol") == "RTSP"), 554)
+                for ch in cam.x["StreamingChannelList"]:
+                    codec, v = ch.findtext("Video/videoCodecType"), ch.find("Video")
+                    if ch.findtext("enabled") == "true" and v.findtext("enabled") == "true" and \
+                            codec in ("MPEG4", "H.264", "HK.264"):
+                        size = (int(v.findtext("videoResolutionWidth")), int(v.findtext("videoResolutionHeight")))
+                        out[(cam.cur("ip"), port, "/streaming/channels/%s" % ch.findtext("id"))] = (codec, size)
+                return out
+            t = cam.spi
+            val = lambda name: t.p[name].get() if name in t.p else ""
+            for n in range(1, int(val("VideoInput.Capabilities.EntityCount") or 0) + 1):
+                for codec in filter(None, val("VideoInput.%d.Capabilities.CodecList" % n).split(",")):
+                    for s in range(1, int(val("VideoInput.%d.%s.Capabilities.StreamCount" % (n, codec)) or 0) + 1):
+                        pre = "VideoInput.%d.%s.%d.Rtsp." % (n, codec, s)
+                        port = int(val(pre + "Port") or 0)
+                        path = val(pre + "AbsolutePath") or "VideoInput/%d/%s/%d" % (n, codec, s)
+                        out[(val(pre + "IpAddress") or cam.cur("ip"), port if port > 0 else 554,
+                             "/" + path.lstrip("/"))] = (codec, None)
+        return out
+
+    @classmethod
+    def start(cls):
+        """One listener for each port that the URIs name on the camera's address (made at each boot)."""
+        servers = []
+        for port in sorted({p for h, p, _ in cls.streams() if h == cls.cam.bound_addr}):
+            try:
+                srv = RtspServer((cls.cam.bound_addr, port), cls)
+            except OSError as e:
+                log("RTSP: cannot listen on %s:%d (%s)" % (cls.cam.bound_addr, port, e))
+                continue
+            threading.Thread(target=srv.serve_forever, args=(0.2,), daemon=True).start()
+            log("RTSP on %s:%d" % (cls.cam.bound_addr, port))
+            servers.append(srv)
+        return servers
+
+    def handle(self):
+        self.cam.conns.add(self.connection)
+        try:
+            while True:
+                line = self.rfile.readline(8192)
+                if not line:
+                    return
+                req = line.decode("latin-1").split()
+                if not req:
+                    continue
+                heads = {}
+                for h in iter(lambda: self.rfile.readline(8192).decode("latin-1").strip(), ""):
+                    k, _, v = h.partition(":")
+                    heads[k.strip().lower()] = v.strip()
+                self.rfile.read(int(heads.get("content-length") or 0))
+                status, extra, body = self.answer(req)
+                head = ["RTSP/1.0 %d %s" % (status, self.REASONS[status]), "CSeq: %s" % heads.get("cseq", "0"),
+                        "Server: StandInCamera/1.0"] + extra + ["Content-Length: %d" % len(body)]
+                self.wfile.write(("\r\n".join(head) + "\r\n\r\n").encode() + body)
+                log("%s RTSP %s -> %d" % (self.client_address[0], " ".join(req[:2]), status))
+        except OSError:
+            pass
+        finally:
+            self.cam.conns.discard(self.connection)
+
+    def answer(self, req):
+        if len(req) != 3 or not req[2].startswith("RTSP/"):
+            return 400, [], b""
+        method, uri = req[0], req[1]
+        public = ["Public: OPTIONS, DESCRIBE"]
+        if method == "OPTIONS" and uri == "*":
+            return 200, public, b""
+        try:
+            u = urlsplit(uri)
+            port = u.port or 554
+        except ValueError:
+            return 400, [], b""
+        stream = self.streams().get((u.hostname, port, u.path)) \
+            if u.scheme == "rtsp" and port == self.server.server_address[1] else None
+        if stream is None:
+            return 404, [], b""
+        if method == "OPTIONS":
+            return 200, public, b""
+        if method != "DESCRIBE":
+            return 501, public, b""
+        codec, size = stream
+        rtp = "96 H264/90000" if "264" in codec else "26 JPEG/90000" if codec == "MJPEG" else "96 MP4V-ES/90000"
+        sdp = ["v=0", "o=- %d 1 IN IP4 %s" % (self.cam.boot_time, u.hostname), "s=%s" % self.cam.name,
+               "c=IN IP4 0.0.0.0", "t=0 0", "m=video 0 RTP/AVP %s" % rtp.split()[0], "a=rtpmap:" + rtp,
+               "a=control:trackID=1"] + (["a=x-dimensions:%d,%d" % size] if size else [])
+        return 200, ["Content-Base: %s/" % uri, "Content-Type: application/sdp"], \
+            ("\r\n".join(sdp) + "\r\n").encode()
+
+
+# ------------------------------------------------------------------------------ SPI event stream
+class Events:
+    """/api/events.cgi of the SPI family: one long multipart/x-mixed-replace answer. Each change that the
+    camera itself sees (a parameter written, a PTZ request that moves or sets, identify, reboot) goes
+    out as one text/xml part, <UnitEvents Id=N Timestamp="..."> with one child element, on every
+    open stream; Id runs from 1 in the camera process. Nothing is sent on a timer."""
+    PATH = "/api/events.cgi"
+    BOUNDARY = "StandInCameraEvents"
+
+    def __init__(self, cam):
+        self.cam, self.lock, self.last_id, self.streams = cam, threading.Lock(), 0, []
+
+    def publish(self, tag, **attrs):
+        with self.lock:
+            self.last_id += 1
+            stamp = time.strftime("%Y-%m-%d %H:%M:%S", time.gmtime(time.time() + self.cam.time_offset))
+            child = "<%s%s/>" % (tag, "".join(' %s="%s"' % (k, escape(str(v), {'"': "&quot;"}))
+                                              for k, v in attrs.items()))
+            body = ('<UnitEvents Id=%d Timestamp="%s">\r\n%s\r\n</UnitEvents>\r\n' % (
+                self.last_id, stamp, child)).encode()
+            part = ("--%s\r\nContent-Type: text/xml\r\nContent-Length: %d\r\n\r\n" % (
+                self.BOUNDARY, len(body))).encode() + body
+            for q in self.streams:
+                q.put(part)
+            if self.streams:
+                log("event %d %s to %d stream(s)" % (self.last_id, child, len(self.streams)))
+
+    def ptz(self, items, answer):
+        """Publishes a PTZ request (not a position query) that the camera answered without an error."""
+        req = [(k, v) for k, v in items if k not in ("PTZNumber", "GetPTZPosition")]
+        text = answer[2].decode()
+        pos = re.search(r"PTZ\.1\.Position=(\S+)", text)
+        if req and "#error" not in text:
+            self.publish("PTZ", Number=dict(items).get("PTZNumber", "1"), Position=pos.group(1) if pos else "",
+                         Request="&".join(k if v is None else "%s=%s" % (k, v) for k, v in req))
+        return answer
+
+    def serve(self, h):
+        """Runs the stream on the request's connection until the client or a reboot closes it."""
+        h.close_connection = True
+        h.send_response(200)
+        h.send_header("Content-Type", "multipart/x-mixed-replace; boundary=" + self.BOUNDARY)
+        h.send_header("Connection", "close")
+        h.end_headers()
+        h.wfile.flush()
+        q, conn = queue.Queue(), h.connection
+        with self.lock:
+            self.streams.append(q)
+        log("%s GET %s -> 200 event stream opened" % (h.client_address[0], self.PATH))
+        try:
+            while True:
+                if select.select([conn], [], [], 0)[0] and not conn.recv(1, socket.MSG_PEEK):
+                    break
+                try:
+                    part = q.get(timeout=0.5)
+                except queue.Empty:
+                    continue
+                h.wfile.write(part)
+                h.wfile.flush()
+        except OSError:
+            pass
+        finally:
+            with self.lock:
+                self.streams.remove(q)
+            log("%s event stream closed" % h.client_address[0])
+
+
 # -------------------------------------------------------------------------------------------- main
 def main():
     ap = argparse.ArgumentParser(description="Stand-in camera (not a real device).")
@@ -1400,7 +1589,8 @@ def main():
     a.factory_password = a.factory_password if a.factory_password is not None else a.password
     a.auth = a.auth or ("digest" if a.proto == "isapi" else "basic")
     cam = Camera(a)
-    Handler.cam = cam
+    Handler.cam = RtspHandler.cam = cam
+    cam.events = Events(cam)
     ThreadingHTTPServer.daemon_threads = True
     ThreadingHTTPServer.allow_reuse_address = True
     log("camera %s (%s, %s) proto %s on %s:%d, user %s" % (a.name, a.model, a.mac, a.proto, a.addr, a.port, a.user))
@@ -1414,12 +1604,16 @@ def main():
                 time.sleep(0.2)
         else:
             sys.exit("camera.py: cannot bind %s:%d" % (cam.bound_addr, a.port))
+        rtsp = RtspHandler.start()
         log("listening on %s:%d" % (cam.bound_addr, a.port))
         try:
             cam.server.serve_forever(poll_interval=0.2)
         except KeyboardInterrupt:
             return
         cam.server.server_close()
+        for srv in rtsp:
+            srv.shutdown()
+            srv.server_close()
         time.sleep(a.reboot_seconds)
         cam.boot()
 
