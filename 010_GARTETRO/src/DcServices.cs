@@ -792,8 +792,8 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// Created lazily once with the credentials of that moment; later credential changes are
-        /// not picked up.
+        /// Created lazily once with the credentials of that moment; the driver's Stop drops this
+        /// services object, so a restart picks up changed credentials.
         /// </summary>
         protected Obnenex.Http.Client GetHttpClient()
         {

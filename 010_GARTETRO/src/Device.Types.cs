@@ -218,7 +218,7 @@ namespace GARTETRO
 
 		/// <summary>
 		/// The credentials cache: the credentials each device last connected with, keyed by its
-		/// MAC address (or its address when that is unknown), kept in the settings from Open to
+		/// MAC address and by its address, kept in the settings from Open to
 		/// Close. A device without credentials tries the ones cached for it first.
 		/// </summary>
 		public static class CredentialsManager

@@ -1565,7 +1565,7 @@ namespace GARTETRO
 
 		/// <summary>
 		/// Key of the device in the credentials cache: its MAC address when known, else its
-		/// address.
+		/// address (credentials are remembered under both).
 		/// </summary>
 		private string GetCredentialsKey()
 		{
@@ -1577,6 +1577,7 @@ namespace GARTETRO
 			if (!string.IsNullOrEmpty(Username))
 			{
 				CredentialsManager.SetCredentials(GetCredentialsKey(), new Credentials(Username, Password));
+				CredentialsManager.SetCredentials(Hostname, new Credentials(Username, Password));
 			}
 		}
 

@@ -296,9 +296,7 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            // This handler accepts the same command type as PtzSetPreset, so any command passed
-            // here must be a PtzSetPresetCommand or it is refused as invalid.
-            var cmd = command as PtzSetPresetCommand;
+            var cmd = command as PtzClearPresetCommand;
             if (cmd == null)
             {
                 const String message = "Invalid command";

@@ -394,10 +394,8 @@ namespace GARTETRO
             try { result.addressingType                  = CollectVariable(NetworkInterface1ParamPaths[0], ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { return null; }
             try { result.ipAddress                       = CollectVariable(NetworkInterface1ParamPaths[1], ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
             try { result.subnetMask                      = CollectVariable(NetworkInterface1ParamPaths[2], ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
-            // If the gateway or DNS object is missing, the assignment throws and is swallowed, so
-            // that field is left out.
-            try { result.defaultGateway.ipAddress        = CollectVariable(NetworkInterface1ParamPaths[3], ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
-            try { result.primaryDNS.ipAddress            = CollectVariable(string.Format(ParamPath_NetworkInterfacesXIpAddressPrimaryDnsIpAddress, networkId), ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
+            try { result.defaultGateway = new Isapi.Ipmd.Network.IPAddress.DefaultGateway() { ipAddress = CollectVariable(NetworkInterface1ParamPaths[3], ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value }; } catch { }
+            try { result.primaryDNS = new Isapi.Ipmd.Network.IPAddress.PrimaryDNS() { ipAddress = CollectVariable(string.Format(ParamPath_NetworkInterfacesXIpAddressPrimaryDnsIpAddress, networkId), ref modified, ref iModified, modifiedOnly, clearModified, results).CastToString().Value }; } catch { }
 
             // With modifiedOnly set, an unchanged block returns null so no request goes out.
             return (!modifiedOnly || modified) ? result : null;

@@ -97,8 +97,10 @@ namespace GARTETRO {
 
 		public override void Stop() {
 			if (IsStarted()) {
-				// Dropping the HTTP client makes the next start build a fresh one.
+				// Dropping the HTTP client and the services makes the next start build fresh ones
+				// with the device's current credentials.
 				_httpClient = null;
+				_services = null;
 				base.Stop();
 			}
 		}
@@ -146,7 +148,7 @@ namespace GARTETRO {
 			}
 
 			// The services helper is created lazily on the first successful query and reused
-			// afterwards.
+			// until Stop.
 			if (_services == null) {
 				_services = new SpiServices(this).GetServices();
 			}
