@@ -172,9 +172,8 @@ namespace GARTETRO
 		{
 			if (this.IsStarted())
 			{
-				// Clean up (the services hold an HTTP client with the credentials of this start)
+				// Clean up
 				_httpClient = null;
-				_services = null;
 				// Cleared so that the next GetDeviceInfo after a restart reads all parameters
 				// again.
 				_parametersInitialized = false;

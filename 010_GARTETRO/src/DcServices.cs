@@ -792,12 +792,11 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// Created lazily once with the credentials of that moment; the driver's Stop drops this
-        /// services object, so a restart picks up changed credentials.
+        /// Created lazily with the device's credentials, and again when they change.
         /// </summary>
         protected Obnenex.Http.Client GetHttpClient()
         {
-            if (_httpClient == null)
+            if (_httpClient == null || _httpClient.Username != Device.Username || _httpClient.Password != Device.Password)
             {
                 _httpClient = NewHttpClient();
             }

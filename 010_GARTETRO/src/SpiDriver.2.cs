@@ -97,10 +97,8 @@ namespace GARTETRO {
 
 		public override void Stop() {
 			if (IsStarted()) {
-				// Dropping the HTTP client and the services makes the next start build fresh ones
-				// with the device's current credentials.
+				// Dropping the HTTP client makes the next start build a fresh one.
 				_httpClient = null;
-				_services = null;
 				base.Stop();
 			}
 		}
@@ -148,7 +146,7 @@ namespace GARTETRO {
 			}
 
 			// The services helper is created lazily on the first successful query and reused
-			// until Stop.
+			// afterwards.
 			if (_services == null) {
 				_services = new SpiServices(this).GetServices();
 			}

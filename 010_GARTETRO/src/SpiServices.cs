@@ -276,12 +276,12 @@ namespace GARTETRO
 		}
 
 		/// <summary>
-		/// One cached client for the whole life of this instance, so settings such as KeepAlive or
-		/// ContentType set by one call carry over to later calls.
+		/// One cached client while the device's credentials stay the same, so settings such as
+		/// KeepAlive or ContentType set by one call carry over to later calls.
 		/// </summary>
 		protected Http.Client GetHttpClient()
 		{
-			if (_httpClient == null)
+			if (_httpClient == null || _httpClient.Username != Device.Username || _httpClient.Password != Device.Password)
 			{
 				_httpClient = NewHttpClient();
 			}
