@@ -62,9 +62,8 @@ namespace Tests
 		/// <summary>Reads until the value is the expected one (a rebooting camera answers later).</summary>
 		private static string Eventually(Func<string> read, string expected, int seconds = 60)
 		{
-			string value = read();
-			for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); value != expected && DateTime.UtcNow < end; value = read())
-				Thread.Sleep(500);
+			string value = null;
+			NetworkStandIn.WaitUntil(() => (value = read()) == expected, seconds, 500);
 			return value;
 		}
 

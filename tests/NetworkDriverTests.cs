@@ -98,6 +98,17 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Polls the condition every pause until it holds or the seconds have passed; its last answer.
+		/// </summary>
+		public static bool WaitUntil(Func<bool> condition, int seconds, int pauseMilliseconds = 100)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			while (!condition() && DateTime.UtcNow < end)
+				Thread.Sleep(pauseMilliseconds);
+			return condition();
+		}
+
+		/// <summary>
 		/// Waits until the device connected or its connection test failed.
 		/// </summary>
 		public static Device WaitForDevice(Device device, int seconds)

@@ -19,14 +19,6 @@ namespace Tests
 	[Collection("Network stand-ins")]
 	public class ServiceJobTests
 	{
-		private static bool WaitUntil(Func<bool> condition, int seconds)
-		{
-			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-			while (!condition() && DateTime.UtcNow < end)
-				Thread.Sleep(100);
-			return condition();
-		}
-
 		[Fact]
 		public void AServerSideTourMovesThePtzCameraToEachOfItsPositions()
 		{
@@ -43,7 +35,7 @@ namespace Tests
 
 				// the camera's position, read back while the tour plays, passes both positions
 				HashSet<double> seen = new HashSet<double>();
-				WaitUntil(() =>
+				NetworkStandIn.WaitUntil(() =>
 				{
 					Obnenex.PtzVector position;
 					if (device.PtzGetStatus(true, out position))
@@ -66,7 +58,7 @@ namespace Tests
 				using (new NetworkStandIn(string.Format("python3 -c \"import socket; s = socket.socket(socket.AF_INET, socket.SOCK_DGRAM); s.bind(('10.77.0.3', 0)); s.sendto(b'{0}', ('10.77.0.1', {1})); print('sent')\"",
 					text, Options.Default_SyslogServerPort), "sent"))
 				{
-					Assert.True(WaitUntil(() => NetworkStandIn.CountLogLines("Syslog: 10.77.0.3: " + text) == 1, 10));
+					Assert.True(NetworkStandIn.WaitUntil(() => NetworkStandIn.CountLogLines("Syslog: 10.77.0.3: " + text) == 1, 10));
 				}
 			}
 			finally
@@ -136,7 +128,7 @@ namespace Tests
 
 				MxSocket.Frames frames = new MxSocket.Frames { new MxSocket.Frame(MxSocket.Frame.Grp_Dalvofen, MxSocket.Frame.Var_ProductName, MxSocket.Frame.Actions.Get) };
 				Assert.Null(client.SendPdu(new MxSocket.Pdu(MxSocket.Pdu.Types.Request, MxSocket.Pdu.AnyMid, 4711, 0, MxSocket.Pdu.AnyModAddr, frames), IPAddress.Parse(Address)));
-				Assert.True(WaitUntil(() => { lock (replies) return replies.Any(p => p.ReqId == 4711); }, 10));
+				Assert.True(NetworkStandIn.WaitUntil(() => { lock (replies) return replies.Any(p => p.ReqId == 4711); }, 10));
 				MxSocket.Frame value = replies.First(p => p.ReqId == 4711).Frames.Single();
 				Assert.Equal(MxSocket.Frame.Actions.Value, value.Action);
 				Assert.Equal("MX-RELAY", Encoding.ASCII.GetString(value.Data).TrimEnd('\0'));
