@@ -199,6 +199,7 @@ namespace GARTETRO
             this.buttonSaveEvents.TabIndex = 0;
             this.buttonSaveEvents.Text = "Save...";
             this.buttonSaveEvents.UseVisualStyleBackColor = true;
+            this.buttonSaveEvents.Click += new System.EventHandler(this.buttonSaveEvents_Click);
             // 
             // tabPageRaw
             // 

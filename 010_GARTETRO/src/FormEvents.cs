@@ -245,6 +245,30 @@ namespace GARTETRO
             }
         }
 
+        private void buttonSaveEvents_Click(object sender, EventArgs e)
+        {
+            using (var dialog = new SaveFileDialog())
+            {
+                dialog.Title = "Save events";
+                // The time has no colons because Windows does not allow them in file names.
+                dialog.FileName = string.Format("{0} {1} events.log", DateTime.Now.ToString("yyyy-MM-dd HHmmss"), Device.GetNameAndIPAddress());
+                dialog.Filter = "Log files (*.log)|*.log|All files (*.*)|*.*";
+                if (DialogResult.OK == dialog.ShowDialog())
+                {
+                    if (_eventsLog.Save(dialog.FileName, false)) // false: Do not write header
+                    {
+                        MessageBox.Show(string.Format("File {0} written.", dialog.FileName), "File written",
+                            MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
+                    else
+                    {
+                        MessageBox.Show(string.Format("Failed to write file {0}.", dialog.FileName), "Error",
+                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
+                }
+            }
+        }
+
         private void buttonClearEvents_Click(object sender, EventArgs e)
         {
             _eventsLog.Clear();
