@@ -161,6 +161,8 @@ namespace Tests
 			finally
 			{
 				device.Dispose();
+				// auto-detection tries every registered driver: the test's own would take other tests' devices
+				Driver.Manager.UnregisterDriver("REBOOTONLY");
 				Obnenex.Device.Manager.Stop();
 			}
 		}
