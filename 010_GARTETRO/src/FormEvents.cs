@@ -222,40 +222,29 @@ namespace GARTETRO
         
         private void buttonSaveRawOutput_Click(object sender, EventArgs e)
         {
-            using (var dialog = new SaveFileDialog())
-            {
-
-                dialog.Title = "Save raw output";
-                // The time has no colons because Windows does not allow them in file names.
-                dialog.FileName = string.Format("{0} {1} events raw output.log", DateTime.Now.ToString("yyyy-MM-dd HHmmss"), Device.GetNameAndIPAddress());
-                dialog.Filter = "Log files (*.log)|*.log|All files (*.*)|*.*";
-                if (DialogResult.OK == dialog.ShowDialog())
-                {
-                    if (_rawOutputLog.Save(dialog.FileName, false)) // false: Do not write header
-                    {
-                        MessageBox.Show(string.Format("File {0} written.", dialog.FileName), "File written",
-                            MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    }
-                    else
-                    {
-                        MessageBox.Show(string.Format("Failed to write file {0}.", dialog.FileName), "Error",
-                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    }
-                }
-            }
+            SaveLog(_rawOutputLog, "Save raw output", "events raw output");
         }
 
         private void buttonSaveEvents_Click(object sender, EventArgs e)
         {
+            SaveLog(_eventsLog, "Save events", "events");
+        }
+
+        /// <summary>
+        /// Saves a log (without header) to a file that the user chooses; the default file name is
+        /// the time, the device and what is saved.
+        /// </summary>
+        private void SaveLog(Obnenex.Log log, string title, string what)
+        {
             using (var dialog = new SaveFileDialog())
             {
-                dialog.Title = "Save events";
+                dialog.Title = title;
                 // The time has no colons because Windows does not allow them in file names.
-                dialog.FileName = string.Format("{0} {1} events.log", DateTime.Now.ToString("yyyy-MM-dd HHmmss"), Device.GetNameAndIPAddress());
+                dialog.FileName = string.Format("{0} {1} {2}.log", DateTime.Now.ToString("yyyy-MM-dd HHmmss"), Device.GetNameAndIPAddress(), what);
                 dialog.Filter = "Log files (*.log)|*.log|All files (*.*)|*.*";
                 if (DialogResult.OK == dialog.ShowDialog())
                 {
-                    if (_eventsLog.Save(dialog.FileName, false)) // false: Do not write header
+                    if (log.Save(dialog.FileName, false)) // false: Do not write header
                     {
                         MessageBox.Show(string.Format("File {0} written.", dialog.FileName), "File written",
                             MessageBoxButtons.OK, MessageBoxIcon.Information);
