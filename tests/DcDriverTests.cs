@@ -12,17 +12,13 @@ using Path = System.IO.Path;
 namespace Tests
 {
 	/// <summary>The DC camera stand-in at 10.77.0.3:18201 (user admin, password admin).</summary>
-	public sealed class DcCameraFixture : IDisposable
+	public sealed class DcCameraFixture : CameraFixture
 	{
 		public const string Address = "10.77.0.3";
 		public const int Port = 18201;
-		private readonly NetworkStandIn _camera = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "camera.py") +
-			$" --proto dc --addr {Address} --port {Port} --name \"Dc Test Cam\" --model DC-1000 --firmware 2.4.1 --mac 02:00:11:22:33:44",
-			$"listening on {Address}:{Port}");
 
-		public void Dispose()
+		public DcCameraFixture() : base(Address, Port, "--proto dc --name \"Dc Test Cam\" --model DC-1000 --firmware 2.4.1 --mac 02:00:11:22:33:44")
 		{
-			_camera.Dispose();
 		}
 	}
 
@@ -31,27 +27,10 @@ namespace Tests
 	/// manager, driver "DC"), against stubs/camera.py --proto dc.
 	/// </summary>
 	[Collection("Settings")]
-	public class DcDriverTests : IClassFixture<DcCameraFixture>, IDisposable
+	public class DcDriverTests : CameraDriverTests, IClassFixture<DcCameraFixture>
 	{
-		private readonly List<Device> _devices = new List<Device>();
-
-		public DcDriverTests(DcCameraFixture camera)
+		public DcDriverTests(DcCameraFixture camera) : base(DcCameraFixture.Address, DcCameraFixture.Port, "DC")
 		{
-			NetworkStandIn.StartProgramParts();
-		}
-
-		public void Dispose()
-		{
-			foreach (Device device in _devices)
-				device.Dispose();
-			Obnenex.Device.Manager.Stop();
-		}
-
-		private Device Connect(string password)
-		{
-			Device device = new Device("", DcCameraFixture.Address, DcCameraFixture.Port, "admin", password, false, "DC", null);
-			_devices.Add(device);
-			return NetworkStandIn.WaitForDevice(device, 15);
 		}
 
 		[Fact]
@@ -99,15 +78,6 @@ namespace Tests
 			Assert.NotNull(readBack);
 			Assert.Equal(brightness, readBack.Single(p => p.GetPath('.') == "Image.I0.Appearance.Brightness").Value.CastToString().Value);
 		}
-
-		[Fact]
-		public void AWrongPasswordGivesTheLoginError()
-		{
-			Device device = Connect("wrong");
-			Assert.False(device.IsConnected());
-			Assert.NotNull(device.ConnectionError);
-			Assert.Contains("401", device.ConnectionError.ToString());
-		}
 	}
 
 	/// <summary>
@@ -125,40 +95,17 @@ namespace Tests
 				" --addr 10.77.0.3 --protocols dclegacy --name \"Legacy Cam\" --model DC-200 --project ptz --http-port 18201 --mac 02:00:55:66:77:88",
 				"discovery for"))
 			{
-				if (!DeviceDetector.Manager.HasDetector("DcLegacy"))
-					DeviceDetector.Manager.RegisterDetector("DcLegacy");
-				// only this detector: the others broadcast too
-				Dictionary<string, bool> enabled = DeviceDetector.Manager.DetectorNames.ToDictionary(n => n, n => DeviceDetector.Manager.IsDetectorEnabled(n));
-				foreach (string name in enabled.Keys)
-					DeviceDetector.Manager.EnableDetector(name, name == "DcLegacy");
-				if (DeviceDetector.IsStarted())
-					DeviceDetector.Stop();
-				DeviceDetector.Start();
-				try
-				{
-					DeviceDetector.DetectedDevice found = null;
-					for (int i = 0; i < 80 && found == null; i++)
-					{
-						Thread.Sleep(100);
-						found = DeviceDetector.GetDetectedDevices().FirstOrDefault(d => d.DetectionType == "DcLegacy" && d.IPAddress.ToString() == "10.77.0.3");
-					}
-					Assert.NotNull(found);
-					Assert.Equal("Legacy Cam", found.Name);
-					Assert.Equal("DC-200", found.ModelName);
-					Assert.Equal("ptz", found.ProductType);
-					Assert.Equal("02:00:55:66:77:88", found.MacAddress);
-					Assert.Equal("020055667788", found.SerialNumber);
-					Assert.Equal(18201, found.Port);
-					Assert.Equal("255.255.255.0", found.SubnetMask.ToString());
-					Assert.Equal("10.77.0.1", found.DefaultGateway.ToString());
-					Assert.NotNull(found.Network);
-				}
-				finally
-				{
-					DeviceDetector.Stop();
-					foreach (KeyValuePair<string, bool> pair in enabled)
-						DeviceDetector.Manager.EnableDetector(pair.Key, pair.Value);
-				}
+				DeviceDetector.DetectedDevice found = NetworkStandIn.Detect("DcLegacy", "10.77.0.3", 80);
+				Assert.NotNull(found);
+				Assert.Equal("Legacy Cam", found.Name);
+				Assert.Equal("DC-200", found.ModelName);
+				Assert.Equal("ptz", found.ProductType);
+				Assert.Equal("02:00:55:66:77:88", found.MacAddress);
+				Assert.Equal("020055667788", found.SerialNumber);
+				Assert.Equal(18201, found.Port);
+				Assert.Equal("255.255.255.0", found.SubnetMask.ToString());
+				Assert.Equal("10.77.0.1", found.DefaultGateway.ToString());
+				Assert.NotNull(found.Network);
 			}
 		}
 	}

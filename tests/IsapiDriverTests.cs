@@ -9,18 +9,14 @@ using Path = System.IO.Path;
 namespace Tests
 {
 	/// <summary>The ISAPI camera stand-in at 10.77.0.4:18301 (user admin, password admin, Digest).</summary>
-	public sealed class IsapiCameraFixture : IDisposable
+	public sealed class IsapiCameraFixture : CameraFixture
 	{
 		public const string Address = "10.77.0.4";
 		public const int Port = 18301;
 		public const string Name = "Isapi Test Cam";
-		private readonly NetworkStandIn _camera = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "camera.py") +
-			$" --proto isapi --addr {Address} --port {Port} --name \"{Name}\" --model DS-2000 --firmware V5.5.0 --mac 02:00:44:55:66:77",
-			$"listening on {Address}:{Port}");
 
-		public void Dispose()
+		public IsapiCameraFixture() : base(Address, Port, $"--proto isapi --name \"{Name}\" --model DS-2000 --firmware V5.5.0 --mac 02:00:44:55:66:77")
 		{
-			_camera.Dispose();
 		}
 	}
 
@@ -29,27 +25,10 @@ namespace Tests
 	/// manager, driver "ISAPI"), against stubs/camera.py --proto isapi.
 	/// </summary>
 	[Collection("Settings")]
-	public class IsapiDriverTests : IClassFixture<IsapiCameraFixture>, IDisposable
+	public class IsapiDriverTests : CameraDriverTests, IClassFixture<IsapiCameraFixture>
 	{
-		private readonly List<Device> _devices = new List<Device>();
-
-		public IsapiDriverTests(IsapiCameraFixture camera)
+		public IsapiDriverTests(IsapiCameraFixture camera) : base(IsapiCameraFixture.Address, IsapiCameraFixture.Port, "ISAPI")
 		{
-			NetworkStandIn.StartProgramParts();
-		}
-
-		public void Dispose()
-		{
-			foreach (Device device in _devices)
-				device.Dispose();
-			Obnenex.Device.Manager.Stop();
-		}
-
-		private Device Connect(string password)
-		{
-			Device device = new Device("", IsapiCameraFixture.Address, IsapiCameraFixture.Port, "admin", password, false, "ISAPI", null);
-			_devices.Add(device);
-			return NetworkStandIn.WaitForDevice(device, 15);
 		}
 
 		[Fact]
@@ -108,15 +87,6 @@ namespace Tests
 					{ new Obnenex.Variable("General.UnitName", new Obnenex.StringValue(IsapiCameraFixture.Name)) });
 			}
 		}
-
-		[Fact]
-		public void AWrongPasswordGivesTheLoginError()
-		{
-			Device device = Connect("wrong");
-			Assert.False(device.IsConnected());
-			Assert.NotNull(device.ConnectionError);
-			Assert.Contains("401", device.ConnectionError.ToString());
-		}
 	}
 
 	/// <summary>
@@ -137,39 +107,10 @@ namespace Tests
 			_responder.Dispose();
 		}
 
-		private static DeviceDetector.DetectedDevice Detect(string detector)
-		{
-			if (!DeviceDetector.Manager.HasDetector(detector))
-				DeviceDetector.Manager.RegisterDetector(detector);
-			// only this detector: the others broadcast too
-			Dictionary<string, bool> enabled = DeviceDetector.Manager.DetectorNames.ToDictionary(n => n, n => DeviceDetector.Manager.IsDetectorEnabled(n));
-			foreach (string name in enabled.Keys)
-				DeviceDetector.Manager.EnableDetector(name, name == detector);
-			if (DeviceDetector.IsStarted())
-				DeviceDetector.Stop();
-			DeviceDetector.Start();
-			try
-			{
-				DeviceDetector.DetectedDevice found = null;
-				for (int i = 0; i < 100 && found == null; i++)
-				{
-					Thread.Sleep(100);
-					found = DeviceDetector.GetDetectedDevices().FirstOrDefault(d => d.DetectionType == detector && d.IPAddress.ToString() == "10.77.0.4");
-				}
-				return found;
-			}
-			finally
-			{
-				DeviceDetector.Stop();
-				foreach (KeyValuePair<string, bool> pair in enabled)
-					DeviceDetector.Manager.EnableDetector(pair.Key, pair.Value);
-			}
-		}
-
 		[Fact]
 		public void TheIsapiDetectorFindsTheStandInBySadp()
 		{
-			DeviceDetector.DetectedDevice found = Detect("ISAPI");
+			DeviceDetector.DetectedDevice found = NetworkStandIn.Detect("ISAPI", "10.77.0.4", 100);
 			Assert.NotNull(found);
 			Assert.Equal("DS-2000", found.ProductType);
 			Assert.Equal("SN4242", found.SerialNumber);
@@ -184,7 +125,7 @@ namespace Tests
 		[Fact]
 		public void TheUpnpDetectorFindsTheStandInBySsdpAndItsDescription()
 		{
-			DeviceDetector.DetectedDevice found = Detect("UPnP");
+			DeviceDetector.DetectedDevice found = NetworkStandIn.Detect("UPnP", "10.77.0.4", 100);
 			Assert.NotNull(found);
 			Assert.Equal("Found Cam", found.Name);
 			Assert.Equal("Maker", found.ManufacturerName);

@@ -120,6 +120,38 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Runs the one detector (the others broadcast too) until it found the address, for at most
+		/// the given tries of 100 ms; what it found, or null. The detectors' settings are restored.
+		/// </summary>
+		public static DeviceDetector.DetectedDevice Detect(string detector, string address, int tries)
+		{
+			if (!DeviceDetector.Manager.HasDetector(detector))
+				DeviceDetector.Manager.RegisterDetector(detector);
+			Dictionary<string, bool> enabled = DeviceDetector.Manager.DetectorNames.ToDictionary(n => n, n => DeviceDetector.Manager.IsDetectorEnabled(n));
+			foreach (string name in enabled.Keys)
+				DeviceDetector.Manager.EnableDetector(name, name == detector);
+			if (DeviceDetector.IsStarted())
+				DeviceDetector.Stop();
+			DeviceDetector.Start();
+			try
+			{
+				DeviceDetector.DetectedDevice found = null;
+				for (int i = 0; i < tries && found == null; i++)
+				{
+					Thread.Sleep(100);
+					found = DeviceDetector.GetDetectedDevices().FirstOrDefault(d => d.DetectionType == detector && d.IPAddress.ToString() == address);
+				}
+				return found;
+			}
+			finally
+			{
+				DeviceDetector.Stop();
+				foreach (KeyValuePair<string, bool> pair in enabled)
+					DeviceDetector.Manager.EnableDetector(pair.Key, pair.Value);
+			}
+		}
+
+		/// <summary>
 		/// How many lines of the program's system log contain the text.
 		/// </summary>
 		public static int CountLogLines(string text)
@@ -134,6 +166,66 @@ namespace Tests
 			{
 				File.Delete(file);
 			}
+		}
+	}
+
+	/// <summary>One stand-in camera (stubs/camera.py) for all the tests of a class.</summary>
+	public abstract class CameraFixture : IDisposable
+	{
+		private readonly NetworkStandIn _camera;
+
+		protected CameraFixture(string address, int port, string arguments)
+		{
+			_camera = new NetworkStandIn("python3 " + Path.Combine(NetworkStandIn.Repo, "stubs", "camera.py") +
+				$" {arguments} --addr {address} --port {port}", $"listening on {address}:{port}");
+		}
+
+		public void Dispose()
+		{
+			_camera.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// A camera driver end to end, as Program.Begin joins it (Options, message services, device
+	/// manager, the drivers), with devices added by hand for the class's camera (user admin).
+	/// </summary>
+	public abstract class CameraDriverTests : IDisposable
+	{
+		private readonly List<Device> _devices = new List<Device>();
+		private readonly string _address;
+		private readonly int _port;
+		private readonly string _driverName;
+
+		protected CameraDriverTests(string address, int port, string driverName)
+		{
+			_address = address;
+			_port = port;
+			_driverName = driverName;
+			NetworkStandIn.StartProgramParts();
+		}
+
+		public void Dispose()
+		{
+			foreach (Device device in _devices)
+				device.Dispose();
+			Obnenex.Device.Manager.Stop();
+		}
+
+		protected Device Connect(string password)
+		{
+			Device device = new Device("", _address, _port, "admin", password, false, _driverName, null);
+			_devices.Add(device);
+			return NetworkStandIn.WaitForDevice(device, 15);
+		}
+
+		[Fact]
+		public void AWrongPasswordGivesTheLoginError()
+		{
+			Device device = Connect("wrong");
+			Assert.False(device.IsConnected());
+			Assert.NotNull(device.ConnectionError);
+			Assert.Contains("401", device.ConnectionError.ToString());
 		}
 	}
 
