@@ -145,6 +145,8 @@ namespace DeviceIO
                 // twice. _LookupChannel takes the same Mutex again, which the owning thread may
                 // do.
                 _streamsMutex.WaitOne();
+                try
+                {
                 channel = _LookupChannel(id);
                 if (channel != null)
                 {
@@ -180,7 +182,11 @@ namespace DeviceIO
                         Obnenex.SystemLog.Error(string.Format("ChannelManager._OpenChannel( {0} ): failed to open shared stream", id));
                     }
                 }
-                _streamsMutex.ReleaseMutex();
+                }
+                finally
+                {
+                    _streamsMutex.ReleaseMutex();
+                }
             }
             return channel;
         }
