@@ -131,11 +131,15 @@ namespace DeviceIO {
         Claim(-1);
         // Clearing first stops a late response from an earlier command being returned for this
         // one.
-        _response = null;
-        if (SendCommand(command)) {
-          response = ReceiveResponse();
+        try {
+          _response = null;
+          if (SendCommand(command)) {
+            response = ReceiveResponse();
+          }
         }
-        Release();
+        finally {
+          Release();
+        }
       }
       else {
         SystemLog.Warning(string.Format("{0}: not started", string.Format("{0}.ExecuteCommand( {1} )", ThisString, command)), false);
