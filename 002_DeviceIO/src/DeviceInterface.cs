@@ -121,8 +121,12 @@ namespace DeviceIO {
       if (driver != null) {
         // ExecuteCommand claims the driver again for itself, so the driver is held across both the
         // outer and inner claim.
-        response = driver.ExecuteCommand(command);
-        driver.Release();
+        try {
+          response = driver.ExecuteCommand(command);
+        }
+        finally {
+          driver.Release();
+        }
       }
       else {
         SystemLog.Error(string.Format("{0}: no driver", string.Format("{0}.ExecuteDriverCommand( {1} )", ThisString, command)), false);
@@ -137,8 +141,12 @@ namespace DeviceIO {
       Response response = null;
       DeviceDriver driver = ClaimDriver(address, -1);
       if (driver != null) {
-        response = driver.ExecuteCommand(command);
-        driver.Release();
+        try {
+          response = driver.ExecuteCommand(command);
+        }
+        finally {
+          driver.Release();
+        }
       }
       else {
         SystemLog.Error(string.Format("{0}: no driver", string.Format("{0}.ExecuteDriverCommand( {1}, {2} )", ThisString, address, command)), false);
