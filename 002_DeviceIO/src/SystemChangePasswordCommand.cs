@@ -38,9 +38,9 @@ namespace DeviceIO
         /// </summary>
         public override string ArgumentsString
         {
-            // Produces "user, old, new", with both passwords in plain text; absent values show as
-            // empty between the commas, e.g. ", , new".
-            get { return string.Format("{0}, {1}, {2}", _username, _oldPassword, _newPassword); }
+            // Produces "user, old, new", with both passwords masked as "***"; absent values show as
+            // empty between the commas, e.g. ", , ***".
+            get { return string.Format("{0}, {1}, {2}", _username, HasOldPassword() ? "***" : "", HasNewPassword() ? "***" : ""); }
         }
 
 
