@@ -15,6 +15,11 @@ namespace DeviceIO
             _parameters = parameters;
         }
 
+        private SystemGetAllParametersResponse(List<Variable> parameters, int errorCode, string errorMessage) : base(SystemGetAllParametersCommand.Function, errorCode, errorMessage, null)
+        {
+            _parameters = parameters;
+        }
+
         /// <summary>
         /// Generate a string to represent the arguments to the response.
         /// </summary>
@@ -59,7 +64,7 @@ namespace DeviceIO
                 parameters = Variables.DecodeXml(parametersNode);
             }
 
-            return new SystemGetAllParametersResponse(parameters);
+            return new SystemGetAllParametersResponse(parameters, errorCode, errorMessage);
         }
     }
 }
