@@ -34,7 +34,7 @@ namespace Obnenex {
 		//     VT_I4|VT_BYREF
 		[DispId(9)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		void InputAspectRatio(out long width, out long height);
+		void InputAspectRatio(out int width, out int height);
 		//
 		// Summary:
 		//     Output Aspect Ratio
@@ -47,7 +47,7 @@ namespace Obnenex {
 		//     VT_I4|VT_BYREF
 		[DispId(10)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		void OutputAspectRatio(out long width, out long height);
+		void OutputAspectRatio(out int width, out int height);
 		//
 		// Summary:
 		//     Codec Information
@@ -66,6 +66,6 @@ namespace Obnenex {
 		//     VT_BOOL|VT_BYREF
 		[DispId(11)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		void CodecInformation([MarshalAs(UnmanagedType.BStr)] out string codecName, out long level, [MarshalAs(UnmanagedType.BStr)] out string profile, out bool usingBFrames);
+		void CodecInformation([MarshalAs(UnmanagedType.BStr)] out string codecName, out int level, [MarshalAs(UnmanagedType.BStr)] out string profile, out bool usingBFrames);
 	}
 }

@@ -25,7 +25,7 @@ namespace Obnenex {
 		//   height: VT_I4|VT_BYREF
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(9)]
-		public virtual extern void InputAspectRatio(out long width, out long height);
+		public virtual extern void InputAspectRatio(out int width, out int height);
 		//
 		// Summary:
 		//     Output Aspect Ratio
@@ -33,7 +33,7 @@ namespace Obnenex {
 		//   height: VT_I4|VT_BYREF
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(10)]
-		public virtual extern void OutputAspectRatio(out long width, out long height);
+		public virtual extern void OutputAspectRatio(out int width, out int height);
 		//
 		// Summary:
 		//     Codec Information
@@ -43,6 +43,6 @@ namespace Obnenex {
 		//   usingBFrames: VT_BOOL|VT_BYREF
 		[DispId(11)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		public virtual extern void CodecInformation([MarshalAs(UnmanagedType.BStr)] out string codecName, out long level, [MarshalAs(UnmanagedType.BStr)] out string profile, out bool usingBFrames);
+		public virtual extern void CodecInformation([MarshalAs(UnmanagedType.BStr)] out string codecName, out int level, [MarshalAs(UnmanagedType.BStr)] out string profile, out bool usingBFrames);
 	}
 }
