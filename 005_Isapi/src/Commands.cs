@@ -217,7 +217,8 @@ namespace Isapi
 								}
 							}
 						}
-						catch {
+						catch (Exception catchedException) {
+							response = new Response(new Obnenex.Error(Obnenex.Error.Codes.Fail, "Failed to send firmware", catchedException));
 						}
 
 						try {
