@@ -966,6 +966,8 @@ public partial class Channel {
       node.WriteString("/" + XmlTag_enabled, data.enabled.ToString().ToLower());
       node.WriteString("/" + XmlTag_audioInputChannelID, data.audioInputChannelID);
       node.WriteString("/" + XmlTag_audioCompressionType, data.audioCompressionType);
+      if (!string.IsNullOrEmpty(data.audioInboundCompressionType)) 
+        node.WriteString("/" + XmlTag_audioInboundCompressionType, data.audioInboundCompressionType);
       if (data.hasAudioBitRate) 
         node.WriteInt("/" + XmlTag_audioBitRate, data.audioBitRate);
       // The sampling rate is written with three decimals and a '.' separator, regardless of
@@ -985,6 +987,7 @@ public partial class Channel {
         node.TryGetBool("/" + XmlTag_enabled, out data.enabled);
         node.TryGetString("/" + XmlTag_audioInputChannelID, out data.audioInputChannelID);
         node.TryGetString("/" + XmlTag_audioCompressionType, out data.audioCompressionType);
+        node.TryGetString("/" + XmlTag_audioInboundCompressionType, out data.audioInboundCompressionType);
         data.hasAudioBitRate = node.TryGetInt("/" + XmlTag_audioBitRate, out data.audioBitRate);
         // The sampling rate counts as present only if the tag exists and its text also parses as a
         // double. Text that does not parse leaves the flag false, so the tag is dropped on the
