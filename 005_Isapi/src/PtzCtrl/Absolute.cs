@@ -79,7 +79,7 @@ namespace Isapi.PtzCtrl {
                 ): base(
 		        client,
 		        client.NewHttpRequest(
-		            Obnenex.Http.Methods.PUT,
+		            Obnenex.Http.Methods.Put,
 		            string.Format(Absolute.UriX, channelId),
                     new Obnenex.Http.Client.TextContent(Encode(data))
 		            )
