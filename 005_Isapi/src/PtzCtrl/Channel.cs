@@ -20,14 +20,14 @@ namespace Isapi.PtzCtrl {
         // member definition
         private const string XmlTag_id = "id";
         /// <summary>
-        /// Read by Decode but never written by Encode, so a channel read and written back does not
-        /// carry its enabled state in the body.
+        /// Read by Decode and always written by Encode, so a channel read and written back
+        /// carries its enabled state in the body.
         /// </summary>
         private const string XmlTag_enabled = "enabled";
         private const string XmlTag_videoInputID = "videoInputID";
         /// <summary>
-        /// Pan and tilt max speed are decoded with their has flags but Encode never writes them, so
-        /// changes to these fields are not sent.
+        /// Pan and tilt max speed are decoded with their has flags, and Encode writes them only when
+        /// the matching flag is set.
         /// </summary>
         private const string XmlTag_panMaxSpeed = "panMaxSpeed";
         private const string XmlTag_tiltMaxSpeed = "tiltMaxSpeed";
@@ -131,10 +131,15 @@ namespace Isapi.PtzCtrl {
                 return node;
             }
 
-            // Id and videoInputID are always written, so an unset value goes out as 0.
+            // Id, enabled and videoInputID are always written, so an unset value goes out as 0 or false.
             node.WriteInt(string.Format("/{0}", XmlTag_id), data.id);
+            node.WriteString(string.Format("/{0}", XmlTag_enabled), data.enabled.ToString().ToLower());
             node.WriteInt(string.Format("/{0}", XmlTag_videoInputID), data.videoInputID);
             //
+            if (data.hasPanMaxSpeed)
+                node.WriteInt(string.Format("/{0}", XmlTag_panMaxSpeed), data.panMaxSpeed);
+            if (data.hasTiltMaxSpeed)
+                node.WriteInt(string.Format("/{0}", XmlTag_tiltMaxSpeed), data.tiltMaxSpeed);
             if (data.hasPresetSpeed)
                 node.WriteInt(string.Format("/{0}", XmlTag_presetSpeed), data.presetSpeed);
             // Only speeds whose has flag is set are written; a speed of 0 with the flag set is
