@@ -1030,8 +1030,8 @@ namespace MxSocket
             encoded.Append(",");
             encoded.Append(_frame.Var.ToString());
             // For actions without data the text carries no data, even if the frame has some, so
-            // decoding gives a frame with null data. For actions with data, Data must be non-null
-            // because BytesToString enumerates it.
+            // decoding gives a frame with null data. For actions with data, null Data is written
+            // as empty quotes.
             if (Frame.HasActionData(_frame.Action))
             {
                 encoded.Append(",");
@@ -1245,7 +1245,7 @@ namespace MxSocket
             StringBuilder text = new StringBuilder();
 
             text.Append("\"");
-            foreach (byte b in bytes)
+            foreach (byte b in bytes ?? new byte[0])
             {
                 // Each byte is written as one char with no escaping: 0x41 is written as 'A', and a
                 // '"' or ')' byte is written as is.
@@ -1271,6 +1271,10 @@ namespace MxSocket
             for (int i = 0; i < length; ++i)
             {
                 // Offset past the leading quote
+                if (text[1 + i] > 255)
+                {
+                    return null;
+                }
                 bytes[i] = Convert.ToByte(text[1 + i]);
             }
             return bytes;
