@@ -342,10 +342,10 @@ namespace MxSocket
                         }
                     }
                 }
-                else
+                else if (!this.IsSocketOpened())
                 {
                     // A zero-byte result, which for UDP also comes from an empty datagram, ends
-                    // the receive loop.
+                    // the receive loop only once the socket is closed.
                     thread.StopRequest();
                 }
             }
@@ -481,7 +481,7 @@ namespace MxSocket
                         }
                     }
                 }
-                else
+                else if (!this._broadcastSockets.Contains(socket))
                 {
                     thread.StopRequest();
                 }
