@@ -8,7 +8,7 @@ namespace Obnenex
     /// <summary>
     /// A tour identified by a number, a name or both, with a flag per part. Compare puts null
     /// before any tour. When both tours have numbers it returns their difference, so tours 3 and 7
-    /// give -4. Next it compares names with string.CompareTo, which is culture-sensitive. As a last
+    /// give -4. Next it compares names with string.Compare, which is culture-sensitive. As a last
     /// step it compares ToString output, which changes with the log level.
     /// </summary>
     public class PtzTour : ICloneable
@@ -256,7 +256,7 @@ namespace Obnenex
 
             // If both tours have names, compare them alphabetically.
             if (ptzTour1.HasName && ptzTour2.HasName)
-                return ptzTour1.Name.CompareTo(ptzTour2.Name);
+                return string.Compare(ptzTour1.Name, ptzTour2.Name);
 
             // Compare them alphabetically in string representation (as a last-ditch).
             return ptzTour1.ToString().CompareTo(ptzTour2.ToString());
