@@ -421,7 +421,7 @@ namespace Obnenex
             var delta = Subtract(ptzVector1, ptzVector2);
 
             if (delta == null)
-                return true;
+                return ptzVector1 == null && ptzVector2 == null;
 
             // The following statements use try-catch, because exceptions may occur.
             if (delta.HasPanTilt)
