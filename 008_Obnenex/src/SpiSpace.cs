@@ -226,14 +226,14 @@ namespace Obnenex
 			{
 				public static double ConvertToGeneric(double translation, double maxFactor = Max)
 				{
-					// Only the upper end follows maxFactor. With the default of 100 the mapping is
+					// Both ends follow maxFactor. With the default of 100 the mapping is
 					// symmetric ±100 to ±1.
-					return Range.Scale(translation, -Max, maxFactor, -GenericSpace.Zoom.Max, GenericSpace.Zoom.Max, false, true);
+					return Range.Scale(translation, -maxFactor, maxFactor, -GenericSpace.Zoom.Max, GenericSpace.Zoom.Max, false, true);
 				}
 
 				public static double ConvertFromGeneric(double genericTranslation, double maxFactor = Max)
 				{
-					return Range.Scale(genericTranslation, -GenericSpace.Zoom.Max, GenericSpace.Zoom.Max, -Max, maxFactor, false, true);
+					return Range.Scale(genericTranslation, -GenericSpace.Zoom.Max, GenericSpace.Zoom.Max, -maxFactor, maxFactor, false, true);
 				}
 			}
 			#endregion
