@@ -304,6 +304,8 @@ namespace Scripting
 			for (var i = count - newLineSize; i < count; ++i)
 				newLines.Add(_lines[i]);
 
+			var views = new List<View>(_views);
+
 			// Views are notified after the mutex is released, so Update runs without holding the
 			// lock.
 			_mutex.ReleaseMutex();
@@ -312,7 +314,7 @@ namespace Scripting
 			//
 			if (cleared ||
 			    newLines.Count > 0)
-				foreach (var view in _views)
+				foreach (var view in views)
 					view.Update(cleared, newLines);
 		}
 
