@@ -137,7 +137,9 @@ namespace Scripting
                             {
                                 fields.Add(sb.ToString());
                                 sb.Clear();
-                                state = ReadState.FieldPassed;
+                                _contents.Add(fields);
+                                fields = new List<string>();
+                                state = ReadState.BeginOfLine;
                             }
                             else if (IsSeparator(ch))
                             {
@@ -202,10 +204,18 @@ namespace Scripting
                                 sb.Append(ch);
                                 state = ReadState.UnquotedField;
                             }
-                            // A last line without a trailing newline is never added, because rows
-                            // are only committed on newline. Any fields still pending are dropped.
+                            // A last line without a trailing newline is committed after the loop.
                             break;
                     }
+                }
+                if (state != ReadState.BeginOfLine)
+                {
+                    if (state != ReadState.FieldPassed)
+                    {
+                        fields.Add(sb.ToString());
+                        sb.Clear();
+                    }
+                    _contents.Add(fields);
                 }
             }
             catch (Exception e)
