@@ -14,10 +14,9 @@ namespace Scripting
         private const string IntText = "int";
         private const string LongText = "long";
         /// <summary>
-        /// Float and Double both print as "double", so GetType never returns Float: the Double
-        /// check is reached only after the Float one has already matched.
+        /// Float prints as "float" and Double as "double", so each text maps back to its own type.
         /// </summary>
-        private const string FloatText = "double";
+        private const string FloatText = "float";
         private const string DoubleText = "double";
         private const string BoolText = "bool";
         private const string StringText = "string";
