@@ -203,7 +203,7 @@ namespace Scripting
 		{
 			// double.Epsilon is the smallest positive double, so away from zero this behaves as
 			// exact comparison.
-			return (_value > (value - double.Epsilon)) && (_value < (value + double.Epsilon));
+			return (_value >= (value - double.Epsilon)) && (_value <= (value + double.Epsilon));
 		}
 
 		public override bool IsLessThan(Value value)
