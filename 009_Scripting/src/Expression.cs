@@ -336,22 +336,14 @@ namespace Scripting
 			EvaluateOperand(stack);
 
 			Operator nextOper = GetBinaryOperator(stack);
-			if (nextOper == null)
-			{
-				oper.Evaluate(stack);
-				return;
-			}
-
-			if (nextOper.TakesPrecedenceOver(oper))
+			while (nextOper != null && nextOper.TakesPrecedenceOver(oper))
 			{
 				EvaluateNextOperand(stack, nextOper);
-				oper.Evaluate(stack);
+				nextOper = GetBinaryOperator(stack);
 			}
-			else
-			{
-				oper.Evaluate(stack);
-				EvaluateNextOperand(stack, nextOper);
-			}
+			if (nextOper != null)
+				_reader.RestoreLastTokenPosition();
+			oper.Evaluate(stack);
 		}
 		/// <summary>
 		/// This emits operators in the same order as EvaluateNextOperand applies them, so 1 + 2 * 3
@@ -362,22 +354,14 @@ namespace Scripting
 			CompileOperand(postfixExpression);
 
 			Operator nextOper = GetBinaryOperator(postfixExpression);
-			if (nextOper == null)
-			{
-				oper.Compile(postfixExpression);
-				return;
-			}
-
-			if (nextOper.TakesPrecedenceOver(oper))
+			while (nextOper != null && nextOper.TakesPrecedenceOver(oper))
 			{
 				CompileNextOperand(postfixExpression, nextOper);
-				oper.Compile(postfixExpression);
+				nextOper = GetBinaryOperator(postfixExpression);
 			}
-			else
-			{
-				oper.Compile(postfixExpression);
-				CompileNextOperand(postfixExpression, nextOper);
-			}
+			if (nextOper != null)
+				_reader.RestoreLastTokenPosition();
+			oper.Compile(postfixExpression);
 		}
 	}
 }
