@@ -211,7 +211,7 @@ namespace Scripting
 		{
 			// float.Epsilon is the smallest positive float, not a relative tolerance, so for
 			// ordinary values this is effectively exact equality.
-			return (_value > (value - float.Epsilon)) && (_value < (value + float.Epsilon));
+			return (_value >= (value - float.Epsilon)) && (_value <= (value + float.Epsilon));
 		}
 
 		public override bool IsLessThan(Value value)
