@@ -125,7 +125,7 @@ namespace Scripting
                                         sb.Append("\t");
                                     }
                                     var argumentDescription = new StringList(Arguments[i].Description);
-                                    if (argumentDescription.Lines.Count == 1)
+                                    if (argumentDescription.Lines.Count <= 1)
                                     {
                                         // Appends "type name," and then "// range, description";
                                         // the comma between range and description appears only
