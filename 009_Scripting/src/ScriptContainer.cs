@@ -64,8 +64,8 @@ namespace Scripting
 		/// <returns>The new statement</returns>
 		public override Statement New(Container parent)
 		{
-			// The copy is given this container's own parent instead of the parent argument.
-			return new ScriptContainer(_script, Parent, Statements);
+			// The copy is given the parent argument.
+			return new ScriptContainer(_script, parent, Statements);
 		}
 
 		/// <summary>
