@@ -45,7 +45,7 @@ namespace Scripting {
         /// handle is valid. It takes one argument, which is popped as an Int.
         /// </summary>
         public class IsValidHandle: Function {
-            public IsValidHandle(): base("IsValidHandle", Value.Types.Int) {
+            public IsValidHandle(): base("IsValidHandle", Value.Types.Bool) {
             }
 
             public override int ArgumentCount { get { return 1; } }
