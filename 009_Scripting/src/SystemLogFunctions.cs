@@ -223,7 +223,7 @@ namespace Scripting {
         /// </summary>
         public class IsSystemLogClientStarted: Function {
 
-            public IsSystemLogClientStarted(): base("IsSystemLogClientStarted", Value.Types.Void) {
+            public IsSystemLogClientStarted(): base("IsSystemLogClientStarted", Value.Types.Bool) {
             }
 
             public override int ArgumentCount {
