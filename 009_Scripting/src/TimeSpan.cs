@@ -23,7 +23,9 @@ namespace Scripting
 				int minutes = int.Parse(timeSpanString.Substring(periodIndex + 4, 2));
 				int seconds = int.Parse(timeSpanString.Substring(periodIndex + 7, 2));
 				int milliseconds = int.Parse(timeSpanString.Substring(periodIndex + 10, 3));
-				return new System.TimeSpan(days, hours, minutes, seconds, milliseconds);
+				bool negative = timeSpanString.StartsWith("-", StringComparison.Ordinal);
+				System.TimeSpan result = new System.TimeSpan(Math.Abs(days), hours, minutes, seconds, milliseconds);
+				return negative ? result.Negate() : result;
 			}
 			catch (Exception) { throw new Exception(InvalidString); }
 		}
@@ -170,9 +172,8 @@ namespace Scripting
 
 		public override string ToString()
 		{
-			// A negative duration prints without a minus sign under this custom format, so it will
-			// not parse back to the same value.
-			return _value.ToString(StringFormat);
+			// The custom format prints no sign, so a negative duration gets a leading minus sign.
+			return (_value < System.TimeSpan.Zero ? "-" : "") + _value.ToString(StringFormat);
 		}
 
 		public override string ToString(string format)
