@@ -119,9 +119,9 @@ namespace Scripting
             // Elements are full expressions evaluated against BaseContainer.TheOne, not only
             // literals.
             EvaluatorStack evaluatorStack = new EvaluatorStack(BaseContainer.TheOne);
-            // Peeks without consuming. When the next token is ParenthClose, no element is read.
-            Token token = tokenReader.PeekNextToken(new Token.Types[] { Token.Types.ExpressionStart, Token.Types.ParenthClose });
-            if (token.Type != Token.Types.ParenthClose)
+            // Peeks without consuming. When the next token is AccoladeClose, no element is read.
+            Token token = tokenReader.PeekNextToken(new Token.Types[] { Token.Types.ExpressionStart, Token.Types.AccoladeClose });
+            if (token.Type != Token.Types.AccoladeClose)
             {
                 do
                 {
