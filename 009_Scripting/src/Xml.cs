@@ -336,9 +336,9 @@ namespace Scripting
                 int i;
 
                 // A Char is read back from its integer code and is accepted only when that code
-                // lies between -128 and 255. Any other code, or text that does not parse as an
+                // lies between -128 and 65535. Any other code, or text that does not parse as an
                 // int, makes the read fail.
-                if (int.TryParse(_xml.Root.Value, out i) && i >= -128 && i <= 255)
+                if (int.TryParse(_xml.Root.Value, out i) && i >= -128 && i <= char.MaxValue)
                 {
                     value = new Char((char)i);
                     retval = true;
