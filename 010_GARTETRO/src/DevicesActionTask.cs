@@ -128,7 +128,10 @@ namespace GARTETRO
 
 				// Failed to start scheduler
 				else
+				{
 					Obnenex.Log.Error (Log, String.Format ("Failed to start local task scheduler"), false);
+					Error = new Obnenex.Error (Obnenex.Error.Codes.UNKNOWN);
+				}
 			}
 
 			// Done

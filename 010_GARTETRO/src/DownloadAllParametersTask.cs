@@ -60,6 +60,7 @@ namespace GARTETRO {
 				}
 				else {
 					Log.Error(base.Log, string.Format("Failed to start local task scheduler"));
+					base.Error = new Error(Error.Codes.UNKNOWN);
 				}
 			}
 			base.Run();

@@ -249,6 +249,7 @@ namespace GARTETRO
                 else
                 {
                     Obnenex.Log.Error(Log, $"Failed to start local task scheduler");
+                    Error = new Obnenex.Error(Obnenex.Error.Codes.UNKNOWN);
                 }
             }
             base.Run();

@@ -78,6 +78,7 @@ namespace GARTETRO
 				else
 				{
 					Log.Error(Log, string.Format("Failed to start local task scheduler"), false);
+					base.Error = new Error(Error.Codes.UNKNOWN);
 				}
 			}
 			base.Run();

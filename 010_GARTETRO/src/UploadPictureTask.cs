@@ -79,6 +79,7 @@ namespace GARTETRO
                 else
                 {
                     Log.Error(Log, String.Format("Failed to start local task scheduler"));
+                    Error = new Error(Error.Codes.UNKNOWN);
                 }
             }
             base.Run();
