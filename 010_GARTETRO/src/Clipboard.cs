@@ -310,7 +310,7 @@ namespace GARTETRO
 				}
 				// Only the subclass puts anything on the Windows clipboard; a base Data leaves the
 				// system clipboard unchanged.
-				_data.CopyToClipboard();
+				if(_data.HasData()) {_data.CopyToClipboard();}
 			}
 			else
 			{
