@@ -839,9 +839,10 @@ namespace GARTETRO
                             SystemLog.Debug(string.Format("{0}.RxReceiveReply: ReceiveAsync operation completed synchronously", this));
                         }
 
-                        // The completion handler posts the next receive itself. Datagrams that
-                        // keep completing synchronously therefore nest one call deeper each time.
-                        RxSocketCompleted(null, rxEventArgs);
+                        // The completion handler posts the next receive itself, so it is run on
+                        // a thread-pool thread to keep synchronous completions from nesting.
+                        SocketAsyncEventArgs completedArgs = rxEventArgs;
+                        ThreadPool.QueueUserWorkItem(state => RxSocketCompleted(null, completedArgs));
                     }
 
                     success = true;
@@ -936,7 +937,7 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// This runs on the socket completion thread, or inside the idle callback when a receive
+        /// This runs on the socket completion thread, or on a thread-pool thread when a receive
         /// completed synchronously. That is why Stop must not wait long for the thread.
         /// </summary>
         private void HandleResponse(DcLegacyQueryBroadcastResponse response, IPEndPoint endPoint)

@@ -971,8 +971,10 @@ namespace GARTETRO
                             SystemLog.Debug($"{this}.Send: ReceiveFromAsync operation completed synchronously");
                         }
                         // As with the send: a synchronous completion raises no event, so the
-                        // handler must be called here or listening stops.
-                        SocketReceiveCompleted(null, receiveArgs);
+                        // handler must be started here or listening stops. It runs on a
+                        // thread-pool thread, so receives that keep completing do not nest.
+                        SocketAsyncEventArgs completedArgs = receiveArgs;
+                        ThreadPool.QueueUserWorkItem(state => SocketReceiveCompleted(null, completedArgs));
                     }
 
                     success = true;

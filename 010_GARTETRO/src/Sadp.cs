@@ -488,15 +488,17 @@ namespace GARTETRO
                     eventArgs.SetBuffer(buffer, 0, MaxResultSize);
                     eventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(SocketReceiveCompleted);
                     // As with sending, a synchronous completion raises no Completed event, so the
-                    // handler is invoked here. Otherwise the receive loop would end after a
-                    // datagram that was already waiting.
+                    // handler is started here, on a thread-pool thread so that receives do not
+                    // nest. Otherwise the receive loop would end after a datagram that was
+                    // already waiting.
                     if (!(_socket.ReceiveFromAsync(eventArgs)))
                     {
                         if (Debug)
                         {
                             SystemLog.Debug($"{this}.Send: ReceiveFromAsync operation completed synchronously");
                         }
-                        SocketReceiveCompleted(null, eventArgs);
+                        SocketAsyncEventArgs completedArgs = eventArgs;
+                        System.Threading.ThreadPool.QueueUserWorkItem(state => SocketReceiveCompleted(null, completedArgs));
                     }
                     else
                     {

@@ -589,8 +589,10 @@ namespace GARTETRO
 							Obnenex.SystemLog.Debug(String.Format("{0}.RxReceiveReply: ReceiveAsync operation completed synchronously", this), false);
 
 						// Completed is not raised for a synchronous completion, so the handler is
-						// called directly; it then posts the next receive itself.
-						RxSocketCompleted(null, socketAsyncEventArgs);
+						// run on a thread-pool thread; it then posts the next receive itself without
+						// nesting.
+						SocketAsyncEventArgs completedArgs = socketAsyncEventArgs;
+						ThreadPool.QueueUserWorkItem(state => RxSocketCompleted(null, completedArgs));
 					}
 					
 					success = true;
