@@ -486,6 +486,10 @@ namespace GARTETRO
             {
                 success = false;
             }
+            else
+            {
+                Device.Password = oldPassword;
+            }
 
             //
             //  Remember to reboot if the firmware was updated
