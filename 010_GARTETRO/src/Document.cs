@@ -671,13 +671,13 @@ namespace GARTETRO
 			IPAddress defaultGateway = null;
 			string firmwareVersion = "";
 
-			string[] words = line.Split(CsvSeparator);
+			string[] words = SplitCsvLine(line);
 			for(int i = 0; result && i < words.Length; i++ )
 			{
 				string word = words[i].Trim();
-				// Fields written by WriteCsvFile are wrapped in double quotes; a value containing
-				// the separator would still be split by the Split above, since quotes are only
-				// stripped after splitting.
+				// Fields written by WriteCsvFile are wrapped in double quotes; SplitCsvLine keeps
+				// a quoted value containing the separator together, and the quotes are stripped
+				// here.
 				if(word.Length >= 2 && word[0] == '"' && word[word.Length - 1] == '"')
 				{
 					word = word.Substring(1, word.Length - 2);
@@ -754,6 +754,30 @@ namespace GARTETRO
 				}
 			}
 			return result;
+		}
+
+		private static string[] SplitCsvLine(string line)
+		{
+			string[] parts = line.Split(CsvSeparator);
+			List<string> words = new List<string>();
+			for(int i = 0; i < parts.Length; i++)
+			{
+				string word = parts[i];
+				string trimmed = word.Trim();
+				if(trimmed.StartsWith("\"") && (trimmed.Length < 2 || !trimmed.EndsWith("\"")))
+				{
+					int j = i + 1;
+					while(j < parts.Length && !parts[j].TrimEnd().EndsWith("\""))
+						j++;
+					if(j < parts.Length)
+					{
+						word = String.Join(CsvSeparator.ToString(), parts, i, j - i + 1);
+						i = j;
+					}
+				}
+				words.Add(word);
+			}
+			return words.ToArray();
 		}
 
 		private bool WriteCsvFile(string filename)
