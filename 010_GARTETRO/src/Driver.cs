@@ -1549,9 +1549,12 @@ namespace GARTETRO
 			private static void EncodeVariables(MyXmlNode parentNode, List<Variable> variables)
 			{
 				MyXmlNode variablesNode = new MyXmlNode(Tag_Variables);
-				foreach (Variable variable in variables)
+				if (variables != null)
 				{
-					EncodeVariable(variablesNode, variable);
+					foreach (Variable variable in variables)
+					{
+						EncodeVariable(variablesNode, variable);
+					}
 				}
 				parentNode.AddChild(variablesNode);
 			}
