@@ -485,7 +485,7 @@ namespace GARTETRO
                 }
             }
 
-            if (!bIsHeader)
+            if (!bIsHeader && 2 != state)
             {
                 return false;
             }
