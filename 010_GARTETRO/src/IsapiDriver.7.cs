@@ -202,9 +202,9 @@ namespace GARTETRO
 				{
 					string parameter2Path = parameter2.GetPath('.');
 					// Entries are matched by their dotted path, so a path that is already in
-					// parameters1 is never added a second time. Those same entries are not added
-					// by this loop even when the read was skipped or failed.
-					if (parameters1.Find(delegate(Variable x) { return x.GetPath('.') == parameter2Path; }) == null)
+					// results is never added a second time. Entries whose read was skipped or
+					// failed are added by this loop.
+					if (results.Find(delegate(Variable x) { return x.GetPath('.') == parameter2Path; }) == null)
 					{
 						results.Add(parameter2.Clone(_includeDefinitions) as Variable);
 					}
