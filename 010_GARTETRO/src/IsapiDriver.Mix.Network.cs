@@ -204,10 +204,9 @@ namespace GARTETRO
 			var ipAddress = this.GetNetwork1IPAddress();
 			var subnetMask = this.GetNetwork1SubnetMask();
 			var gateway = this.GetNetwork1DefaultGateway();
-			if( dhcp ) {
+			if( !dhcp ) {
 				if( string.IsNullOrEmpty( ipAddress ) ||
-					string.IsNullOrEmpty( subnetMask ) ||
-					string.IsNullOrEmpty( gateway ) ) {
+					string.IsNullOrEmpty( subnetMask ) ) {
 					return new Obnenex.Error( Obnenex.Error.Codes.DataInvalid, "Network1 settings are incorrect." );
 				}
 			}
@@ -924,53 +923,53 @@ namespace GARTETRO
 			try {
 				// These string and bool fields have no has-flag. A failed read leaves the default
 				// of the new object, which is then sent as it is.
-				ieee802_1x.enabled = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xEnabled, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
+				ieee802_1x.enabled = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xEnabled, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
 			} catch {
 			}
 
 			try {
-				ieee802_1x.authenticationProtocolType = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xAuthenticationProtocolType, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.authenticationProtocolType = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xAuthenticationProtocolType, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
 			try {
-				ieee802_1x.innerTTLSAuthenticationMethod = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xInnerTTLSAuthenticationMethod, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.innerTTLSAuthenticationMethod = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xInnerTTLSAuthenticationMethod, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
 			try {
 				// The has-flag is set only after the conversion succeeds, so a bool that cannot be
 				// converted is left out of the request.
-				ieee802_1x.validateServerEnabled = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xValidateServerEnabled, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
+				ieee802_1x.validateServerEnabled = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xValidateServerEnabled, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
 				ieee802_1x.hasValidateServerEnabled = true;
 			} catch {
 				ieee802_1x.hasValidateServerEnabled = false;
 			}
 
 			try {
-				ieee802_1x.userName = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xUserName, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.userName = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xUserName, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
 			try {
-				ieee802_1x.password = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xPassword, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.password = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xPassword, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
 			try {
-				ieee802_1x.anonymousID = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xAnonymousID, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.anonymousID = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xAnonymousID, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
 			try {
-				ieee802_1x.autoPACProvisioningEnabled = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xAutoPACProvisioningEnabled, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
+				ieee802_1x.autoPACProvisioningEnabled = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xAutoPACProvisioningEnabled, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToBool().Value;
 				ieee802_1x.hasAutoPACProvisioningEnabled = true;
 			} catch {
 				ieee802_1x.hasAutoPACProvisioningEnabled = false;
 			}
 
 			try {
-				ieee802_1x.EAPOLVersion = CollectVariable(ParamPath_NetworkInterfaceXIeee802_1xEAPOLVersion, ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
+				ieee802_1x.EAPOLVersion = CollectVariable(string.Format(ParamPath_NetworkInterfaceXIeee802_1xEAPOLVersion, networkId), ref touched, ref accessVariable, modifiedOnly, clearModified, results).CastToString().Value;
 			} catch {
 			}
 
