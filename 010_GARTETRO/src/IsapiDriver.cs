@@ -460,30 +460,37 @@ namespace GARTETRO
 		{
 			catchedException					= null;
 
-			// Per-item errors are suppressed inside the batch; only an exception or the flush in
-			// EndWrite reports failure. catchedException keeps only the last item's exception.
+			// A failed item does not stop the batch; the first item error is reported unless the
+			// flush in EndWrite fails. catchedException keeps only the last item's exception.
 			BeginWrite ();
+
+			Error	itemError	= null;
 
 			try
 			{
 				foreach (var instruction in instructions)
 				{
-					WriteSingleParam (caller, instruction, results, out catchedException, true);
+					Error	singleError	= WriteSingleParam (caller, instruction, results, out catchedException, true);
+
+					if (Error.IsError (singleError) && Error.IsOK (itemError)) { itemError = singleError; }
 				}
 			}
 			catch (Exception e)
 			{
-				// On an exception this returns without EndWrite, so the nesting level stays raised
-				// and later writes remain deferred.
+				// On an exception the nesting level is still lowered before returning, so later
+				// writes are not left deferred.
+				EndWrite (results);
+
 				return (new Error (Error.Codes.InternalError, string.Format ("{0}: WriteMultipleParams: Exception: {1}", caller, e.Message)));
 			}
 
-			return (EndWrite (results));
+			Error	endError	= EndWrite (results);
+
+			return (Error.IsError (endError) ? endError : itemError);
 		}
 
 		/// <summary>
-		/// With suppressErrors the returned error is always null, so a failed item is also added to
-		/// results as if written.
+		/// A failed item is reported in the returned error and is not added to results.
 		/// </summary>
 		private		Obnenex.Error	WriteSingleParam (string caller, System.Collections.Generic.KeyValuePair<Variable, Value> instruction, System.Collections.Generic.List<Variable> results, out Exception catchedException, bool suppressErrors = false)
 		{
@@ -494,8 +501,8 @@ namespace GARTETRO
 				Variable	parameter			= instruction.Key;
 				Value		value				= instruction.Value;
 
-				if (!parameter.CanWrite ())										{ if (!suppressErrors) suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Can't write", caller, parameter.GetPath (), value)); }
-				else if (!parameter.Write (parameter, value, out catchedException))	{ if (!suppressErrors) suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Failed to write", caller, parameter.GetPath (), value)); }
+				if (!parameter.CanWrite ())										{ suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Can't write", caller, parameter.GetPath (), value)); }
+				else if (!parameter.Write (parameter, value, out catchedException))	{ suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Failed to write", caller, parameter.GetPath (), value)); }
 			}
 
 			if (suppressingError == null && results != null)
