@@ -148,8 +148,7 @@ namespace GARTETRO
     {
       MyXmlNode node = null;
 
-      // With no parent the entry is never encoded and null is returned, even when it has a name.
-      if(parentNode != null)
+      // The entry is encoded with or without a parent; it is attached only when a parent is given.
       {
         string name = this.GetName();
         // An entry without a usable name produces no element at all; its data is then never read.
@@ -168,9 +167,12 @@ namespace GARTETRO
           }
           node.AddChild(new MyXmlNode(Tag_Data, data));
 
-          // The node is attached to the parent before being returned, so callers must not add it
-          // again.
-          parentNode.AddChild(node);
+          // When a parent is given, the node is attached to it before being returned, so callers
+          // must not add it again.
+          if(parentNode != null)
+          {
+            parentNode.AddChild(node);
+          }
         }
       }
 
