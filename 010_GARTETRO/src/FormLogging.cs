@@ -122,7 +122,7 @@ namespace GARTETRO
 
         /// <summary>
         /// Removes a device parameter from the logging. False if it is not logged, or if the
-        /// Logging refuses to remove it (it removes only while it runs).
+        /// Logging refuses to remove it (it removes none once disposed).
         /// </summary>
         public bool RemoveDeviceParameterFromLogging(Device device, string paramPath)
         {

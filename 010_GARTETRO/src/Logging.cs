@@ -122,14 +122,19 @@ namespace GARTETRO
                     }
                 }
 
-                // Before the first sample, the entries are read straight from each task. The
-                // result is null when there are no tasks.
+                // Before the first sample, the entries are read straight from each task; a
+                // parameter task that has read no value yet is skipped. The result is null when
+                // there are no tasks.
                 if (actuals == null && _logTasks != null && _logTasks.Count > 0)
                 {
                     actuals = new LogEntries();
                     foreach (LogTask logTask in _logTasks)
                     {
-                        actuals.Add(logTask.GetLogEntry());
+                        LogParameterTask parameterTask = logTask as LogParameterTask;
+                        if (parameterTask == null || parameterTask.HasValue())
+                        {
+                            actuals.Add(logTask.GetLogEntry());
+                        }
                     }
                 }
 
@@ -211,7 +216,7 @@ namespace GARTETRO
         {
             bool result = false;
 
-            if (IsStarted())
+            if (!_disposed)
             {
                 lock (_logTasksObject)
                 {
@@ -252,7 +257,7 @@ namespace GARTETRO
         }
         public void RemoveLogTask(Predicate<LogTask> predicate)
         {
-            if (IsStarted())
+            if (!_disposed)
             {
                 lock (_logTasksObject)
                 {
@@ -302,10 +307,11 @@ namespace GARTETRO
                     foreach (LogTask logTask in logTasks)
                     {
                         // An exception from Run is swallowed, and that task's entry is still
-                        // collected.
+                        // collected, unless it is a parameter task that has read no value yet.
                         try { logTask.Run(); }
                         catch (Exception) { }
-                        LogEntry logEntry = logTask.GetLogEntry();
+                        LogParameterTask parameterTask = logTask as LogParameterTask;
+                        LogEntry logEntry = (parameterTask == null || parameterTask.HasValue()) ? logTask.GetLogEntry() : null;
                         if (logEntry != null)
                         {
                             actuals.Add(logEntry);
