@@ -2973,8 +2973,9 @@ Press OK to restart auto detection, or Cancel to leave the process running as it
                             if (addDeviceForm.IsForcedOfflineChanged())
                             {
                                 // If the dialog switches forced offline on, the device is not
-                                // restarted, even though it was running before.
-                                restartConnection = restartConnection && !addDeviceForm.ForcedOffline;
+                                // restarted, even though it was running before; if it switches it
+                                // off, the device is started, even though it was stopped before.
+                                restartConnection = !addDeviceForm.ForcedOffline;
                             }
 
                             if (addDeviceForm.IsDriverNameChanged())
