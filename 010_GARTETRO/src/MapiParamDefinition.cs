@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GARTETRO
 {
@@ -380,8 +381,8 @@ namespace GARTETRO
                 {
                     try
                     {
-                        // Int32.Parse and Double.Parse below use the current culture's number
-                        // format.
+                        // Int32.Parse below uses the current culture's number format; Double.Parse
+                        // uses the invariant culture.
                         _integerRangeMin = Int32.Parse(_valueName);
                     }
                     catch (Exception)
@@ -490,7 +491,7 @@ namespace GARTETRO
                 {
                     try
                     {
-                        _realRangeMin = Double.Parse(_valueName);
+                        _realRangeMin = Double.Parse(_valueName, CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
@@ -505,7 +506,7 @@ namespace GARTETRO
                 {
                     try
                     {
-                        _realRangeMax = Double.Parse(_valueName);
+                        _realRangeMax = Double.Parse(_valueName, CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
