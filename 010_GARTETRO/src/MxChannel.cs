@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using Obnenex;
@@ -18,7 +19,7 @@ namespace GARTETRO
         private NetUtils.Network _network;
         private Obnenex.Log _log;
         private MxSocket.Adapter _socket;
-        private Dictionary<IPAddress,User> _users = new Dictionary<IPAddress,User>();
+        private IDictionary<IPAddress,User> _users = new ConcurrentDictionary<IPAddress,User>();
 
         private MxChannel( NetUtils.Network network, Obnenex.Log log = null )
         {
@@ -163,7 +164,8 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// Runs on the adapter's thread and reads _users without taking its lock. Requests are
+        /// Runs on the adapter's thread and reads _users without taking its lock; the dictionary is
+        /// concurrent, so that is safe while a user is added or removed. Requests are
         /// dropped, and so are PDUs from addresses with no registered user; the failed lookup is
         /// swallowed.
         /// </summary>
