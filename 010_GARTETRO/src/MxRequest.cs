@@ -220,7 +220,10 @@ namespace GARTETRO
                     }
                 }
             }
-            catch {}
+            catch (Exception ex)
+            {
+                error = new Error(Error.Codes.Exception, ex.Message);
+            }
 
             receivedModAddr = _receivedModAddr;
             receivedMid = _receivedMid;
