@@ -23,7 +23,7 @@ namespace GARTETRO
         private const int DefaultSearchTimeout = 4;
 
         // the M-SEARCH request to send
-        private const string SearchRequest = "M-SEARCH * HTTP/1.1\r\nHOST: {0}:{1}\r\nMAN: \"ssdp:discover\"\r\nMX: {2}\r\nST: {3}\r\n";
+        private const string SearchRequest = "M-SEARCH * HTTP/1.1\r\nHOST: {0}:{1}\r\nMAN: \"ssdp:discover\"\r\nMX: {2}\r\nST: {3}\r\n\r\n";
 
         // the multicast address and IP to use
         private const string MulticastIP = "239.255.255.250";
@@ -169,6 +169,8 @@ namespace GARTETRO
 
                     _thread = new MyThread("MyUPnP.Manager", ThreadStartedCallback, ThreadIdleCallback, null, null);
                     _thread.Start();
+
+                    success = true;
                 }
 
                 return success;
@@ -785,7 +787,7 @@ namespace GARTETRO
             {
                 // bind
                 _socket.Bind(_localEndPoint);
-                _socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.ReuseAddress, true);
+                _socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, MulticastTTL);
             }
             catch (Exception ex)
             {
