@@ -197,7 +197,9 @@ namespace GARTETRO
 
             // This depends on the combo being filled from Options.SystemLogLevels in the same
             // order (see RefreshGeneralTab).
-            Program.Options.SystemLogLevel = Options.SystemLogLevels[comboBoxSystemLogLevel.SelectedIndex];
+            // With no item selected (index -1) the stored level is kept.
+            if (comboBoxSystemLogLevel.SelectedIndex >= 0)
+                Program.Options.SystemLogLevel = Options.SystemLogLevels[comboBoxSystemLogLevel.SelectedIndex];
 
             // Text that won't parse or overflows an int keeps the previous value, and anything
             // below -1 becomes -1. For example, "abc" leaves the value unchanged, "-5" gives -1
