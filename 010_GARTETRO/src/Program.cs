@@ -88,10 +88,9 @@ namespace GARTETRO
 			string error_message = Begin ();
 			if (!string.IsNullOrEmpty (error_message))
 			{
-				MessageBox.Show (Application.ProductName + $": Failed to start: {error_message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// This return only leaves MainBegin; Main still goes on to MainRun and opens the
-				// window after the error box.
-				return;
+				// Throwing stops Main before MainRun, so the window is not opened and End is not
+				// called; Main reports the message.
+				throw new Exception (error_message);
 			}
 		}
 
