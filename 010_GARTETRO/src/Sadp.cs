@@ -872,9 +872,9 @@ namespace GARTETRO
             {
                 try
                 {
-                    // Only the text true or false parses here; any other value, numbers included,
-                    // leaves OEM false. OEMInfo is then not passed on.
-                    OEM = bool.Parse(OEMCodeNode.Value);
+                    // A numeric code counts as OEM when nonzero; otherwise only the text true or
+                    // false parses, and any other value leaves OEM false. OEMInfo is then not passed on.
+                    OEM = int.TryParse(OEMCodeNode.Value, out int oemCode) ? oemCode != 0 : bool.Parse(OEMCodeNode.Value);
                 }
                 catch (Exception) { }
             }
