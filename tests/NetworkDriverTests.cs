@@ -404,7 +404,7 @@ namespace Tests
 		{
 			Device device = NewDevice(version);
 			Assert.True(device.IsConnected());
-			List<Obnenex.Variable> walk = device.GetParameters(new List<string> { "1.3.6.1.2.1.1.*" }, true);
+			List<Obnenex.Variable> walk = device.GetParameters(new List<string> { "*" }, true);
 			Assert.NotNull(walk);
 			List<string> oids = walk.Select(v => v.GetPath('.')).ToList();
 			Dictionary<string, string> values = walk.ToDictionary(v => v.GetPath('.'), v => v.Value.ToString());
@@ -426,6 +426,19 @@ namespace Tests
 				Assert.True(k == a.Length && k < b.Length || k < a.Length && k < b.Length && a[k] < b[k], oids[i - 1] + " before " + oids[i]);
 			}
 			Assert.DoesNotContain(walk, v => v.Value.ToString().Contains("End-of-MIB-View"));
+		}
+
+		[Theory]
+		[InlineData(SnmpDriver.SnmpV1)]
+		[InlineData(SnmpDriver.SnmpV2)]
+		public void AWalkOfASubtreeStaysInIt(string version)
+		{
+			Device device = NewDevice(version);
+			Assert.True(device.IsConnected());
+			List<Obnenex.Variable> walk = device.GetParameters(new List<string> { "1.3.6.1.2.1.1.*" }, true);
+			Assert.NotNull(walk);
+			Assert.Contains(walk, v => v.GetPath('.') == "1.3.6.1.2.1.1.5.0");
+			Assert.All(walk, v => Assert.StartsWith("1.3.6.1.2.1.1.", v.GetPath('.')));
 		}
 
 		[Fact]

@@ -713,6 +713,7 @@ namespace GARTETRO
 			public override List<Vb> GetAll( Oid oid )
 			{
 				var vbs = new List<Vb>();
+				Oid root = oid;
 
 				bool atEnd = false;
 				while ( ! atEnd )
@@ -722,12 +723,12 @@ namespace GARTETRO
 					{
 						atEnd = true;
 					}
-					else if ( vb.Value.ToString() != EndValue )
+					else if ( vb.Value.ToString() != EndValue && vb.Oid.ToString().StartsWith( root.ToString() + "." ) )
 					{
 						vbs.Add( vb );
 						// Each GetNext starts from the OID just returned. The walk stops on a null
-						// reply, which includes a failed request, or when the value text equals
-						// EndValue.
+						// reply, which includes a failed request, when the value text equals
+						// EndValue, or when the OID leaves the requested subtree.
 						oid = vb.Oid;
 					}
 					else
@@ -784,6 +785,7 @@ namespace GARTETRO
 			public override List<Vb> GetAll( Oid oid )
 			{
 				var vbs = new List<Vb>();
+				Oid root = oid;
 
 				bool atEnd = false;
 				while ( ! atEnd )
@@ -799,9 +801,14 @@ namespace GARTETRO
 						for ( int i = 0; i < count; i++ )
 						{
 							Vb vb = bulkVbs[ i ];
-							// Only the last binding of each bulk reply is checked for the
-							// end-of-view marker and used as the next starting OID. Bindings
-							// before it are taken as they are.
+							// A binding with the end-of-view marker or outside the requested
+							// subtree ends the walk. Only the last binding of each bulk reply
+							// is used as the next starting OID.
+							if ( vb.Value.ToString() == EndValue || ! vb.Oid.ToString().StartsWith( root.ToString() + "." ) )
+							{
+								atEnd = true;
+								break;
+							}
 							if ( i < count - 1 ) // not at the end
 							{
 								vbs.Add( vb );
@@ -813,7 +820,8 @@ namespace GARTETRO
 									vbs.Add( vb );
 									// The walk goes on from the last OID received, so each GetBulk
 									// carries on where the previous reply stopped. The loop ends
-									// only on an empty or failed reply or on the end marker.
+									// only on an empty or failed reply, on the end marker or on
+									// leaving the requested subtree.
 									oid = vb.Oid;
 								}
 								else
