@@ -1067,10 +1067,14 @@ namespace GARTETRO
             }
 
             // ChangePassword logs in with the default password now in Device.Password and sets the
-            // saved one; note Device.Password itself is not set back here.
+            // saved one; once that succeeds, Device.Password is set back to the saved one too.
             if (ChangePassword(oldPassword, log) != null)
             {
                 success = false;
+            }
+            else
+            {
+                Device.Password = oldPassword;
             }
 
             // Set even when a step above failed, so a later reboot action is still carried out.
