@@ -498,6 +498,8 @@ namespace GARTETRO
                 list.Add(string.Format(ParamPath_VideoInputXImageQualitySNR, n));
                 list.Add(string.Format(ParamPath_VideoInputXImageQualitySNRThresholdLow, n));
 
+                list.Add(string.Format(ParamPath_VideoInputXPrivacyMaskCount, n));
+
                 e2 = GetParams("UpdateAllParametersWithoutWildcard", list, results, includeDefinitions);
                 if (Error.IsOK(e1) && Error.IsError(e2)) e1 = e2;
 
@@ -506,9 +508,8 @@ namespace GARTETRO
                 // ****************
 
                 int privacyMasks = ParamIntValue(string.Format(ParamPath_VideoInputXPrivacyMaskCount, n), 0, false);
-                // The mask count is read with a default of 0, so the loop runs only when a value
-                // for ParamPath_VideoInputXPrivacyMaskCount is already held. Masks are numbered
-                // from 1, one batch each.
+                // The mask count was requested in the image quality batch above, so this read
+                // depends on that call coming first. Masks are numbered from 1, one batch each.
                 for (int pm = 1; pm <= privacyMasks; pm++)
                 {
                     list.Clear();
