@@ -170,8 +170,15 @@ namespace GARTETRO
             foreach (var v in parameters)
             {
                 // Builds one "path=value" line per parameter, with the path joined by '.'. A value
-                // that contains a line break would split into an extra line in the request body.
-                sb.AppendLine(string.Format("{0}={1}", v.GetPath('.'), v.Value.CastToString().Value));
+                // that contains a line break is refused, since it would split into an extra line in
+                // the request body.
+                var value = v.Value.CastToString().Value;
+                if (value != null && value.IndexOfAny(new[] { '\r', '\n' }) >= 0)
+                {
+                    catchedException = new ArgumentException(string.Format("Invalid value for parameter {0}", v.GetPath('.')));
+                    return new Error(Error.Codes.ErrorProcessing, null, catchedException);
+                }
+                sb.AppendLine(string.Format("{0}={1}", v.GetPath('.'), value));
             }
             // All parameters go out in a single POST, so they are sent to the device together in
             // one request.
