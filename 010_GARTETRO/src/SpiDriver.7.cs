@@ -446,7 +446,7 @@ namespace GARTETRO
             new KeyValuePair<string, Definition>("VideoInput.{0}.TextOverlay.{1}.YPosition",
                 new IntDefinition(Read_Param, Write_Param, 0, 100)),
             new KeyValuePair<string, Definition>("VideoInput.{0}.TextOverlay.{1}.YPositionAnchorPoint",
-                new EnumStringDefinition(Read_Param, Write_Param, new List<string> { "Left", "Center", "Right" })),
+                new EnumStringDefinition(Read_Param, Write_Param, new List<string> { "Top", "Center", "Bottom" })),
 
             // Video output settings
             new KeyValuePair<string, Definition>("VideoOutput.Capabilities.EntityCount",
