@@ -2094,7 +2094,11 @@ namespace GARTETRO
 			/// <summary>Override, abort</summary>
 			public override void Abort()
 			{
-				_request.Abort();
+				GetParamsRequest request = _request;
+				if (request != null)
+				{
+					request.Abort();
+				}
 			}
 		}
 

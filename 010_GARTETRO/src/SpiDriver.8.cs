@@ -143,9 +143,13 @@ namespace GARTETRO
 
             public override void Abort()
             {
-                // Unlike the nested Abort methods, this has no try/catch, and _request is null
-                // before and after the call.
-                _request.Abort();
+                // Unlike the nested Abort methods, this has no try/catch; _request is null before
+                // and after the call, so it is checked first.
+                GetParamsRequest request = _request;
+                if (request != null)
+                {
+                    request.Abort();
+                }
             }
         }
         /// <summary>
