@@ -25,9 +25,9 @@ namespace GARTETRO
 		public override Obnenex.Error ChangePassword(string newPassword, Obnenex.Log log = null)
 		{
 			var httpClient = GetHttpClient();
-			// Username and password go into the query string unescaped, so characters such as '&',
-			// ',' or ']' change the request.
-			var relativeUrl = String.Format("/params/set.cgi?Services.UserManagement.StoreUser=[],[{0},Admin,{1}]", Device.Username, newPassword);
+			// Username and password are percent-escaped so characters such as '&',
+			// '#' or '+' stay part of the values.
+			var relativeUrl = String.Format("/params/set.cgi?Services.UserManagement.StoreUser=[],[{0},Admin,{1}]", Uri.EscapeDataString(Device.Username ?? ""), Uri.EscapeDataString(newPassword ?? ""));
 			Exception error;
 			using (var response = httpClient.Get(relativeUrl, out error))
 			{
