@@ -17,8 +17,8 @@ namespace GARTETRO
 		public override Obnenex.Error ChangePassword(string newPassword, Obnenex.Log log = null)
 		{
 			var httpClient = GetHttpClient();
-			// Name and password are placed in the query unescaped.
-			var relativeUrl = String.Format("/cgi/modifyuser.cgi?name={0}&password={1}", Device.Username, newPassword);
+			// Name and password are placed in the query escaped.
+			var relativeUrl = String.Format("/cgi/modifyuser.cgi?name={0}&password={1}", Uri.EscapeDataString(Device.Username ?? String.Empty), Uri.EscapeDataString(newPassword ?? String.Empty));
 			Exception error;
 			using (var response = httpClient.Get(relativeUrl, out error))
 			{
