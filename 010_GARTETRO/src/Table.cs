@@ -198,8 +198,7 @@ namespace GARTETRO
             // Create cells
             List<Row> rows = DiscoverRows(lines, header);
 
-            new Table(header, rows);
-            return null;
+            return new Table(header, rows);
         }
 
         private static List<Column> DiscoverColumns(List<string> lines, bool hasHeader)
