@@ -952,6 +952,11 @@ namespace GARTETRO
                     _digitalTiltSpeed = 0;
                     _digitalZoomSpeed = 0;
                     _digitalPtzEnabled = value;
+                    CalculateDigitalPtzRange();
+                    if (!value)
+                    {
+                        _axAudioVideoReceiver.Bounds = _containerPanel.ClientRectangle;
+                    }
                 }
             }
         }
@@ -975,9 +980,9 @@ namespace GARTETRO
         {
             if (_digitalPtzEnabled == false)
             {
-                // Outside digital PTZ the receiver fills the panel. The panel's Bounds are given
-                // in its parent's coordinates.
-                _axAudioVideoReceiver.Bounds = _containerPanel.Bounds;
+                // Outside digital PTZ the receiver fills the panel. The panel's client area is given
+                // in its own coordinates.
+                _axAudioVideoReceiver.Bounds = _containerPanel.ClientRectangle;
             }
             else
             {
