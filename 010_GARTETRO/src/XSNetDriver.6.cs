@@ -2,6 +2,7 @@ using DeviceIO;
 using Obnenex;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -39,8 +40,7 @@ namespace GARTETRO
         /// <summary>
         /// Static write handler called with a parameter from the tree. The owning driver is found
         /// through param.Root.Tag, and this same pattern repeats in every handler below. If the
-        /// value cannot be cast to bool, it falls back to false. That fallback means a bad value
-        /// disables autoedge instead of being reported.
+        /// value cannot be cast to bool, the cast exception is reported and nothing is sent.
         /// </summary>
         static bool Write_InterfaceSpanningTreeAutoEdge(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -53,7 +53,7 @@ namespace GARTETRO
             // later by the instance method, not here.
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             if (driver == null)
             {
                 return false; // Error
@@ -100,8 +100,8 @@ namespace GARTETRO
         #region - Spanning-Trees - Edge-Port
 
         /// <summary>
-        /// Same handler pattern as for autoedge. A failed bool cast is treated as false, which
-        /// disables edgeport.
+        /// Same handler pattern as for autoedge. A failed bool cast is reported, and nothing is
+        /// sent.
         /// </summary>
         static bool Write_InterfaceSpanningTreeEdgePort(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -110,7 +110,7 @@ namespace GARTETRO
             catchedException = null;
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             if (driver == null)
             {
                 return false; // Error
@@ -212,8 +212,8 @@ namespace GARTETRO
         #region - Spanning-Trees - Guard-Root
 
         /// <summary>
-        /// A value that cannot be cast to bool falls back to false, which sends the disable form of
-        /// the root guard command.
+        /// A value that cannot be cast to bool is rejected with the cast exception, and nothing is
+        /// sent.
         /// </summary>
         static bool Write_InterfaceSpanningTreeGuardRoot(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -222,7 +222,7 @@ namespace GARTETRO
             catchedException = null;
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             if (driver == null)
             {
                 return false; // Error
@@ -404,7 +404,7 @@ namespace GARTETRO
 
         /// <summary>
         /// In the PoE handlers, catchedException is assigned after the casts instead of before.
-        /// Both orders finish before any return, so the out parameter is always set.
+        /// Every return path sets it, so the out parameter is always set.
         /// </summary>
         static bool Write_InterfaceXPoeEnable(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -412,7 +412,7 @@ namespace GARTETRO
             try { driver = param.Root.Tag as XSNetDriver; } catch (Exception) { }
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             catchedException = null;
             if (driver == null)
             {
@@ -452,8 +452,8 @@ namespace GARTETRO
         #region - Poe - Fixed-Power-Limit
 
         /// <summary>
-        /// A value that cannot be cast to double falls back to 0, which is then sent as "poe
-        /// fixed-power-limit 0.0".
+        /// A value that cannot be cast to double is rejected with the cast exception, and nothing
+        /// is sent.
         /// </summary>
         static bool Write_InterfaceXPoeFixedPowerLimit(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -461,7 +461,7 @@ namespace GARTETRO
             try { driver = param.Root.Tag as XSNetDriver; } catch (Exception) { }
             var interfaceName = GetInterfaceNameFromParam(param);
             var limit = 0d;
-            try { limit = value.CastToDouble().Value; } catch (Exception) { }
+            try { limit = value.CastToDouble().Value; } catch (Exception e) { catchedException = e; return false; }
             catchedException = null;
             if (driver == null)
             {
@@ -489,9 +489,9 @@ namespace GARTETRO
                 return false;
             }
             // The limit is sent with exactly one decimal, so 15.46 goes out as "15.5". The tree
-            // still stores the unrounded double. Formatting uses the current culture, which
-            // decides the decimal separator in the command text.
-            if (this.ExecuteCommand(MethodBase.GetCurrentMethod().Name, "poe fixed-power-limit " + limit.ToString("F1"), Terminal.Mode.InterfaceConfiguration, interfaceName) == null)
+            // still stores the unrounded double. Formatting uses the invariant culture, so the
+            // decimal separator in the command text is always a point.
+            if (this.ExecuteCommand(MethodBase.GetCurrentMethod().Name, "poe fixed-power-limit " + limit.ToString("F1", CultureInfo.InvariantCulture), Terminal.Mode.InterfaceConfiguration, interfaceName) == null)
                 return false;
             this.AddParam(String.Format(ParamPath_InterfaceXPoeFixedPowerLimit, interfaceName), new DoubleValue(limit), VarDef_InterfaceXPoeFixedPowerLimit);
             return true;
@@ -502,7 +502,7 @@ namespace GARTETRO
         #region - Poe - Power-Classification-Enable
 
         /// <summary>
-        /// A failed cast falls back to false, which disables power classification.
+        /// A failed cast is rejected with the cast exception, and nothing is sent.
         /// </summary>
         static bool Write_InterfaceXPoePowerClassificationEnable(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -510,7 +510,7 @@ namespace GARTETRO
             try { driver = param.Root.Tag as XSNetDriver; } catch (Exception) { }
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             catchedException = null;
             if (driver == null)
             {
@@ -550,7 +550,7 @@ namespace GARTETRO
         #region - Poe - Power-Down-Alarm-Enable
 
         /// <summary>
-        /// A failed cast falls back to false, which disables the power-down alarm.
+        /// A failed cast is rejected with the cast exception, and nothing is sent.
         /// </summary>
         static bool Write_InterfaceXPoePowerDownAlarmEnable(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -558,7 +558,7 @@ namespace GARTETRO
             try { driver = param.Root.Tag as XSNetDriver; } catch (Exception) { }
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             catchedException = null;
             if (driver == null)
             {
@@ -645,7 +645,7 @@ namespace GARTETRO
         #region - Poe - Scheduling-Enable
 
         /// <summary>
-        /// A failed cast falls back to false, which disables PoE scheduling.
+        /// A failed cast is rejected with the cast exception, and nothing is sent.
         /// </summary>
         static bool Write_InterfaceXPoeSchedulingEnable(Obnenex.Variable param, Obnenex.Value value, out Exception catchedException)
         {
@@ -653,7 +653,7 @@ namespace GARTETRO
             try { driver = param.Root.Tag as XSNetDriver; } catch (Exception) { }
             var interfaceName = GetInterfaceNameFromParam(param);
             var enable = false;
-            try { enable = value.CastToBool().Value; } catch (Exception) { }
+            try { enable = value.CastToBool().Value; } catch (Exception e) { catchedException = e; return false; }
             catchedException = null;
             if (driver == null)
             {
