@@ -182,7 +182,7 @@ namespace GARTETRO
 				if (Debug)
 					SystemLog.Debug(String.Format("{0}.Disconnect",this), false);
 				
-				if (_mode == Mode.Disconnected)
+				if (_mode == Mode.Disconnected && !IsOpenConnection())
 				{
 					if (Debug)
 						SystemLog.Debug(String.Format("{0}.Disconnect: already disconnected",this), false);
@@ -662,6 +662,13 @@ namespace GARTETRO
 				if (!IsOpenConnection())
 				{
 					SystemLog.Error(String.Format("{0}.WriteLine: not connected",this), false);
+					return false;
+				}
+				
+				// a line break would send the rest of the text as a further command line
+				if ((text != null) && (text.IndexOfAny(new[] { '\r', '\n' }) >= 0))
+				{
+					SystemLog.Error(String.Format("{0}.WriteLine: text contains a line break",this), false);
 					return false;
 				}
 				
