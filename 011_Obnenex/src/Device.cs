@@ -751,6 +751,7 @@ namespace Obnenex
         if (!IsStarted())
         {
           SystemLog.Error(String.Format("Device.Manager.RunRequest: device manager not started"));
+          return false;
         }
 
         if (Task.DebugLocking)
@@ -781,6 +782,7 @@ namespace Obnenex
         if (!IsStarted())
         {
           SystemLog.Error(String.Format("Device.Manager.CancelRunRequest: device manager not started"));
+          return;
         }
 
         if (Task.DebugLocking)
@@ -811,6 +813,7 @@ namespace Obnenex
         if (!IsStarted())
         {
           SystemLog.Error(String.Format("Device.Manager.StopRun: device manager not started"));
+          return;
         }
 
         if (Task.DebugLocking)
