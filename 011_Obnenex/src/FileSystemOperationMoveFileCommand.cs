@@ -116,7 +116,7 @@ namespace Obnenex
 
       try
       {
-        FileSystemOperation.MoveFile(_fromFileSystem, _fromFilePath, _toFileSystem, _toFilePath);
+        FileSystemOperation.MoveFile(_fromFileSystem, _fromFilePath, _toFileSystem, _toFilePath, _overwrite);
         return new FileSystemOperationResponse(Function, Status.Ok, null);
       }
       catch (Exception e)

@@ -550,7 +550,7 @@ namespace Obnenex
         /// <summary>
         /// Moves a file by renaming it on the same machine, or by copy and delete between machines.
         /// </summary>
-        public void MoveFile(FileSystem fromFileSystem, FileSystem.Path fromFilePath, FileSystem toFileSystem, FileSystem.Path toFilePath)
+        public void MoveFile(FileSystem fromFileSystem, FileSystem.Path fromFilePath, FileSystem toFileSystem, FileSystem.Path toFilePath, bool overwrite)
         {
             string funcname = String.Format("FileExplorer.MoveFile( {0}, {1}, {2}, {3} )", fromFileSystem, fromFilePath, toFileSystem, toFilePath);
             // main function
@@ -564,10 +564,10 @@ namespace Obnenex
                     {
                         // simulation run
                         Simulation = true;
-                        MoveFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath);
+                        MoveFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath, overwrite);
                         // real run
                         Simulation = false;
-                        MoveFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath);
+                        MoveFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath, overwrite);
                     }
                     catch (Exception exc) { throw exc; }
                 }
@@ -623,9 +623,9 @@ namespace Obnenex
                         }
                         else
                         {
-                            // Copies without overwrite, then deletes. If the copy throws, the
-                            // delete is never reached and the source stays.
-                            CopyFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath, false);
+                            // Copies, overwriting only if asked, then deletes. If the copy
+                            // throws, the delete is never reached and the source stays.
+                            CopyFile(fromFileSystem, fromFilePath, toFileSystem, toFilePath, overwrite);
                             DeleteFile(fromFileSystem, fromFilePath);
                         }
                     }
@@ -673,7 +673,7 @@ namespace Obnenex
                 }
             }
             // status function
-            else MoveFile(fromFileSystem, fromFilePath, toFileSystem, new FileSystem.Path(toFolderPath) + fromFilePath.Name);
+            else MoveFile(fromFileSystem, fromFilePath, toFileSystem, new FileSystem.Path(toFolderPath) + fromFilePath.Name, false);
         }
         /// <summary>
         /// Moves each path into the folder, choosing folder or file by checking the source.
