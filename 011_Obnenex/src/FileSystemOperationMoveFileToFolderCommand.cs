@@ -115,7 +115,7 @@ namespace Obnenex
 
       try
       {
-        FileSystemOperation.MoveFileToFolder(_fromFileSystem, _fromFilePath, _toFileSystem, _toFolderPath);
+        FileSystemOperation.MoveFileToFolder(_fromFileSystem, _fromFilePath, _toFileSystem, _toFolderPath, _overwrite);
         return new FileSystemOperationResponse(Function, Status.Ok, null);
       }
       catch (Exception e)

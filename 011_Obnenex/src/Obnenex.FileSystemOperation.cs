@@ -644,7 +644,7 @@ namespace Obnenex
         /// <summary>
         /// Moves a file into a folder under the same name, always through MoveFile.
         /// </summary>
-        public void MoveFileToFolder(FileSystem fromFileSystem, FileSystem.Path fromFilePath, FileSystem toFileSystem, FileSystem.Path toFolderPath)
+        public void MoveFileToFolder(FileSystem fromFileSystem, FileSystem.Path fromFilePath, FileSystem toFileSystem, FileSystem.Path toFolderPath, bool overwrite)
         {
             string funcname = String.Format("FileExplorer.MoveFileToFolder( {0}, {1}, {2}, {3} )", fromFileSystem, fromFilePath, toFileSystem, toFolderPath);
             // main function
@@ -658,10 +658,10 @@ namespace Obnenex
                     {
                         // simulation run
                         Simulation = true;
-                        MoveFileToFolder(fromFileSystem, fromFilePath, toFileSystem, toFolderPath);
+                        MoveFileToFolder(fromFileSystem, fromFilePath, toFileSystem, toFolderPath, overwrite);
                         // real run
                         Simulation = false;
-                        MoveFileToFolder(fromFileSystem, fromFilePath, toFileSystem, toFolderPath);
+                        MoveFileToFolder(fromFileSystem, fromFilePath, toFileSystem, toFolderPath, overwrite);
                     }
                     catch (Exception exc) { throw exc; }
                 }
@@ -673,11 +673,11 @@ namespace Obnenex
                 }
             }
             // status function
-            else MoveFile(fromFileSystem, fromFilePath, toFileSystem, new FileSystem.Path(toFolderPath) + fromFilePath.Name, false);
+            else MoveFile(fromFileSystem, fromFilePath, toFileSystem, new FileSystem.Path(toFolderPath) + fromFilePath.Name, overwrite);
         }
         /// <summary>
         /// Moves each path into the folder, choosing folder or file by checking the source.
-        /// Overwrite reaches only folder moves; file moves between machines never overwrite.
+        /// Overwrite reaches both folder and file moves.
         /// </summary>
         public void MoveFiles(FileSystem fromFileSystem, List<FileSystem.Path> fromPaths, FileSystem toFileSystem, FileSystem.Path toFolderPath, bool overwrite)
         {
@@ -754,7 +754,7 @@ namespace Obnenex
                             }
                             else
                             {
-                                MoveFileToFolder(fromFileSystem, fromPath, toFileSystem, toFolderPath);
+                                MoveFileToFolder(fromFileSystem, fromPath, toFileSystem, toFolderPath, overwrite);
                             }
                         }
                     }
