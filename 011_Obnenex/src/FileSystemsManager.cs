@@ -274,9 +274,14 @@ namespace Obnenex
 				// unregistering cannot change the list while GetFileSystems walks it by index.
 				TheOne._fileSystems.Claim();
 				
-				fileSystemEvent.HandleEvent();
-
-				TheOne._fileSystems.Release();
+				try
+				{
+					fileSystemEvent.HandleEvent();
+				}
+				finally
+				{
+					TheOne._fileSystems.Release();
+				}
 			}
 		}
 
