@@ -315,7 +315,7 @@ namespace Obnenex
         {
             // Equal only within double.Epsilon, the smallest positive subnormal, so this is
             // effectively an exact match. NaN never equals anything, itself included.
-            return _value > value - double.Epsilon && _value < value + double.Epsilon;
+            return _value >= value - double.Epsilon && _value <= value + double.Epsilon;
         }
         public override bool IsLessThan(Value value)
         {

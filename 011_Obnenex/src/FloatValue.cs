@@ -99,7 +99,7 @@ namespace Obnenex
         public override bool Equals(Value value)
         {   try { return Equals(value.CastToFloat().Value); } catch (Exception) { return false; }  }
         public bool          Equals(float value)
-        { return _value > value - float.Epsilon && _value < value + float.Epsilon; }
+        { return _value >= value - float.Epsilon && _value <= value + float.Epsilon; }
 
         public override bool IsLessThan(Value value)
         {   try { return IsLessThan(value.CastToFloat().Value); } catch (Exception) { return false; } }
