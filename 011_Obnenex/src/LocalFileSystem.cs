@@ -1382,14 +1382,19 @@ namespace Obnenex
       LogDebug( str );
       // A handle holds either a FileStreamResource or a StreamReaderResource. Each of the two
       // blocks below disposes one kind. For the other kind the cast gives null, the member access
-      // throws, and the exception is swallowed. So closing never throws, whatever the handle
-      // holds.
+      // throws, and the exception is swallowed. An error while disposing a file stream, such as a
+      // failed final flush, is logged and rethrown.
       try
       {
         ((handle as LocalResourceHandle).Resource as FileStreamResource).FileStream.Dispose();
       }
-      catch( Exception )
+      catch( NullReferenceException )
       {}
+      catch( Exception e )
+      {
+        LogError( String.Format( "{0}: {1}", str, e.Message ) );
+        throw e;
+      }
       // This block runs even when the first one succeeded. A handle that holds a file stream only
       // makes this second cast fail quietly.
       try

@@ -393,6 +393,10 @@ namespace Obnenex
                                     throw new Exception(String.Format("{0}: failed to read from file", funcname));
                                 }
                             }
+                            // Closed here after a full copy, so a failed final write of the target
+                            // fails the copy instead of being ignored below.
+                            _CloseFile(toFileSystem, toHandle);
+                            toHandle = null;
                         }
                     }
                     catch (Exception exc)
