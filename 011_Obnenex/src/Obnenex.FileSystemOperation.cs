@@ -242,6 +242,10 @@ namespace Obnenex
                     result = _progressUpdate(_tag, _status.Operation, _status.Message, _status.Progress, _status.ElapsedTime);
                 }
                 _status.Release();
+                if (!result)
+                {
+                    throw new Exception(CanceledExceptionMessage);
+                }
             }
             return result;
         }
@@ -967,6 +971,7 @@ namespace Obnenex
                             FileSystem.Path path = new FileSystem.Path(folderPath.Items[0]);
                             for (Int32 nItem = 1; nItem < folderPath.Items.Count; ++nItem)
                             {
+                                path = new FileSystem.Path(path);
                                 path.AddItem(folderPath.Items[nItem]);
                                 // In the dry run nothing is created, so each result reflects the
                                 // disk before the job. The real run reuses those results and
