@@ -45,12 +45,12 @@ namespace Obnenex {
         // Entering full screen: the window must be Normal before its bounds are set, otherwise
         // setting the bounds has no effect on a maximized window.
         if (!_fullscreen && value) {
+          _fullscreen = true;
           _form.WindowState = FormWindowState.Normal;
           _form.FormBorderStyle = FormBorderStyle.None;
           // Full screen covers the monitor under the mouse pointer, not necessarily the one the
           // form is on.
           _form.Bounds = Screen.GetBounds(Cursor.Position);
-          _fullscreen = true;
         }
         else if (_fullscreen && !value) {
           // Leaving full screen: the saved normal bounds are restored before the original window
@@ -81,18 +81,19 @@ namespace Obnenex {
         }
       }
       if (_fullscreen) {
+        _fullscreen = false;
         Fullscreen = true;
       }
       _shown = true;
     }
 
     /// <summary>
-    /// The current geometry is captured only when the form is neither full screen nor stored as
-    /// maximized, so the saved bounds stay the normal ones.
+    /// The current geometry is captured only when the form is neither full screen nor maximized
+    /// or minimized, so the saved bounds stay the normal ones.
     /// </summary>
     public void OnClosing() {
       if (!_fullscreen) {
-        if (_windowState == FormWindowState.Normal) {
+        if (_form.WindowState == FormWindowState.Normal) {
           _bounds = new Rectangle(_form.Left, _form.Top, _form.Width, _form.Height);
           _boundsDefined = true;
         }
@@ -106,7 +107,10 @@ namespace Obnenex {
       // overwrite the loaded bounds.
       if (_shown) {
         if (!_fullscreen) {
-          if (_windowState == FormWindowState.Normal) {
+          if (_form.WindowState != FormWindowState.Minimized) {
+            _windowState = _form.WindowState;
+          }
+          if (_form.WindowState == FormWindowState.Normal) {
             _bounds = new Rectangle(_form.Left, _form.Top, _form.Width, _form.Height);
             _boundsDefined = true;
           }
