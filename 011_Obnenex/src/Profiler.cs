@@ -84,7 +84,7 @@ namespace Obnenex
             {
                 // A duplicate profiler name throws from Dictionary.Add. This exception is not
                 // caught here.
-                _profilers.Add(profiler.Name, profiler);
+                lock (_profilersLockObject) { _profilers.Add(profiler.Name, profiler); }
             }
 
             public static void StartTimer(string profilerName, string timerName, int minElapsedTimeMilliseconds = 0, string message = null)
@@ -95,7 +95,7 @@ namespace Obnenex
             {
                 // Any exception, including an unregistered profiler name, is swallowed, so
                 // profiling never interrupts the caller.
-                try { _profilers[profilerName].StartTimer(timerName, minElapsedTimeMilliseconds, message); }
+                try { lock (_profilersLockObject) { _profilers[profilerName].StartTimer(timerName, minElapsedTimeMilliseconds, message); } }
                 catch (Exception) {}
             }
 
@@ -105,7 +105,7 @@ namespace Obnenex
             }
             private void _MarkTimer(string profilerName, string timerName, string message)
             {
-                try { _profilers[profilerName].MarkTimer(timerName, message); }
+                try { lock (_profilersLockObject) { _profilers[profilerName].MarkTimer(timerName, message); } }
                 catch (Exception) {}
             }
 
@@ -115,7 +115,7 @@ namespace Obnenex
             }
             private void _StopTimer(string profilerName, string timerName, string message)
             {
-                try { _profilers[profilerName].StopTimer(timerName, message); }
+                try { lock (_profilersLockObject) { _profilers[profilerName].StopTimer(timerName, message); } }
                 catch (Exception) {}
             }
         }
