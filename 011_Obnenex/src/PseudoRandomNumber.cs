@@ -53,7 +53,7 @@ namespace Obnenex
 			_history[0] = (_history[0] ^ (_history[0] >> 19)) ^ (t ^ (t >> 8));
 
 			// bits 0 .. 30
-			return Math.Abs((int)_history[0]);
+			return (_history[0] == 0x80000000u) ? 0 : Math.Abs((int)_history[0]);
 		}
 		// return 0 .. 2147483647 = int.MaxValue
 
