@@ -190,7 +190,10 @@ namespace Obnenex
 
 		public override string ToString ()
 		{
-			return string.Format ( "{0}.RcConnection( {1} )", _owner, _tcpClient.Client.RemoteEndPoint );
+			EndPoint endPoint = null;
+			try { endPoint = _tcpClient.Client.RemoteEndPoint; }
+			catch { }
+			return string.Format ( "{0}.RcConnection( {1} )", _owner, endPoint );
 		}
 
 		public virtual void Start ()

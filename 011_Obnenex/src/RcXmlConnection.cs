@@ -16,7 +16,10 @@ namespace Obnenex
 
         public override string ToString()
         {
-            return string.Format( "{0}.RcXmlConnection( {1} )", Owner, TcpClient.Client.RemoteEndPoint);
+            System.Net.EndPoint endPoint = null;
+            try { endPoint = TcpClient.Client.RemoteEndPoint; }
+            catch { }
+            return string.Format( "{0}.RcXmlConnection( {1} )", Owner, endPoint);
         }
 
         public bool Write(MyXml xml)
