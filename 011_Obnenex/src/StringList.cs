@@ -61,11 +61,12 @@ namespace Obnenex
         }
         else
         {
-          // Lines are joined with no separator at all, so Text of ["a","b"] is "ab" and does not
-          // round-trip through StringToList.
-          foreach( string line in lines )
+          // Lines are joined by a newline, so Text of ["a","b"] is "a\nb" and splits back through
+          // StringToList.
+          for( int i = 0; i < nLines; i++ )
           {
-            text.Append( trimLines ? line.Trim() : line );
+            if( i > 0 ) text.Append( '\n' );
+            text.Append( trimLines ? lines[i].Trim() : lines[i] );
           }
         }
       }
