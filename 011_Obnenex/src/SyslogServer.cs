@@ -147,7 +147,10 @@ namespace Obnenex
 				int size = _socket.ReceiveFrom(buffer, ref remoteEndPoint);
 				if (size <= 0) // no data
 				{
-					thread.StopRequest();
+					if (_socket == null)
+					{
+						thread.StopRequest();
+					}
 					return;
 				}
 
