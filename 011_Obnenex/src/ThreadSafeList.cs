@@ -270,8 +270,15 @@ namespace Obnenex
 			Claim();
 			// The predicate runs while the mutex is held. If it waits on another thread that uses
 			// this list, both threads block.
-			T item = _list.Find(match);
-			Release();
+			T item;
+			try
+			{
+				item = _list.Find(match);
+			}
+			finally
+			{
+				Release();
+			}
 			return item;
 		}
 
@@ -285,16 +292,22 @@ namespace Obnenex
 		{
 			List<T> items = new List<T>();
 			Claim();
-			foreach(T item in _list)
+			try
 			{
-				// The predicate runs under the lock. The returned list is a new copy, so callers
-				// can change it freely.
-				if(binaryPredicate(item, match))
+				foreach(T item in _list)
 				{
-					items.Add(item);
+					// The predicate runs under the lock. The returned list is a new copy, so callers
+					// can change it freely.
+					if(binaryPredicate(item, match))
+					{
+						items.Add(item);
+					}
 				}
 			}
-			Release();
+			finally
+			{
+				Release();
+			}
 			return items;
 		}
 
