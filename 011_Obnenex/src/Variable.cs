@@ -1875,9 +1875,12 @@ namespace Obnenex
                 else
                 {
                     // An existing leaf keeps its object and definition, and only its value is
-                    // assigned in place. This needs child.Value to be non-null whenever a value is
-                    // given.
-                    if (value != null) child.Value.Assign(value);
+                    // assigned in place. A leaf without a value takes the given value as its own.
+                    if (value != null)
+                    {
+                        if (child.Value == null) child.Value = value;
+                        else child.Value.Assign(value);
+                    }
                     return child;
                 }
             }
