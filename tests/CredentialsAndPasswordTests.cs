@@ -44,6 +44,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APasswordWithAnAmpersandIsSetAsTyped()
+		{
+			Device device = _camera.NewDevice("secret");
+			Assert.True(device.IsConnected());
+			using (ChangePasswordTask task = new ChangePasswordTask(new List<Device> { device }, "n3w&x"))
+			{
+				task.Run();
+				Assert.True(task.IsOK());
+			}
+			Assert.True(_camera.NewDevice("n3w&x").IsConnected());
+		}
+
+		[Fact]
 		public void ADeviceAddedByAddressFindsTheCredentialsItsAddressConnectedWithUntilCleared()
 		{
 			Device.CredentialsManager.ClearAllCredentials();

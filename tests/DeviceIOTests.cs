@@ -59,6 +59,15 @@ namespace Tests
 			Assert.True(response.IsError());
 			Assert.False(response.IsOK());
 		}
+
+		[Fact]
+		public void AGetAllParametersErrorReplyKeepsItsCodeAndMessage()
+		{
+			var response = Assert.IsType<SystemGetAllParametersResponse>(RoundTrip(new SystemResponse(SystemGetAllParametersCommand.Function, (int)Error.Codes.Refused, "Device is Offline")));
+			Assert.Equal((int)Error.Codes.Refused, response.ErrorCode);
+			Assert.Equal("Device is Offline", response.ErrorMessage);
+			Assert.False(response.IsOK());
+		}
 	}
 
 	public class MxPduTests
@@ -174,6 +183,28 @@ namespace Tests
 			private readonly Func<DeviceIO.Connection, CommunicationProcess> _new;
 			public Factory(Func<DeviceIO.Connection, CommunicationProcess> create) : base("test") { _new = create; }
 			public override CommunicationProcess NewCommunicationProcess(DeviceIO.Connection connection) { return _new(connection); }
+		}
+
+		private class FailingFactory : ChannelFactory
+		{
+			public override Channel NewChannel(string id, ChannelSettings settings) { throw new InvalidOperationException("no channel"); }
+		}
+
+		[Fact]
+		public void AFailedOpenLeavesTheChannelsFreeForOtherThreads()
+		{
+			ChannelManager.Start();
+			try
+			{
+				Assert.Throws<InvalidOperationException>(() => ChannelManager.OpenChannel("c2", null, new FailingFactory()));
+				Thread other = new Thread(() => ChannelManager.CloseChannel("c2")) { IsBackground = true };
+				other.Start();
+				Assert.True(other.Join(5000));
+			}
+			finally
+			{
+				ChannelManager.Stop();
+			}
 		}
 
 		[Fact]

@@ -17,6 +17,30 @@ namespace Tests
 	public class DocumentTests
 	{
 		[Fact]
+		public void ANameAndPasswordWithTheSeparatorOpenBackFromCsv()
+		{
+			Obnenex.Device.Manager.Start(4);
+			string file = Path.Combine(Path.GetTempPath(), "doc-" + Guid.NewGuid().ToString("N") + ".csv");
+			try
+			{
+				Document document = new Document();
+				document.AddDevice(new Device("Cam; A", "10.77.0.2", 80, "admin", "p;w", true, "SPI", null));
+				Assert.True(document.SaveAs(file));
+				Document back = new Document();
+				Assert.True(back.Open(file));
+				Assert.Equal("Cam; A", back.Devices.Single().Name);
+				Assert.Equal("p;w", back.Devices.Single().Password);
+				back.Close();
+				document.Close();
+			}
+			finally
+			{
+				File.Delete(file);
+				Obnenex.Device.Manager.Stop();
+			}
+		}
+
+		[Fact]
 		public void ADocumentWithTwoDevicesSavesToXmlAndCsvAndOpensBack()
 		{
 			Obnenex.Device.Manager.Start(4);

@@ -168,6 +168,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALooserOperatorAfterATighterOneAppliesLast()
+		{
+			var lines = Run("int main()\n{\n\tint a = 1 - 2 * 3 + 4;\n\tWriteConsoleLine(CastToString(a) + \" \" + CastToString(10 / 2 - 3 * 2 + 1));\n\treturn a;\n}\n", out Value result);
+			Assert.Equal(new[] { "-1 0" }, lines);
+			Assert.Equal(-1, ((Int)result).Value);
+			Assert.Equal("-1", new Expression(new TokenReader("1 - 2 * 3 + 4", TokenReader.Modes.Values)).Evaluate(BaseContainer.TheOne).ToString());
+		}
+
+		[Fact]
+		public void EqualDoublesAndFloatsCompareEqual()
+		{
+			var lines = Run("int main()\n{\n\tdouble d = 1.5;\n\tfloat f = 2.5;\n\tWriteConsoleLine(CastToString(d == 1.5) + \" \" + CastToString(f == 2.5));\n\treturn 0;\n}\n", out Value _);
+			Assert.Equal(new[] { "True True" }, lines);
+		}
+
+		[Fact]
+		public void ACsvFileWithoutATrailingNewlineKeepsItsLastLine()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid().ToString("N") + ".csv");
+			File.WriteAllText(file, "name,port\r\ncam1,8080\r\ncam2,554");
+			try
+			{
+				CsvFile csv = new CsvFile();
+				Assert.Null(csv.ReadFile(file, true));
+				Assert.Equal(2, csv.GetLineCount());
+				Assert.Equal("554", csv.GetStringAt(2, 2));
+			}
+			finally { File.Delete(file); }
+		}
+
+		[Fact]
 		public void ASyntaxErrorReportsItsLine()
 		{
 			var error = Assert.Throws<ScriptingException>(() => Run("int main()\n{\n\tint x = 1;\n\tx = x + ;\n\treturn x;\n}\n", out Value _));
