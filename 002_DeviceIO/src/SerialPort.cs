@@ -45,7 +45,7 @@ namespace DeviceIO
             get
             {
                 // Both branches produce the same text.
-                if ((int)SystemLog.LogLevel < 4)
+                if (SystemLog.LogLevel < SystemLog.LogLevels.Debug)
                 {
                     return $"SerialPort( {_portName} )";
                 }
