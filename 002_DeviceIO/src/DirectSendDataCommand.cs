@@ -12,7 +12,7 @@ namespace DeviceIO
       m_data = data;
     }
 
-    public override string ArgumentsString => HasData ? ((object)m_data).ToString() : (string)null;
+    public override string ArgumentsString => HasData ? m_data.ToString() : null;
 
     public bool HasData => m_data != null;
 

@@ -25,7 +25,7 @@ namespace DeviceIO
             }
             else
             {
-                TcpClientChannelSettings tcpClientChannelSettings = (object)settings as TcpClientChannelSettings;
+                TcpClientChannelSettings tcpClientChannelSettings = settings as TcpClientChannelSettings;
                 if (tcpClientChannelSettings == null)
                 {
                     return false;
