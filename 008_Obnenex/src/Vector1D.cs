@@ -37,11 +37,11 @@ namespace Obnenex
             // e.g. 1.5 gives "x=1.500". Otherwise the type is named and NaN shows as "(NaN)".
             if (Obnenex.SystemLog.LogLevel < LogLevel.Hardware)
             {
-                string x = !double.IsNaN(this.m_x) ? string.Format("x={0}", (object) this.m_x.ToString("N3")) : "";
+                string x = !double.IsNaN(this.m_x) ? string.Format("x={0}", this.m_x.ToString("N3")) : "";
                 return x;
             }
             string x1 = !double.IsNaN(this.m_x) ? this.m_x.ToString("N3") : "(NaN)";
-            return string.Format("Vector1D( {0} )", (object) x1);
+            return string.Format("Vector1D( {0} )", x1);
         }
 
         public bool HasX { get { return !double.IsNaN(this.m_x); } }

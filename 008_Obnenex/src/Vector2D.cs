@@ -39,15 +39,15 @@ namespace Obnenex
         {
             if (Obnenex.SystemLog.LogLevel < LogLevel.Hardware)
             {
-                string x = !double.IsNaN(this.m_x) ? string.Format("x={0}", (object) this.m_x.ToString("N3")) : "";
-                string y = !double.IsNaN(this.m_y) ? string.Format("y={0}", (object) this.m_y.ToString("N3")) : "";
+                string x = !double.IsNaN(this.m_x) ? string.Format("x={0}", this.m_x.ToString("N3")) : "";
+                string y = !double.IsNaN(this.m_y) ? string.Format("y={0}", this.m_y.ToString("N3")) : "";
                 // The separator appears only when both axes are set. x=1, y=2 gives "x=1.000,
                 // y=2.000", y alone gives "y=2.000", and neither gives an empty string.
-                return string.Format("{0}{1}{2}", (object) x, (object) ((x.Length <= 0) || (y.Length <= 0) ? "" : ", "), (object) y);
+                return string.Format("{0}{1}{2}", x, ((x.Length <= 0) || (y.Length <= 0) ? "" : ", "), y);
             }
             string x1 = !double.IsNaN(this.m_x) ? this.m_x.ToString("N3") : "(NaN)";
             string y1 = !double.IsNaN(this.m_y) ? this.m_y.ToString("N3") : "(NaN)";
-            return string.Format("Vector2D( {0}, {1} )", (object) x1, (object) y1);
+            return string.Format("Vector2D( {0}, {1} )", x1, y1);
         }
 
         public bool HasX { get { return !double.IsNaN(this.m_x); } }
