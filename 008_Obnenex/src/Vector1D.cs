@@ -37,11 +37,10 @@ namespace Obnenex
             // e.g. 1.5 gives "x=1.500". Otherwise the type is named and NaN shows as "(NaN)".
             if (Obnenex.SystemLog.LogLevel < LogLevel.Hardware)
             {
-                string x = !double.IsNaN(this.m_x) ? string.Format("x={0}", this.m_x.ToString("N3")) : "";
-                return x;
+                return !double.IsNaN(this.m_x) ? string.Format("x={0}", this.m_x.ToString("N3")) : "";
             }
-            string x1 = !double.IsNaN(this.m_x) ? this.m_x.ToString("N3") : "(NaN)";
-            return string.Format("Vector1D( {0} )", x1);
+            string x = !double.IsNaN(this.m_x) ? this.m_x.ToString("N3") : "(NaN)";
+            return string.Format("Vector1D( {0} )", x);
         }
 
         public bool HasX { get { return !double.IsNaN(this.m_x); } }
