@@ -55,9 +55,9 @@ namespace Obnenex
             // An unset axis writes no X child, and Decode reads that back as NaN.
             if (!double.IsNaN(this.m_x))
             {
-                MyXmlNode child2 = new MyXmlNode(TagX);
-                child2.Value = this.m_x.ToString();
-                child.AddChild(child2);
+                MyXmlNode xNode = new MyXmlNode(TagX);
+                xNode.Value = this.m_x.ToString();
+                child.AddChild(xNode);
             }
             parentNode.AddChild(child);
         }

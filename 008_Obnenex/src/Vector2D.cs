@@ -67,15 +67,15 @@ namespace Obnenex
             MyXmlNode child = new MyXmlNode((tagName != null) ? tagName : DefaultTag);
             if (!double.IsNaN(this.m_x))
             {
-                MyXmlNode child2 = new MyXmlNode(TagX);
-                child2.Value = this.m_x.ToString();
-                child.AddChild(child2);
+                MyXmlNode xNode = new MyXmlNode(TagX);
+                xNode.Value = this.m_x.ToString();
+                child.AddChild(xNode);
             }
             if (!double.IsNaN(this.m_y))
             {
-                MyXmlNode child2 = new MyXmlNode(TagY);
-                child2.Value = this.m_y.ToString();
-                child.AddChild(child2);
+                MyXmlNode yNode = new MyXmlNode(TagY);
+                yNode.Value = this.m_y.ToString();
+                child.AddChild(yNode);
             }
             parentNode.AddChild(child);
         }
