@@ -100,10 +100,10 @@ namespace MxSocket
         public Pdu()
         {
             _type = Types.None;
-            // These defaults equal AnyMid and AnyReqId, so a new Pdu addresses no specific message
-            // or requestor. Its type is None, which HasType rejects.
-            _mid = 0xFFFF;
-            _reqId = 0xFFFF;
+            // A new Pdu addresses no specific message or requestor. Its type is None, which
+            // HasType rejects.
+            _mid = AnyMid;
+            _reqId = AnyReqId;
             _ns = 0;
             _modAddr = AnyModAddr;
             _frames = null;
