@@ -861,8 +861,7 @@ namespace MxSocket
 
             // endIndex is set only on success; every failure leaves it at 0.
             endIndex = i;
-            FramesString framesString2 = new FramesString(frames);
-            return framesString2;
+            return new FramesString(frames);
         }
         // Decode()
 
