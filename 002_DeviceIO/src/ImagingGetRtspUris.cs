@@ -54,7 +54,7 @@ namespace DeviceIO
       // list, not null; null writes nothing.
       if (_codecs != null)
       {
-        MyXmlNode codecsNode = new MyXmlNode(TagCodecs, (string)null);
+        MyXmlNode codecsNode = new MyXmlNode(TagCodecs, null);
         foreach (string codec in _codecs)
         {
           codecsNode.AddChild(new MyXmlNode(TagCodec, codec));
@@ -133,7 +133,7 @@ namespace DeviceIO
       // An empty list writes an empty RtspUris element, so it decodes as empty rather than null.
       if (_rtspUris != null)
       {
-        MyXmlNode urisNode = new MyXmlNode(TagRtspUris, (string)null);
+        MyXmlNode urisNode = new MyXmlNode(TagRtspUris, null);
         foreach (string rtspUri in _rtspUris)
         {
           urisNode.AddChild(new MyXmlNode(TagRtspUri, rtspUri));

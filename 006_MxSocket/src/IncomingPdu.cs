@@ -46,7 +46,7 @@ namespace MxSocket {
         public MyXmlNode Encode ( MyXmlNode parentNode ) {
             // A null value makes this a pure container node whose only content is the two children
             // added below.
-            MyXmlNode result = new MyXmlNode ( Tag, (string)null );
+            MyXmlNode result = new MyXmlNode ( Tag, null );
             
             result.AddChild ( new MyXmlNode(Tag_Pdu, _pdu.EncodeToString()));
             result.AddChild ( new MyXmlNode(Tag_From, _from.ToString()));
