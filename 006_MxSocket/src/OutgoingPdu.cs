@@ -71,8 +71,8 @@ namespace MxSocket {
             if (pdu == null)
                 return null;
             
-            MyXmlNode fromNode = outgoingPduNode.GetChild(Tag_To);
-            if (fromNode == null)
+            MyXmlNode toNode = outgoingPduNode.GetChild(Tag_To);
+            if (toNode == null)
                 return null;
             
             IPAddress to = null;
@@ -80,7 +80,7 @@ namespace MxSocket {
             // IPAddress.Parse throws on malformed text or a null value; the catch leaves the
             // address null so the check below rejects the node.
             try {
-                to = IPAddress.Parse(fromNode.Value);
+                to = IPAddress.Parse(toNode.Value);
             } catch {} // will yield null in this case
             
             // The destination is mandatory, so a missing or unparsable address rejects the node
