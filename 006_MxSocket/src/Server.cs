@@ -15,12 +15,12 @@ namespace MxSocket
 
         /// <summary>
         /// These are mutable statics shared by every Server. A change only affects sockets opened
-        /// and sends made afterwards. The Default_ constants hold the same values, so the statics
-        /// can be set back to them.
+        /// and sends made afterwards. They start at the Default_ constants and can be set back to
+        /// them.
         /// </summary>
-        public static int MxSocket_LocalPort = 8655;
-        public static int MxSocket_RemotePort = 8655;
-        public static int RcServer_LocalPort = 8654;
+        public static int MxSocket_LocalPort = Default_MxSocket_LocalPort;
+        public static int MxSocket_RemotePort = Default_MxSocket_RemotePort;
+        public static int RcServer_LocalPort = Default_RcServer_LocalPort;
         public const int Default_MxSocket_LocalPort = 8655;
         public const int Default_MxSocket_RemotePort = 8655;
         public const int Default_RcServer_LocalPort = 8654;
