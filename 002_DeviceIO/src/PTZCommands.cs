@@ -925,9 +925,9 @@ namespace DeviceIO
 			return new PtzControlIrisCommand(irisControl);
 		}
 
-		public static string GetIrisControlText(IrisControls focusControl)
+		public static string GetIrisControlText(IrisControls irisControl)
 		{
-			switch (focusControl)
+			switch (irisControl)
 			{
 				case IrisControls.Auto:
 					return IrisControlAutoText;
