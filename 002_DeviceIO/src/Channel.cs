@@ -48,10 +48,10 @@ namespace DeviceIO
             // the thread through StopRequest.
             m_receiverThread = new Obnenex.MyThread(
                 string.Format("Channel( {0} ).Receiver", m_id)
-                , (Obnenex.MyThread.Callback) null
-                , new Obnenex.MyThread.Callback(ReceiverThread)
-                , (Obnenex.MyThread.Callback) null
-                , (Obnenex.MyThread.Callback) null
+                , null
+                , ReceiverThread
+                , null
+                , null
                 , -1);
         }
 

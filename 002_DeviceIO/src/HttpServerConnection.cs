@@ -91,7 +91,7 @@ namespace DeviceIO
                 OpenStreams();
 
                 //  start the main thread
-                m_parseThread = new Obnenex.MyThread(string.Format("{0}.Parse", ThisString), null, new Obnenex.MyThread.Callback(ParseThread), null, null, -1);
+                m_parseThread = new Obnenex.MyThread(string.Format("{0}.Parse", ThisString), null, ParseThread, null, null, -1);
                 m_parseThread.Start();
 
                 if (Debug) Obnenex.SystemLog.Debug(string.Format("{0} is Started", ThisString));
