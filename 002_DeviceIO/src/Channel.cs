@@ -461,11 +461,11 @@ namespace DeviceIO
         /// </summary>
         public void ControlCommandReceived(ChannelControl.Command controlCommand)
         {
-            if (controlCommand.GetCommand().ToLower() == "EnableTransparentMode".ToLower())
+            if (controlCommand.GetCommand().ToLower() == ChannelControl.Command.EnableTransparentModeCommand.ToLower())
             {
                 EnableTransparentMode();
             }
-            else if (controlCommand.GetCommand().ToLower() == "DisableTransparentMode".ToLower())
+            else if (controlCommand.GetCommand().ToLower() == ChannelControl.Command.DisableTransparentModeCommand.ToLower())
             {
                 DisableTransparentMode();
             }
