@@ -129,11 +129,11 @@ namespace DeviceIO
         }
         public Obnenex.Http.Response HttpPut(string uri, byte[] content)
         {
-            return _client.Put(uri, content, int.MinValue, null);
+            return _client.Put(uri, content);
         }
         public Obnenex.Http.Response HttpPut(string uri, byte[] content, out Exception catchedException)
         {
-            return _client.Put(uri, content, out catchedException, int.MinValue, null);
+            return _client.Put(uri, content, out catchedException);
         }
         public Obnenex.Http.Response HttpPost(string uri)
         {
@@ -153,11 +153,11 @@ namespace DeviceIO
         }
         public Obnenex.Http.Response HttpPost(string uri, byte[] content)
         {
-            return _client.Post(uri, content, int.MinValue, null);
+            return _client.Post(uri, content);
         }
         public Obnenex.Http.Response HttpPost(string uri, byte[] content, out Exception catchedException)
         {
-            return _client.Post(uri, content, out catchedException, int.MinValue, null);
+            return _client.Post(uri, content, out catchedException);
         }
 
         public Obnenex.Http.Response HttpDelete(string uri)
