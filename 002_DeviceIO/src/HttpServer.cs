@@ -49,7 +49,7 @@ namespace DeviceIO
         ~HttpServer()
         {
             // The finalizer only reports a missing Dispose; it does not release the listener.
-            if (!_disposed) SystemLog.Error(string.Format("DeviceIO.~HttpServer: not disposed!", new object[] { }), false);
+            if (!_disposed) SystemLog.Error(string.Format("DeviceIO.~HttpServer: not disposed!"), false);
         }
 
         public override string ToString()
