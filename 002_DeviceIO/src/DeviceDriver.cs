@@ -105,7 +105,7 @@ namespace DeviceIO {
           // Plain successful responses without error text or data are not logged at info level, to
           // keep routine traffic out of the log.
           if (!response.IsOK() || response.HasErrorMessage() || response.HasData()) {
-            SystemLog.Info(string.Format("{0}.ReceiveResponse() returns {1}", ThisString, ((Response)response).ToString()), false);
+            SystemLog.Info(string.Format("{0}.ReceiveResponse() returns {1}", ThisString, response.ToString()), false);
           }
         }
         else {
