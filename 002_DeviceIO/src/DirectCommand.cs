@@ -13,7 +13,7 @@ namespace DeviceIO
       if (function == DirectMessage.SendDataFunction) {
         return DirectSendDataCommand.DecodeDirectSendDataCommand(commandNode);
       }
-      return (Command) null;
+      return null;
     }
 
     public override Response NewResponse(int errorCode, string errorMessage) {

@@ -17,7 +17,7 @@ namespace DeviceIO
         return new DirectResponse(function, errorCode, errorMessage);
       }
       // Successful replies for unknown functions are not decoded.
-      return (Response) null;
+      return null;
     }
   }
 }
