@@ -19,7 +19,7 @@ namespace DeviceIO
     private Connection m_connection = null;
 
     public HttpClient(string name, CommunicationProcessFactory communicationProcessFactory, string hostname, int httpPort, string username, string password) : base(name, communicationProcessFactory) {
-      if (Debug) if (Debug) SystemLog.Debug(string.Format("HttpClient.Constructor( {0}, {1} )", hostname, httpPort), false);
+      if (Debug) SystemLog.Debug(string.Format("HttpClient.Constructor( {0}, {1} )", hostname, httpPort), false);
       m_hostname = hostname;
       m_httpPort = httpPort;
       m_username = username;
