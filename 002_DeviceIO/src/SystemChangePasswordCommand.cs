@@ -122,19 +122,19 @@ namespace DeviceIO
             {
                 username = usernameNode.Value;
             }
-            string pwd = null;
-            Obnenex.MyXmlNode oldpwdNode = commandNode.GetChild(TagOldPassword);
-            if (oldpwdNode != null)
+            string oldPassword = null;
+            Obnenex.MyXmlNode oldPasswordNode = commandNode.GetChild(TagOldPassword);
+            if (oldPasswordNode != null)
             {
-                pwd = oldpwdNode.Value;
+                oldPassword = oldPasswordNode.Value;
             }
-            string newpwdNode = null;
-            Obnenex.MyXmlNode nodeNewPassword = commandNode.GetChild(TagNewPassword);
-            if (nodeNewPassword != null)
+            string newPassword = null;
+            Obnenex.MyXmlNode newPasswordNode = commandNode.GetChild(TagNewPassword);
+            if (newPasswordNode != null)
             {
-                newpwdNode = nodeNewPassword.Value;
+                newPassword = newPasswordNode.Value;
             }
-            return new SystemChangePasswordCommand(username, pwd, newpwdNode);
+            return new SystemChangePasswordCommand(username, oldPassword, newPassword);
         }
     }
 }
