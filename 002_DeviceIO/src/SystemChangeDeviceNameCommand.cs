@@ -52,14 +52,14 @@ namespace DeviceIO
         {
             string name = null;
 
-            MyXmlNode tagdefinitionNode = commandNode.GetChild(TagName);
+            MyXmlNode nameNode = commandNode.GetChild(TagName);
             // A node without a Name child yields null rather than a command; an empty Name child
             // still yields a command with name "".
-            if (tagdefinitionNode == null)
+            if (nameNode == null)
             {
                 return null;
             }
-            name = tagdefinitionNode.Value;
+            name = nameNode.Value;
             return new SystemChangeDeviceNameCommand(name);
         }
     }
