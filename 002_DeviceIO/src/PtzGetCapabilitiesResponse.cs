@@ -14,7 +14,7 @@ public class PtzGetCapabilitiesResponse : PtzResponse {
 
 
 	#region Constructors
-	public PtzGetCapabilitiesResponse(PtzCapabilities ptzCapabilities) : base("GetCapabilities", 0, null) {
+	public PtzGetCapabilitiesResponse(PtzCapabilities ptzCapabilities) : base(PtzGetCapabilitiesCommand.Function, 0, null) {
 		PtzCapabilities						= ptzCapabilities;
 	}
 	#endregion

@@ -19,7 +19,7 @@ namespace DeviceIO
         /// The function name is a literal because no matching command class with a Function
         /// constant is used here.
         /// </summary>
-        public SystemCanBackupToFileResponse(bool canBackup) : base("CanBackupToFile", 0, null, null)
+        public SystemCanBackupToFileResponse(bool canBackup) : base(SystemCanBackupToFileCommand.Function, 0, null, null)
         {
             _canBackup = canBackup;
         }

@@ -16,7 +16,7 @@ namespace DeviceIO
 
         private bool _canUpgradeFirmware;
 
-		public SystemCanUpgradeFirmwareFromFileResponse( bool canUpgradeFirmware ) : base("CanUpgradeFirmwareFromFile", 0, null, null )
+		public SystemCanUpgradeFirmwareFromFileResponse( bool canUpgradeFirmware ) : base(SystemCanUpgradeFirmwareFromFileCommand.Function, 0, null, null )
 		{
             _canUpgradeFirmware = canUpgradeFirmware;
 		}

@@ -13,7 +13,7 @@ namespace DeviceIO
         public const string TagFolder= "Folder";
         private string _folder;
 		
-		public SystemCanUpgradeFirmwareFromFolderCommand( string folder= null ) : base("CanUpgradeFirmwareFromFolder")
+		public SystemCanUpgradeFirmwareFromFolderCommand( string folder= null ) : base(Function)
 		{
             _folder= folder;
 		}

@@ -16,7 +16,7 @@ namespace DeviceIO
 
         private bool _canUpgradeFirmware;
 
-		public SystemCanUpgradeFirmwareFromFolderResponse( bool canUpgradeFirmware ) : base("CanUpgradeFirmwareFromFolder", 0, null, null )
+		public SystemCanUpgradeFirmwareFromFolderResponse( bool canUpgradeFirmware ) : base(SystemCanUpgradeFirmwareFromFolderCommand.Function, 0, null, null )
 		{
             _canUpgradeFirmware = canUpgradeFirmware;
 		}

@@ -9,7 +9,7 @@ namespace DeviceIO
     {
         public const string Function= "GetProgress";
 
-        public SystemGetProgressCommand() : base("GetProgress")
+        public SystemGetProgressCommand() : base(Function)
 		{
 		}
 

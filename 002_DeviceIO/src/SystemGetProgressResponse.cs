@@ -14,7 +14,7 @@ namespace DeviceIO
 
 
         public SystemGetProgressResponse(int progress)
-            : base("GetProgress", 0, null, null)
+            : base(SystemGetProgressCommand.Function, 0, null, null)
         {
             _progress = progress;
         }

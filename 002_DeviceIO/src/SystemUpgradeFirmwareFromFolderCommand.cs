@@ -13,7 +13,7 @@ namespace DeviceIO
         public const string TagFolder="Folder";
         private string _folder;
 		
-		public SystemUpgradeFirmwareFromFolderCommand( string folder ) : base("UpgradeFirmwareFromFolder")
+		public SystemUpgradeFirmwareFromFolderCommand( string folder ) : base(Function)
 		{
             _folder= folder;
 		}

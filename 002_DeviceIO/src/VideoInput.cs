@@ -259,7 +259,7 @@ namespace DeviceIO
    public class ImagingGetVideoInputsResponse : ImagingResponse
    {
       public ImagingGetVideoInputsResponse(List<VideoInput> videoInputs)
-         : base("GetVideoInputs", 0, null)
+         : base(ImagingGetVideoInputsCommand.Function, 0, null)
       {
          _videoInputs = videoInputs;
       }
