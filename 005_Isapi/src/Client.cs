@@ -48,7 +48,7 @@ namespace Isapi
     }
     public Obnenex.Http.Request NewHttpRequest( Obnenex.Http.Client httpClient, Obnenex.Http.Methods method, string uri, Obnenex.Http.Client.Content content )
     {
-      return httpClient.NewRequest( method, uri, content, int.MinValue, null );
+      return httpClient.NewRequest( method, uri, content );
     }
 
     private Obnenex.Http.Client GetHttpClient()
