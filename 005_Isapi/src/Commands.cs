@@ -89,7 +89,7 @@ namespace Isapi
 							return false;
 						}
 
-						if (!(response as UpgradeStatus.GetRequest.Response != null)) {
+						if (!(response is UpgradeStatus.GetRequest.Response)) {
 							return false;
 						}
 
