@@ -339,7 +339,7 @@ namespace Isapi
 				var response = Client.GetStatusResponse(httpRequest);
 
 				if (response == null) {
-					return new Response(new Obnenex.Error(Obnenex.Error.Codes.Timeout, string.Format("No response received at restore configuration operation"))); ;
+					return new Response(new Obnenex.Error(Obnenex.Error.Codes.Timeout, string.Format("No response received at restore configuration operation")));
 				}
 
 				if (ResponseStatus.IsRebootRequired(response)) {
