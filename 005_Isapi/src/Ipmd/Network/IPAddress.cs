@@ -573,12 +573,12 @@ namespace Isapi.Ipmd.Network
                     // ignored.
                     foreach (var item in node.GetChildren(V6Address.XmlTag))
                     {
-                        var data2 = V6Address.Decode(item);
+                        var v6Address = V6Address.Decode(item);
                         // Skips any entry that fails to decode, which means the decoded count can
                         // be smaller than the child count.
-                        if (data2 != null)
+                        if (v6Address != null)
                         {
-                            data.Add(data2);
+                            data.Add(v6Address);
                         }
                     }
                 }
