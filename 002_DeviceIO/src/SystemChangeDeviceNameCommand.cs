@@ -39,7 +39,7 @@ namespace DeviceIO
             MyXmlNode commandNode = base.Encode(log);
             // Name is always written, even when empty, unlike the optional tags of the other
             // commands.
-            commandNode.AddChild(new MyXmlNode(TagName, _name.ToString()));
+            commandNode.AddChild(new MyXmlNode(TagName, _name));
             return commandNode;
         }
 
