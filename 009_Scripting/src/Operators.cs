@@ -13,7 +13,7 @@ namespace Scripting
             {
                 // Relational operators share precedence 61, lower in number than equality at 71,
                 // so with lower numbers binding tighter "a > b == c" groups as "(a > b) == c".
-                return 61;
+                return LogicalGreaterThanPrecedence;
             }
         }
 
@@ -48,7 +48,7 @@ namespace Scripting
             {
                 // Same precedence as ">" so the relational operators group with each other left to
                 // right by position alone.
-                return 61;
+                return LogicalGreaterThanOrEqualPrecedence;
             }
         }
 
@@ -81,7 +81,7 @@ namespace Scripting
             {
                 // Equality and inequality share 71, sitting after the relational operators and
                 // before the assignment family in the 140s.
-                return 71;
+                return LogicalEqualPrecedence;
             }
         }
 
@@ -112,7 +112,7 @@ namespace Scripting
         {
             get
             {
-                return 71;
+                return LogicalUnequalPrecedence;
             }
         }
 
@@ -145,7 +145,7 @@ namespace Scripting
             {
                 // Plain assignment has the highest number of all operators here, so it binds
                 // loosest and "a = b + c" assigns the whole sum.
-                return 145;
+                return AssignPrecedence;
             }
         }
 
@@ -179,7 +179,7 @@ namespace Scripting
             {
                 // Compound assignments use 141 to 145, one number per family, so they stay below
                 // every arithmetic and comparison operator shown here.
-                return 144;
+                return PlusAssignPrecedence;
             }
         }
 
@@ -209,7 +209,7 @@ namespace Scripting
         {
             get
             {
-                return 144;
+                return MinusAssignPrecedence;
             }
         }
 
@@ -239,7 +239,7 @@ namespace Scripting
         {
             get
             {
-                return 143;
+                return MultiplyAssignPrecedence;
             }
         }
 
@@ -269,7 +269,7 @@ namespace Scripting
         {
             get
             {
-                return 143;
+                return DivideAssignPrecedence;
             }
         }
 
@@ -299,7 +299,7 @@ namespace Scripting
         {
             get
             {
-                return 143;
+                return ModuloAssignPrecedence;
             }
         }
 
@@ -329,7 +329,7 @@ namespace Scripting
         {
             get
             {
-                return 141;
+                return BitwiseAndAssignPrecedence;
             }
         }
 
@@ -359,7 +359,7 @@ namespace Scripting
         {
             get
             {
-                return 141;
+                return BitwiseOrAssignPrecedence;
             }
         }
 
@@ -389,7 +389,7 @@ namespace Scripting
         {
             get
             {
-                return 141;
+                return BitwiseXorAssignPrecedence;
             }
         }
 
@@ -421,7 +421,7 @@ namespace Scripting
             {
                 // Shift-assign sits at 142, between the bitwise assigns at 141 and the
                 // multiplicative ones at 143.
-                return 142;
+                return BitwiseShiftLeftAssignPrecedence;
             }
         }
 
@@ -453,7 +453,7 @@ namespace Scripting
         {
             get
             {
-                return 142;
+                return BitwiseShiftRightAssignPrecedence;
             }
         }
 
@@ -516,7 +516,7 @@ namespace Scripting
             {
                 // Postfix at 11 binds tighter than prefix at 23, so in "++a++" the postfix form
                 // takes the operand first.
-                return _isPrefix ? 23 : 11;
+                return _isPrefix ? PrefixIncrementPrecedence : PostfixIncrementPrecedence;
             }
         }
 
@@ -579,7 +579,7 @@ namespace Scripting
             get
             {
                 // Same split as "++": postfix 11 binds tighter than prefix 23.
-                return _isPrefix ? 23 : 11;
+                return _isPrefix ? PrefixDecrementPrecedence : PostfixDecrementPrecedence;
             }
         }
 
