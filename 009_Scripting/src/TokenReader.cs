@@ -23,21 +23,21 @@ namespace Scripting
         public enum Modes { Values }
         public enum Flags { RegisterStrings }
 
-        public TokenReader(string filename, int tabSize = 4)
+        public TokenReader(string filename, int tabSize = DefaultTabSize)
             : base(
                 filename,
                 tabSize)
         { }
 
-        public TokenReader(string filename, Files files, int tabSize = 4)
+        public TokenReader(string filename, Files files, int tabSize = DefaultTabSize)
             : this(filename, tabSize)
         { }
 
-        public TokenReader(string text, Modes mode, int tabSize = 4)
+        public TokenReader(string text, Modes mode, int tabSize = DefaultTabSize)
             : this(new String(text), tabSize)
         { }
 
-        public TokenReader(string filename, String text, Flags flags, int tabSize = 4)
+        public TokenReader(string filename, String text, Flags flags, int tabSize = DefaultTabSize)
             : this(filename, text, tabSize)
         { }
 
@@ -46,20 +46,20 @@ namespace Scripting
         /// namespace is searched before using directives. That keeps this overload apart from the
         /// string filename one.
         /// </summary>
-        public TokenReader(String text, int tabSize = 4)
+        public TokenReader(String text, int tabSize = DefaultTabSize)
             : base(
                 text,
                 tabSize)
         { }
 
-        public TokenReader(string filename, String text, int tabSize = 4)
+        public TokenReader(string filename, String text, int tabSize = DefaultTabSize)
             : base(
                 filename,
                 text,
                 tabSize)
         { }
 
-        public TokenReader(String text, int startIndex, int endIndex, int tabSize = 4)
+        public TokenReader(String text, int startIndex, int endIndex, int tabSize = DefaultTabSize)
             : base(
                 text,
                 startIndex,
@@ -67,7 +67,7 @@ namespace Scripting
                 tabSize)
         { }
 
-        public TokenReader(string filename, String text, int startIndex, int endIndex, int tabSize = 4)
+        public TokenReader(string filename, String text, int startIndex, int endIndex, int tabSize = DefaultTabSize)
             : base(
                 filename,
                 text,
@@ -77,7 +77,7 @@ namespace Scripting
         { }
 
         public TokenReader(
-            String text, int startIndex, int endIndex, int index, int line, int column, int tabSize = 4)
+            String text, int startIndex, int endIndex, int index, int line, int column, int tabSize = DefaultTabSize)
             : base(
                 text,
                 startIndex,
@@ -97,7 +97,7 @@ namespace Scripting
             int index,
             int line,
             int column,
-            int tabSize = 4)
+            int tabSize = DefaultTabSize)
             : base(
                 filename,
                 baseDirectory,
