@@ -40,7 +40,7 @@ namespace Scripting {
             }
 
             public override Value GetValue(EvaluatorStack stack) {
-                return new Int(0);
+                return new Int((int)SystemLog.LogLevels.None);
             }
         }
 
@@ -56,7 +56,7 @@ namespace Scripting {
             }
 
             public override Value GetValue(EvaluatorStack stack) {
-                return new Int(1);
+                return new Int((int)SystemLog.LogLevels.Errors);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Scripting {
             }
 
             public override Value GetValue(EvaluatorStack stack) {
-                return new Int(2);
+                return new Int((int)SystemLog.LogLevels.Warnings);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Scripting {
             }
 
             public override Value GetValue(EvaluatorStack stack) {
-                return new Int(3);
+                return new Int((int)SystemLog.LogLevels.Info);
             }
         }
 
@@ -105,7 +105,7 @@ namespace Scripting {
             }
 
             public override Value GetValue(EvaluatorStack stack) {
-                return new Int(4);
+                return new Int((int)SystemLog.LogLevels.Debug);
             }
         }
 
@@ -126,12 +126,12 @@ namespace Scripting {
                 // This guards the enum cast. For example, 7 or -1 becomes 3 (Info) instead of an
                 // undefined LogLevels value.
                 switch (log_level) {
-                    case 0: break;
-                    case 1: break;
-                    case 2: break;
-                    case 3: break;
-                    case 4: break;
-                    default: log_level = 3; break;
+                    case (int)SystemLog.LogLevels.None: break;
+                    case (int)SystemLog.LogLevels.Errors: break;
+                    case (int)SystemLog.LogLevels.Warnings: break;
+                    case (int)SystemLog.LogLevels.Info: break;
+                    case (int)SystemLog.LogLevels.Debug: break;
+                    default: log_level = (int)SystemLog.LogLevels.Info; break;
                 }
                 SystemLog.LogLevel = (SystemLog.LogLevels)log_level;
                 return new Void();
