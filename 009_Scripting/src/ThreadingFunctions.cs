@@ -935,9 +935,8 @@ Always ReleaseMutex() the given mutex after locking it.",
             public override Value GetValue(EvaluatorStack stack)
             {
                 EventResource eventResource= new EventResource(false, EventResetMode.ManualReset);
-                // Despite the variable name, this is the event's handle in the ResourceManager.
-                int mutexHandle= stack.Parent.Script.ResourceManager.Register(eventResource);
-                return new Int(mutexHandle);
+                int eventHandle= stack.Parent.Script.ResourceManager.Register(eventResource);
+                return new Int(eventHandle);
             }
             public override FunctionDescription Description
             {
