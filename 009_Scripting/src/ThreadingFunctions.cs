@@ -816,7 +816,7 @@ Use DeleteMutex() to delete the mutex when you are done using it.",
                 if(mutex!=null)
                 {
                     stack.Parent.Script.ResourceManager.Unregister(mutexHandle);
-                    try {((Resource)mutex).Dispose();}
+                    try {mutex.Dispose();}
                     catch(Exception){}
                 }
 
@@ -969,7 +969,7 @@ Use DeleteEvent() to delete the event when you are done using it.",
                 if(eventResource!=null)
                 {
                     stack.Parent.Script.ResourceManager.Unregister(eventHandle);
-                    try {((Resource)eventResource).Dispose();}
+                    try {eventResource.Dispose();}
                     catch(Exception){}
                 }
 
