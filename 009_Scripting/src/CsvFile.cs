@@ -51,31 +51,31 @@ namespace Scripting
                 ReadState state = ReadState.BeginOfLine;
                 List<string> fields = new List<string>();
                 StringBuilder sb = new StringBuilder();
-                // pass1/pass1Col/col track the current line text, a 1-based line number and the
-                // column. They are updated but never read for output, and the only use is being
-                // restored on the look-ahead step-back below.
-                string pass1 = "";
-                string pass2;
-                int pass1Col = 1;
-                int pass2Col;
-                int col = 0;
-                int pass2Pos;
+                // These track the current line text, a 1-based line number and the column. They
+                // are updated but never read for output, and the only use is being restored on the
+                // look-ahead step-back below.
+                string lineText = "";
+                string savedLineText;
+                int lineNumber = 1;
+                int savedLineNumber;
+                int column = 0;
+                int savedColumn;
                 for (int j = 0; j < s.Length; j++)
                 {
                     char ch = s[j];
-                    pass2 = pass1;
-                    pass2Col = pass1Col;
-                    pass2Pos = col;
+                    savedLineText = lineText;
+                    savedLineNumber = lineNumber;
+                    savedColumn = column;
                     if (ch == '\n')
                     {
-                        pass1 = "";
-                        pass1Col++;
-                        col = 0;
+                        lineText = "";
+                        lineNumber++;
+                        column = 0;
                     }
                     else
                     {
-                        pass1 += ch.ToString();
-                        col++;
+                        lineText += ch.ToString();
+                        column++;
                     }
                     switch (state)
                     {
@@ -125,9 +125,9 @@ namespace Scripting
                                 // the index steps back and FieldPassed sees it again. The position
                                 // trackers are rolled back to match.
                                 j--;
-                                pass1 = pass2;
-                                pass1Col = pass2Col;
-                                col = pass2Pos;
+                                lineText = savedLineText;
+                                lineNumber = savedLineNumber;
+                                column = savedColumn;
                             }
                             break;
                         case ReadState.UnquotedField:
