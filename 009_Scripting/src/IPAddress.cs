@@ -22,10 +22,10 @@ namespace Scripting
 			byte[] bytes = new byte[4];
 			for (int index = 0; index < 4; ++index)
 			{
-				int imodByte;
-				if (!int.TryParse(words[index], out imodByte)) { return false; }
-				if ((imodByte < 0) || (imodByte > 255)) { return false; }
-				bytes[index] = (byte)imodByte;
+				int octet;
+				if (!int.TryParse(words[index], out octet)) { return false; }
+				if ((octet < 0) || (octet > 255)) { return false; }
+				bytes[index] = (byte)octet;
 			}
 			ipAddress = new System.Net.IPAddress(bytes);
 			return true;
