@@ -496,9 +496,9 @@ namespace Scripting
                         {
                             ++i;
                             while (i < format.Length && char.IsDigit(format[i])) ++i;
-                            // len marks the end of the index digits, where any alignment or format
-                            // part begins.
-                            int len = i;
+                            // indexEnd marks the end of the index digits, where any alignment or
+                            // format part begins.
+                            int indexEnd = i;
                             int valueIndex;
                             // Must parse as a non-negative int; a digit run too long for int fails
                             // and is copied as text.
@@ -516,7 +516,7 @@ namespace Scripting
                                     {
                                         // Example: "{1,5:N2}" becomes "{0,5:N2}" applied to
                                         // values[1].
-                                        sb.Append(values[valueIndex].FormatString("{0" + format.Substring(len, i - len)));
+                                        sb.Append(values[valueIndex].FormatString("{0" + format.Substring(indexEnd, i - indexEnd)));
                                         copied = true;
                                     }
                                 }
