@@ -47,17 +47,17 @@ namespace Scripting
         /// </summary>
         public override Statement New(Container parent)
         {
-            var evaluatedCount = (_count == null) ? null : _count.New(parent) as PostfixExpression;
-            List<PostfixExpression> evaluatedInitValues = null;
+            var newCount = (_count == null) ? null : _count.New(parent) as PostfixExpression;
+            List<PostfixExpression> newInitValues = null;
             if(_initValues != null)
             {
-                evaluatedInitValues = new List<PostfixExpression>();
+                newInitValues = new List<PostfixExpression>();
                 foreach(var initValue in _initValues)
                 {
-                    evaluatedInitValues.Add(initValue.New(parent) as PostfixExpression);
+                    newInitValues.Add(initValue.New(parent) as PostfixExpression);
                 }
             }
-            return new ValueListVariableDeclaration(parent, Name, _elementType, evaluatedCount, evaluatedInitValues);
+            return new ValueListVariableDeclaration(parent, Name, _elementType, newCount, newInitValues);
         }
 
         public override void Declare()
