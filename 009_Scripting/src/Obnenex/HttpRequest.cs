@@ -29,7 +29,7 @@ namespace Obnenex
 		/// </summary>
 		private string _password;
 		/// <summary>
-		/// Request _type type: GET, PUT or POST
+		/// Request type: GET, PUT or POST
 		/// </summary>
 		private Types _type;
 		/// <summary>
@@ -37,16 +37,16 @@ namespace Obnenex
 		/// </summary>
 		private string _url;
 		/// <summary>
-		/// Content of HTTP request _type message
+		/// Content of HTTP request message
 		/// </summary>
 		private string _textContent;
 		/// <summary>
-		/// Binary content of HTTP request _type message
+		/// Binary content of HTTP request message
 		/// </summary>
 		private char[] _binaryContent;
 
 		/// <summary>
-		/// Create a new HTTP request _type
+		/// Create a new HTTP request
 		/// </summary>
 		/// <param name="hostname">Device hostname part of the URI</param>
 		/// <param name="httpPort">HTTP port part of the URI</param>
@@ -54,8 +54,8 @@ namespace Obnenex
 		/// <param name="password">Password part of the URI</param>
 		/// <param name="type">Request type</param>
 		/// <param name="url">URL part of the URI</param>
-		/// <param name="textContent">Content of HTTP request _type message as text</param>
-		/// <param name="binaryContent">Content of HTTP request _type message as binary</param>
+		/// <param name="textContent">Content of HTTP request message as text</param>
+		/// <param name="binaryContent">Content of HTTP request message as binary</param>
 		public HttpRequest(string hostname, int httpPort, string username, string password, Types type, string url, string textContent = null, char[] binaryContent = null)
 		{
 			_hostname = hostname;
@@ -88,7 +88,7 @@ namespace Obnenex
 		}
 
 		/// <summary>
-		/// Execute _type message without processing the response
+		/// Execute the request without processing the response
 		/// </summary>
 		/// <param name="catchedException">Catched exception. Will be null when no exception occures</param>
 		/// <returns>Response</returns>
@@ -141,9 +141,9 @@ namespace Obnenex
 		}
 
 		/// <summary>
-		/// Read _type message response using _type string buffer
+		/// Read the response using a string buffer
 		/// </summary>
-		/// <param name="webResponse">_type message response</param>
+		/// <param name="webResponse">The response</param>
 		/// <param name="response">HTTP response result as a single-line string</param>
 		/// <returns>True when the request succeeded</returns>
 		public bool ReadResponse(WebResponse webResponse, out string response)
@@ -171,9 +171,9 @@ namespace Obnenex
 		}
 
 		/// <summary>
-		/// Read _type message response using _type string list
+		/// Read the response using a string list
 		/// </summary>
-		/// <param name="webResponse">_type message response</param>
+		/// <param name="webResponse">The response</param>
 		/// <param name="response">HTTP response result as a list of multi-line strings</param>
 		/// <returns>True when the request succeeded</returns>
 		public bool ReadResponse(WebResponse webResponse, out List<string> response)
@@ -197,9 +197,9 @@ namespace Obnenex
 		}
 
 		/// <summary>
-		/// Read _type message response using _type XML document
+		/// Read the response using an XML document
 		/// </summary>
-		/// <param name="webResponse">_type message response</param>
+		/// <param name="webResponse">The response</param>
 		/// <param name="response">HTTP response as an XML document</param>
 		/// <returns>True when the request succeeded</returns>
 		public bool ReadResponse(WebResponse webResponse, out MyXml response)
@@ -230,9 +230,9 @@ namespace Obnenex
 		}
 
 		/// <summary>
-		/// Read _type message response as a "plain" response (close only)
+		/// Read the response as a "plain" response (close only)
 		/// </summary>
-		/// <param name="webResponse">_type message response</param>
+		/// <param name="webResponse">The response</param>
 		/// <returns>True when the request succeeded</returns>
 		public bool ReadResponse(WebResponse webResponse)
 		{
