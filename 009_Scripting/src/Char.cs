@@ -62,7 +62,7 @@ namespace Scripting
         {
             // The operand is cast to char, so an Int of 65 stores 'A' and larger values lose their
             // high bits.
-            var charValue = (value).CastToChar();
+            var charValue = value.CastToChar();
             if (charValue == null)
                 throw new System.Exception(CantCast);
 

@@ -62,7 +62,7 @@ namespace Scripting
         public override Value Assign(Value value)
         {
             // Wider operands are narrowed, so a Long of 4294967297 (2^32 + 1) is stored as 1.
-            var intValue = (value).CastToInt();
+            var intValue = value.CastToInt();
             if (intValue == null)
                 throw new System.Exception(CantCast);
 

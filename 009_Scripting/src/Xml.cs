@@ -177,7 +177,7 @@ namespace Scripting
             _xml.Root.Name = CharNodeName;
             // The character is stored as its numeric code rather than as the character itself, so
             // 'A' is written as "65".
-            _xml.Root.Value = (((int)ch)).ToString();
+            _xml.Root.Value = ((int)ch).ToString();
             return this;
         }
 
