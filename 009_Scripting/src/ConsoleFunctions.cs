@@ -31,11 +31,11 @@ public class ConsoleFunctions {
    /// MessageBoxIcon.Error. Any change here must keep that match.
    /// </summary>
    public enum MessageBoxIcons {
-      None = 0,
-      Error = 16,
-      Question = 32,
-      Exclamation = 48,
-      Information = 64
+      None = (int) System.Windows.Forms.MessageBoxIcon.None,
+      Error = (int) System.Windows.Forms.MessageBoxIcon.Error,
+      Question = (int) System.Windows.Forms.MessageBoxIcon.Question,
+      Exclamation = (int) System.Windows.Forms.MessageBoxIcon.Exclamation,
+      Information = (int) System.Windows.Forms.MessageBoxIcon.Information
    }
 
    /// <summary>
@@ -44,14 +44,14 @@ public class ConsoleFunctions {
    /// script constant Yes.
    /// </summary>
    public enum DialogResults {
-      None = 0,
-      OK = 1,
-      Cancel = 2,
-      Yes = 6,
-      No = 7,
-      Abort = 3,
-      Retry = 4,
-      Ignore = 5
+      None = (int) System.Windows.Forms.DialogResult.None,
+      OK = (int) System.Windows.Forms.DialogResult.OK,
+      Cancel = (int) System.Windows.Forms.DialogResult.Cancel,
+      Yes = (int) System.Windows.Forms.DialogResult.Yes,
+      No = (int) System.Windows.Forms.DialogResult.No,
+      Abort = (int) System.Windows.Forms.DialogResult.Abort,
+      Retry = (int) System.Windows.Forms.DialogResult.Retry,
+      Ignore = (int) System.Windows.Forms.DialogResult.Ignore
    }
 
    /// <summary>
