@@ -491,13 +491,13 @@ namespace Scripting
                     else if (colIndex > 0)
                     {
                         colIndex--;
-                        List<string> x = new List<string>();
-                        while (x.Count < colIndex)
+                        List<string> line = new List<string>();
+                        while (line.Count < colIndex)
                         {
-                            x.Add("");
+                            line.Add("");
                         }
-                        x.Add(stringValue);
-                        _contents.Add(x);
+                        line.Add(stringValue);
+                        _contents.Add(line);
                     }
                 }
             }
