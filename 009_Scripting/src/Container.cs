@@ -231,7 +231,7 @@ namespace Scripting
 		{
 			// Walks from this container up to the root; a flag counts only on a container that
 			// owns that kind of control, meaning its Can method returns true.
-			for (Container container = this; container != null; container = (Container)container.Parent)
+			for (Container container = this; container != null; container = container.Parent)
 			{
 				if ((checkAbort && container.CanAbort() && container.IsAbort()) ||
 					(checkBreak && container.CanBreak() && container.IsBreak()) ||
@@ -308,7 +308,7 @@ namespace Scripting
 			}
 			if (this.Parent != null)
 			{
-				(this.Parent as Container).GetFunctionDescriptions(functionDescriptions);
+				this.Parent.GetFunctionDescriptions(functionDescriptions);
 			}
 		}
 	}
