@@ -69,7 +69,7 @@ namespace Obnenex
 		{
 			// Encoded with the execution log before its Xml is written to the requesting
 			// connection.
-			var response = new Response( Service, Function, 17, "Not supported", null );
+			var response = new Response( Service, Function, (int)Error.Codes.NotSupported, "Not supported", null );
 			response.Encode( log );
 			serverConnection.Write( response.Xml );
 		}
@@ -81,7 +81,7 @@ namespace Obnenex
 		/// <returns>The response corresponding to the command.</returns>
 		public virtual Response Execute( Log log = null )
 		{
-			return new Response( Service, Function, 4, null, null );
+			return new Response( Service, Function, (int)Error.Codes.NotImplemented, null, null );
 		}
 
 		public virtual Response NewResponse( int errorCode, string errorMessage )
