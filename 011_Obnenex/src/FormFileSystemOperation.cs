@@ -118,15 +118,15 @@ namespace Obnenex
                 }
                 else
                 {
-                    // Codes 0 and 3 show nothing. Code 18 stays silent when its status text
+                    // OK and Aborted show nothing. Exception stays silent when its status text
                     // contains "Canceled by user".
                     switch (_response.ErrorCode)
                     {
-                        case 0:
+                        case (int)Error.Codes.OK:
                             break;
-                        case 3:
+                        case (int)Error.Codes.Aborted:
                             break;
-                        case 18:
+                        case (int)Error.Codes.Exception:
                             {
                                 string msg = _response.StatusString;
                                 if (msg.IndexOf("Canceled by user") < 0)
