@@ -15,10 +15,10 @@ namespace Obnenex
 
 		public override string ToString()
 		{
-			// Log level 4 or above gives the full base description. Below it, a short
+			// Log level Debug gives the full base description. Below it, a short
 			// "ServiceFunctionCommand( args )" form is used, with empty parentheses dropped when
 			// there are no arguments.
-			if( (int)SystemLog.LogLevel >= 4 )
+			if( SystemLog.LogLevel >= SystemLog.LogLevels.Debug )
 			{
 				return string.Format( "Command()::{0}", base.ToString() );
 			}

@@ -143,8 +143,8 @@ namespace Obnenex
 
 		public override string ToString()
 		{
-			// Like Command: the full base description from log level 4, else a short form.
-			if( (int)SystemLog.LogLevel >= 4 )
+			// Like Command: the full base description from log level Debug, else a short form.
+			if( SystemLog.LogLevel >= SystemLog.LogLevels.Debug )
 			{
 				return string.Format( "Response( {0} )::{1}", StatusString, base.ToString() );
 			}
