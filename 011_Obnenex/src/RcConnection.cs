@@ -203,7 +203,7 @@ namespace Obnenex
             }
             return true;
         }
-        ResourceManager _resourceManager = new ResourceManager(1, 2147483647);
+        ResourceManager _resourceManager = new ResourceManager(1, int.MaxValue);
         public int RegisterResource(Resource resource)
         {
             return _resourceManager.Register(resource);
