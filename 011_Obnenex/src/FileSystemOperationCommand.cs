@@ -111,9 +111,9 @@ namespace Obnenex
         /// <param name="log">Optional Log for logging.</param>
         public void ExecuteOperation(bool modal, Log log = null)
         {
-            // Progress is reported in steps of 256 * 1024 = 262144 bytes, and every update is
+            // Progress is reported in steps of DefaultBlockSize (256 KiB), and every update is
             // routed through ProgressUpdate to the form created next.
-            _fileSystemOperation = new FileSystemOperation(new FileSystemOperation.ProgressUpdateDelegate(ProgressUpdate), this, 256 * 1024, log);
+            _fileSystemOperation = new FileSystemOperation(new FileSystemOperation.ProgressUpdateDelegate(ProgressUpdate), this, FileSystemOperation.DefaultBlockSize, log);
 
             // The form is created after the operation, and the operation only reaches it through
             // ProgressUpdate; a progress update before this assignment would find no form.
