@@ -143,12 +143,12 @@ namespace Obnenex
         public override Value Assign(Value value)
         {
             // A null cast result means the type is unsupported. The throw leaves _value unchanged.
-            IPAddressValue string_value = value.CastToIPAddress();
+            IPAddressValue ipAddressValue = value.CastToIPAddress();
             // check if the cast succeeded
-            if (string_value == null)
+            if (ipAddressValue == null)
                 throw new Exception(CantCast);
 
-            _value = string_value._value;
+            _value = ipAddressValue._value;
             Modified = true;
             return this;
         }
