@@ -32,8 +32,8 @@ namespace Obnenex {
 			try {
 				// The time comes back in local time. The Utc variant of this command returns the
 				// same moment in UTC.
-				FileSystem.DateTime creationTime = new LocalFileSystem(log).GetDirectoryLastAccessTime(Path);
-				response = new FileSystemGetTimeResponse(Function,creationTime);
+				FileSystem.DateTime lastAccessTime = new LocalFileSystem(log).GetDirectoryLastAccessTime(Path);
+				response = new FileSystemGetTimeResponse(Function,lastAccessTime);
 			} catch( Exception exception ) {
 				response = new FileSystemExceptionResponse(Function,exception);
 			}
@@ -63,18 +63,18 @@ namespace Obnenex {
 	public class FileSystemSetDirectoryLastAccessTimeCommand : FileSystemSetTimeCommand {
 
 		#region Construction
-		public FileSystemSetDirectoryLastAccessTimeCommand(FileSystem.Path path,FileSystem.DateTime creationTime) : base("SetDirectoryLastAccessTime",path,creationTime) { }
+		public FileSystemSetDirectoryLastAccessTimeCommand(FileSystem.Path path,FileSystem.DateTime lastAccessTime) : base("SetDirectoryLastAccessTime",path,lastAccessTime) { }
 		#endregion Construction
 
 		#region Decoding
 		public static Command DecodeFileSystemSetDirectoryLastAccessTimeCommand(MyXmlNode commandNode) {
 			FileSystem.Path path;
-			FileSystem.DateTime creationTime;
+			FileSystem.DateTime lastAccessTime;
 			// Both the path and the time must decode. If either fails, the whole command is
 			// rejected with null rather than built with default values.
-			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out creationTime) ) return null;
+			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out lastAccessTime) ) return null;
 
-			return new FileSystemSetDirectoryLastAccessTimeCommand(path,creationTime);
+			return new FileSystemSetDirectoryLastAccessTimeCommand(path,lastAccessTime);
 		}
 		#endregion Decoding
 
@@ -130,8 +130,8 @@ namespace Obnenex {
 		public override void ServerSideExecute(RcServer server,RcXmlConnection connection, Log log = null) {
 			Response response;
 			try {
-				FileSystem.DateTime creationTime = new LocalFileSystem(log).GetDirectoryLastAccessTimeUtc(Path);
-				response = new FileSystemGetTimeResponse(Function,creationTime);
+				FileSystem.DateTime lastAccessTime = new LocalFileSystem(log).GetDirectoryLastAccessTimeUtc(Path);
+				response = new FileSystemGetTimeResponse(Function,lastAccessTime);
 			} catch( Exception exception ) {
 				response = new FileSystemExceptionResponse(Function,exception);
 			}
@@ -155,16 +155,16 @@ namespace Obnenex {
 	public class FileSystemSetDirectoryLastAccessTimeUtcCommand : FileSystemSetTimeCommand {
 
 		#region Construction
-		public FileSystemSetDirectoryLastAccessTimeUtcCommand(FileSystem.Path path,FileSystem.DateTime creationTime) : base("SetDirectoryLastAccessTimeUtc",path,creationTime) { }
+		public FileSystemSetDirectoryLastAccessTimeUtcCommand(FileSystem.Path path,FileSystem.DateTime lastAccessTime) : base("SetDirectoryLastAccessTimeUtc",path,lastAccessTime) { }
 		#endregion Construction
 
 		#region Decoding
 		public static Command DecodeFileSystemSetDirectoryLastAccessTimeUtcCommand(MyXmlNode commandNode) {
 			FileSystem.Path path;
-			FileSystem.DateTime creationTime;
-			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out creationTime) ) return null;
+			FileSystem.DateTime lastAccessTime;
+			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out lastAccessTime) ) return null;
 
-			return new FileSystemSetDirectoryLastAccessTimeUtcCommand(path,creationTime);
+			return new FileSystemSetDirectoryLastAccessTimeUtcCommand(path,lastAccessTime);
 		}
 		#endregion Decoding
 
@@ -213,8 +213,8 @@ namespace Obnenex {
 		public override void ServerSideExecute(RcServer server,RcXmlConnection connection, Log log = null) {
 			Response response;
 			try {
-				FileSystem.DateTime creationTime = new LocalFileSystem(log).GetDirectoryLastWriteTime(Path);
-				response = new FileSystemGetTimeResponse(Function,creationTime);
+				FileSystem.DateTime lastWriteTime = new LocalFileSystem(log).GetDirectoryLastWriteTime(Path);
+				response = new FileSystemGetTimeResponse(Function,lastWriteTime);
 			} catch( Exception exception ) {
 				response = new FileSystemExceptionResponse(Function,exception);
 			}
@@ -238,16 +238,16 @@ namespace Obnenex {
 	public class FileSystemSetDirectoryLastWriteTimeCommand : FileSystemSetTimeCommand {
 
 		#region Construction
-		public FileSystemSetDirectoryLastWriteTimeCommand(FileSystem.Path path,FileSystem.DateTime creationTime) : base("SetDirectoryLastWriteTime",path,creationTime) { }
+		public FileSystemSetDirectoryLastWriteTimeCommand(FileSystem.Path path,FileSystem.DateTime lastWriteTime) : base("SetDirectoryLastWriteTime",path,lastWriteTime) { }
 		#endregion Construction
 
 		#region Decoding
 		public static Command DecodeFileSystemSetDirectoryLastWriteTimeCommand(MyXmlNode commandNode) {
 			FileSystem.Path path;
-			FileSystem.DateTime creationTime;
-			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out creationTime) ) return null;
+			FileSystem.DateTime lastWriteTime;
+			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out lastWriteTime) ) return null;
 
-			return new FileSystemSetDirectoryLastWriteTimeCommand(path,creationTime);
+			return new FileSystemSetDirectoryLastWriteTimeCommand(path,lastWriteTime);
 		}
 		#endregion Decoding
 
@@ -294,8 +294,8 @@ namespace Obnenex {
 		public override void ServerSideExecute(RcServer server,RcXmlConnection connection, Log log = null) {
 			Response response;
 			try {
-				FileSystem.DateTime creationTime = new LocalFileSystem(log).GetDirectoryLastWriteTimeUtc(Path);
-				response = new FileSystemGetTimeResponse(Function,creationTime);
+				FileSystem.DateTime lastWriteTime = new LocalFileSystem(log).GetDirectoryLastWriteTimeUtc(Path);
+				response = new FileSystemGetTimeResponse(Function,lastWriteTime);
 			} catch( Exception exception ) {
 				response = new FileSystemExceptionResponse(Function,exception);
 			}
@@ -319,16 +319,16 @@ namespace Obnenex {
 	public class FileSystemSetDirectoryLastWriteTimeUtcCommand : FileSystemSetTimeCommand {
 
 		#region Construction
-		public FileSystemSetDirectoryLastWriteTimeUtcCommand(FileSystem.Path path,FileSystem.DateTime creationTime) : base("SetDirectoryLastWriteTimeUtc",path,creationTime) { }
+		public FileSystemSetDirectoryLastWriteTimeUtcCommand(FileSystem.Path path,FileSystem.DateTime lastWriteTime) : base("SetDirectoryLastWriteTimeUtc",path,lastWriteTime) { }
 		#endregion Construction
 
 		#region Decoding
 		public static Command DecodeFileSystemSetDirectoryLastWriteTimeUtcCommand(MyXmlNode commandNode) {
 			FileSystem.Path path;
-			FileSystem.DateTime creationTime;
-			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out creationTime) ) return null;
+			FileSystem.DateTime lastWriteTime;
+			if( !DecodeFileSystemSetTimeCommand(commandNode,out path,out lastWriteTime) ) return null;
 
-			return new FileSystemSetDirectoryLastWriteTimeUtcCommand(path,creationTime);
+			return new FileSystemSetDirectoryLastWriteTimeUtcCommand(path,lastWriteTime);
 		}
 		#endregion Decoding
 
