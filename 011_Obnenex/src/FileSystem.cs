@@ -180,7 +180,7 @@ namespace Obnenex
     public abstract void DeleteFile( Path path );
     public abstract bool FileExists( Path path );
     public abstract FileSecurity GetFileAccessControl( Path path, AccessControlSections includeSections = null );
-    public abstract void SetFileAccessControl( Path path, FileSecurity directorySecurity );
+    public abstract void SetFileAccessControl( Path path, FileSecurity fileSecurity );
     public abstract FileAttributes GetFileAttributes( Path path );
     public abstract void SetFileAttributes( Path path, FileAttributes fileAttributes );
     public abstract DateTime GetFileCreationTime( Path path );

@@ -959,15 +959,14 @@ namespace Obnenex
     /// Applies access control list (ACL) entries described by a <see cref="FileSecurity"/> object to the specified file.
     /// </summary>
     /// <param name="path">Path to the file to add or remove access control list (ACL).</param>
-    /// <param name="directorySecurity">ACL information.</param>
-    public override void SetFileAccessControl( Path path, FileSecurity directorySecurity )
+    /// <param name="fileSecurity">ACL information.</param>
+    public override void SetFileAccessControl( Path path, FileSecurity fileSecurity )
     {
-      string str = String.Format( @"{0}.SetFileAccessControl( {1}, {2} )", this, path, directorySecurity );
+      string str = String.Format( @"{0}.SetFileAccessControl( {1}, {2} )", this, path, fileSecurity );
       LogDebug( str );
       try
       {
-        // The parameter is named directorySecurity, but it holds the file's ACL.
-        File.SetAccessControl( path, directorySecurity.Value );
+        File.SetAccessControl( path, fileSecurity.Value );
       }
       catch( Exception e )
       {

@@ -389,9 +389,9 @@ namespace Obnenex
       return new FileSecurity( Execute<FileSystemSecurityResponse>( new FileSystemGetAccessControlCommand( FileSystemMessage.GetFileAccessControlFunction, path, includeSections ) ).Sddl );
     }
 
-    public override void SetFileAccessControl( Path path, FileSecurity directorySecurity )
+    public override void SetFileAccessControl( Path path, FileSecurity fileSecurity )
     {
-      Execute<Response>( new FileSystemSetAccessControlCommand( FileSystemMessage.SetFileAccessControlFunction, path, directorySecurity.Sddl ) );
+      Execute<Response>( new FileSystemSetAccessControlCommand( FileSystemMessage.SetFileAccessControlFunction, path, fileSecurity.Sddl ) );
     }
 
     public override FileAttributes GetFileAttributes( Path path )
