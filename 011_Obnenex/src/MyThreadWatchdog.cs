@@ -6,7 +6,7 @@ namespace Obnenex
 {
 	/// <summary>
 	/// Single process-wide instance. While it is not started, registration and triggers are
-	/// ignored, GetThreadState gives Unknown, GetMyThreats gives null and AreAllThreadsRunning
+	/// ignored, GetThreadState gives Unknown, GetMyThreads gives null and AreAllThreadsRunning
 	/// gives true.
 	/// </summary>
 	public class MyThreadWatchdog : IDisposable
@@ -79,9 +79,9 @@ namespace Obnenex
 			}
 		}
 
-		public static List<MyThread> GetMyThreats()
+		public static List<MyThread> GetMyThreads()
 		{
-			return TheOne != null ? TheOne._GetMyThreats() : null;
+			return TheOne != null ? TheOne._GetMyThreads() : null;
 		}
 
 		/// <summary>
@@ -356,7 +356,7 @@ namespace Obnenex
 			Release();
 		}
 
-		private List<MyThread> _GetMyThreats()
+		private List<MyThread> _GetMyThreads()
 		{
 			Lock();
 
@@ -439,7 +439,7 @@ namespace Obnenex
 		{
 			// Works on a copy because Stop unregisters threads from the list while it is being
 			// walked.
-			List<MyThread> threads = _GetMyThreats();
+			List<MyThread> threads = _GetMyThreads();
 			for( int i = 0; i < threads.Count; ++i )
 			{
 				ThreadStates state = _GetThreadState( threads[ i ] );
