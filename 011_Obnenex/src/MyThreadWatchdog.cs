@@ -410,7 +410,6 @@ namespace Obnenex
 
 			Lock();
 
-			List<MyThread> threads = new List<MyThread>();
 			for( int i = 0; result && i < m_registeredThreads.Count; ++i )
 			{
 				// An empty registry counts as all running.
