@@ -81,9 +81,9 @@ namespace Obnenex
 
                 // Only an exception with this HResult ends reading with false; any other exception
                 // is logged and still returns true, so the caller carries on.
-                const int ignoredHResult = -2146232000;
+                const int xmlExceptionHResult = -2146232000;
 
-                if ( ex.HResult != ignoredHResult)
+                if ( ex.HResult != xmlExceptionHResult)
                     success = true;
             }
 
