@@ -120,7 +120,7 @@ namespace Obnenex
             // A null reference makes the call to IsValid throw, and the catch turns any exception
             // into true. Testing with == here would call operator== again, which calls IsNull
             // back.
-            try{bool testbool = value.IsValid();}
+            try{value.IsValid();}
             catch(Exception){result = true;}
 
             return(result);
