@@ -165,7 +165,7 @@ namespace Obnenex
                 {
                     _profiler.Report(string.Format("Timer {0} mark @ {1:F3} s{2}",
                         _name,
-                        (double)(elapsedMilliseconds / 1000),
+                        elapsedMilliseconds / 1000,
                         message != null ? string.Format(": {0}", message) : ""));
                 }
             }
@@ -179,14 +179,14 @@ namespace Obnenex
                 {
                     _profiler.Report(string.Format("Timer {0} stop @ {1:F3} s{2}",
                         _name,
-                        (double)(elapsedMilliseconds / 1000),
+                        elapsedMilliseconds / 1000,
                         message != null ? string.Format(": {0}", message) : ""));
                 }
                 else if (elapsedMilliseconds > _minElapsedTimeMilliseconds)
                 {
                     _profiler.Report(string.Format("Timer {0} took {1:F3} s{2}",
                         _name,
-                        (double)(elapsedMilliseconds / 1000),
+                        elapsedMilliseconds / 1000,
                         message != null ? string.Format(": {0}", message) : ""));
                 }
                 _isStarted = false;
