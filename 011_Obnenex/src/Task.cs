@@ -658,7 +658,7 @@ namespace Obnenex
 				Lock("CancelRunRequest");
 				try
 				{
-					removed = _queue.RemoveAll(delegate (Task t) { return (object)t == (object)task; }) > 0;
+					removed = _queue.RemoveAll(delegate (Task t) { return t == task; }) > 0;
 				}
 				finally
 				{
@@ -683,7 +683,7 @@ namespace Obnenex
 					{
 						foreach (WorkerThread worker in _workers)
 						{
-							if ((object)worker.Task == (object)task)
+							if (worker.Task == task)
 							{
 								found = true;
 								if (worker.Thread != Thread.CurrentThread)
@@ -696,7 +696,7 @@ namespace Obnenex
 					}
 					if (!found)
 					{
-						dequeued = _queue.RemoveAll(delegate (Task t) { return (object)t == (object)task; }) > 0;
+						dequeued = _queue.RemoveAll(delegate (Task t) { return t == task; }) > 0;
 					}
 				}
 				finally
@@ -724,12 +724,12 @@ namespace Obnenex
 
 			private bool IsQueued(Task task)
 			{
-				return _queue.Exists(delegate (Task t) { return (object)t == (object)task; });
+				return _queue.Exists(delegate (Task t) { return t == task; });
 			}
 
 			private bool IsRunning(Task task)
 			{
-				return _workers != null && _workers.Exists(delegate (WorkerThread w) { return (object)w.Task == (object)task; });
+				return _workers != null && _workers.Exists(delegate (WorkerThread w) { return w.Task == task; });
 			}
 
 			/// <summary>

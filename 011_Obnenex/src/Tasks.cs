@@ -147,7 +147,7 @@ namespace Obnenex
                 LockTasks($"{this}.AddTask( {task} )");
                 // Tasks are compared by reference, so two distinct tasks that compare equal can
                 // both be added, while the same instance is only added once.
-                if (_tasks.Find(delegate (Task t) { return (object)t == (object)task; }) == null)
+                if (_tasks.Find(delegate (Task t) { return t == task; }) == null)
                 {
                     _tasks.Add(task);
                     taskAdded = true;

@@ -131,7 +131,7 @@ namespace Obnenex
 			}
 			lock (_lock)
 			{
-				if (_tasks.Exists(delegate (Task t) { return (object)t == (object)task; }))
+				if (_tasks.Exists(delegate (Task t) { return t == task; }))
 				{
 					return false;
 				}
@@ -148,7 +148,7 @@ namespace Obnenex
 			bool removed;
 			lock (_lock)
 			{
-				removed = _tasks.RemoveAll(delegate (Task t) { return (object)t == (object)task; }) > 0;
+				removed = _tasks.RemoveAll(delegate (Task t) { return t == task; }) > 0;
 			}
 			if (removed)
 			{
