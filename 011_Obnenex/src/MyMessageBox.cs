@@ -131,8 +131,7 @@ namespace Obnenex
 		/// </summary>
 		public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
 		{
-			DialogResult dialogResult = MessageBox.Show(text, caption, buttons, icon);
-			return dialogResult;
+			return MessageBox.Show(text, caption, buttons, icon);
 		}
 
 		public static DialogResult Show(string firstText, StringList infoLines, string lastText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
@@ -140,8 +139,7 @@ namespace Obnenex
 			// The form is disposed when the dialog closes, so only the returned result survives.
 			using (FormMyMessageBox form = new FormMyMessageBox(firstText, infoLines, lastText, caption, buttons, icon))
 			{
-				var dialogResult = form.ShowDialog();
-				return dialogResult;
+				return form.ShowDialog();
 			}
 		}
 
@@ -150,8 +148,7 @@ namespace Obnenex
 			// If ownerForm is not a Form, a null owner is passed.
 			using (FormMyMessageBox form = new FormMyMessageBox(ownerForm as Form, firstText, infoLines, lastText, caption, buttons, icon))
 			{
-				var dialogResult = form.ShowDialog();
-				return dialogResult;
+				return form.ShowDialog();
 			}
 		}
 
@@ -159,8 +156,7 @@ namespace Obnenex
 		{
 			using (FormMyMessageBox form = new FormMyMessageBox(ownerForm as Form, firstText, infoLines, lastText, caption, buttons, icon))
 			{
-				var dialogResult = form.ShowDialog();
-				return dialogResult;
+				return form.ShowDialog();
 			}
 		}
 
