@@ -674,13 +674,11 @@ namespace Obnenex
 			// returns null if nothing arrives.
 			if ( millisecondsTimeout == 0 )
 			{
-				RcData data = _receivedData.Dequeue ();
-				return data;
+				return _receivedData.Dequeue ();
 			}
 			else if ( _receivedData.WaitForNotEmpty ( millisecondsTimeout ) )
 			{
-				RcData data = _receivedData.Dequeue ();
-				return data;
+				return _receivedData.Dequeue ();
 			}
 			else
 				return null;
