@@ -1316,8 +1316,7 @@ namespace Obnenex
 
                 // Items are not trimmed, and empty items between adjacent separators are kept. For
                 // example, "a,,b" gives "a", "", "b".
-                var list = ownerStringListVariable.Value.CastToString().Value.Split(_separator).ToList();
-                return list;
+                return ownerStringListVariable.Value.CastToString().Value.Split(_separator).ToList();
             }
             
             public override MyXmlNode EncodeXml(MyXmlNode parentNode)
