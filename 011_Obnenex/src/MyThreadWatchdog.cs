@@ -122,7 +122,7 @@ namespace Obnenex
 			private int _refCount;
 			private DateTime _triggerTime;
 
-			public RegisteredThread( MyThread thread, int watchdogTimeoutTime = 5000 )
+			public RegisteredThread( MyThread thread, int watchdogTimeoutTime = DefaultTimeoutMilliseconds )
 			{
 				_thread = thread;
 				_watchdogTimeoutTime = watchdogTimeoutTime;
