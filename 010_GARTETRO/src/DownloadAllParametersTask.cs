@@ -3,20 +3,19 @@ namespace GARTETRO {
 	using System.Collections.Generic;
 	using System.Linq;
 	using Obnenex;
-	using NSubObnenex = Obnenex;
 
 	/// <summary>
 	/// Runs one DeviceTask per device on a private scheduler limited to NumberOfThreads workers;
 	/// the overall Error comes from the batch.
 	/// </summary>
-	public class DownloadAllParametersTask : NSubObnenex.Task {
+	public class DownloadAllParametersTask : Obnenex.Task {
 		/// <summary>
 		/// Static and read at Run time, so a change affects every later run; it starts at 8.
 		/// </summary>
 		public static Int32 NumberOfThreads = DefaultNumberOfThreads;
 		public const Int32 DefaultNumberOfThreads = 8;
 		private List<Device> _devices;
-		private NSubObnenex.Tasks _tasks;
+		private Obnenex.Tasks _tasks;
 
 		public DownloadAllParametersTask(List<Device> devices) {
 			_devices = devices;
@@ -32,13 +31,13 @@ namespace GARTETRO {
 				if (taskScheduler.Start()) {
 					Log.Info(base.Log, string.Format("{0} started", Name));
 					Log.WriteLine(base.Log, "", true);
-					List<NSubObnenex.Task> tasks = new List<NSubObnenex.Task>();
+					List<Obnenex.Task> tasks = new List<Obnenex.Task>();
 					foreach (Device device in _devices) {
 						tasks.Add(new DeviceTask(device, base.Log));
 					}
 					// The field is set for the life of the run, so Info, Progress and Aborting can
 					// reach the running batch from other threads.
-					using (NSubObnenex.Tasks tasks2 = _tasks = new NSubObnenex.Tasks(tasks, taskScheduler, -1)) {
+					using (Obnenex.Tasks tasks2 = _tasks = new Obnenex.Tasks(tasks, taskScheduler, -1)) {
 						tasks2.Log = base.Log;
 						tasks2.Run();
 						base.Error = tasks2.Error;
@@ -48,7 +47,7 @@ namespace GARTETRO {
 					_tasks = null;
 					// Each device task is disposed independently; one throwing must not keep the
 					// rest from being disposed.
-					foreach (NSubObnenex.Task task in tasks) {
+					foreach (Obnenex.Task task in tasks) {
 						try {
 							task.Dispose();
 						}
@@ -108,15 +107,15 @@ namespace GARTETRO {
 			}
 			Log.WriteLine(base.Log, "", true);
 			Log.Info(base.Log, string.Format("{0} aborted", Name));
-			base.Error = new NSubObnenex.Error(NSubObnenex.Error.Codes.Canceled);
+			base.Error = new Obnenex.Error(Obnenex.Error.Codes.Canceled);
 			return true;
 		}
 
 		// Creates a task to download all parameters from a single device.
-		private class DeviceTask : NSubObnenex.Task {
+		private class DeviceTask : Obnenex.Task {
 			private Device _device;
 
-			public DeviceTask(Device device, NSubObnenex.Log ownerLog) {
+			public DeviceTask(Device device, Obnenex.Log ownerLog) {
 				_device = device;
 				base.Log = ownerLog;
 			}
