@@ -1196,12 +1196,12 @@ namespace GARTETRO
 				}
 				if (temp[0].Trim().Equals("pan"))
 				{
-					try { pan = (double)new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
+					try { pan = new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
 					catch { }
 				}
 				if (temp[0].Trim().Equals("tilt"))
 				{
-					try { tilt = (double)new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
+					try { tilt = new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
 					catch { }
 				}
 			}
@@ -1269,7 +1269,7 @@ namespace GARTETRO
 				// Fetch value
 				if (temp[0].Trim().Equals("pan"))
 				{
-					try { pan = (double)new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
+					try { pan = new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
 					catch { }
 				}
 			}
@@ -1326,7 +1326,7 @@ namespace GARTETRO
 
 				if (temp[0].Trim().Equals("tilt"))
 				{
-					try { tilt = (double)new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
+					try { tilt = new Obnenex.ValueString(temp[1].Trim()).ToDouble(); }
 					catch { }
 				}
 			}
