@@ -313,9 +313,9 @@ namespace GARTETRO
                             newSubnetMask,
                             newDefaultGateway,
                             oldFirmwareVersion,
-                            (string)null,
-                            (Driver.Details)null, // Driver
-                            (List<Obnenex.Variable>)null);
+                            null,
+                            null, // Driver
+                            null);
                         }
                         Program.MainForm.Document.AddDevice(newDevice, true);
                     }
