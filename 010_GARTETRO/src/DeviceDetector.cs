@@ -437,7 +437,7 @@ namespace GARTETRO {
           rc = true;
           Obnenex.SystemLog.Debug(string.Format("{0}.CheckUnreachable: no IP address -> return {1}", this, rc), false);
         } else if (!HasNetwork()) {
-          rc = NetUtils.Network.Adapters.FindNetworkByHostAddress(_ipAddress, (NetUtils.Network)null) == null;
+          rc = NetUtils.Network.Adapters.FindNetworkByHostAddress(_ipAddress, null) == null;
           Obnenex.SystemLog.Debug(string.Format("{0}.CheckUnreachable: no network, ask network adapters -> return {1}", this, rc), false);
         } else {
           // The stored network is refreshed from the adapters before being asked, so a device can
