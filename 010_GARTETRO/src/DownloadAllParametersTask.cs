@@ -37,10 +37,10 @@ namespace GARTETRO {
 					}
 					// The field is set for the life of the run, so Info, Progress and Aborting can
 					// reach the running batch from other threads.
-					using (Obnenex.Tasks tasks2 = _tasks = new Obnenex.Tasks(tasks, taskScheduler, -1)) {
-						tasks2.Log = base.Log;
-						tasks2.Run();
-						base.Error = tasks2.Error;
+					using (Obnenex.Tasks batch = _tasks = new Obnenex.Tasks(tasks, taskScheduler, -1)) {
+						batch.Log = base.Log;
+						batch.Run();
+						base.Error = batch.Error;
 					}
 					// Cleared once the batch is disposed, so Info and Progress fall into their
 					// catch branches and report "Complete." and 100.
