@@ -795,8 +795,7 @@ namespace GARTETRO
             }
             else
             {
-                bool matches = paramPath.ToLower().Contains(searchText.ToLower());
-                return matches;
+                return paramPath.ToLower().Contains(searchText.ToLower());
             }
         }
 
