@@ -651,7 +651,7 @@ namespace GARTETRO
                 string firmwareAddress = string.Format(@"http://{0}:{1}/cgi-bin/admin/firmwareupgrade.cgi?filename={2}", Device.IPAddress, Device.Port, Uri.EscapeDataString(firmwareBaseFilename) );
                 // 600000 ms, i.e. ten minutes per request, because firmware images are large. No
                 // retries.
-                using (DcWebClient webClient = new DcWebClient(this, log, 600000, 1500, 0, DcWebClient.DefaultRetryDelay))
+                using (DcWebClient webClient = new DcWebClient(this, log, 600000, DcWebClient.DefaultMaxErrorTimeToRetry, 0, DcWebClient.DefaultRetryDelay))
                 {
                     if (!string.IsNullOrEmpty(Device.Username))
                     {
