@@ -66,7 +66,7 @@ namespace GARTETRO
 			if (isapiDdnss == null)
 				return;
 
-			foreach (var isapiDdns in (List<Isapi.Ipmd.Network.Ddns>)isapiDdnss)
+			foreach (var isapiDdns in isapiDdnss)
 			{
 				ReceivedIsapiDdns(isapiDdns.id, isapiDdns, results, includeDefinitions);
 			}
@@ -536,7 +536,7 @@ namespace GARTETRO
 				
 				if (isapiSnmp.SNMPv1c.SNMPTrapReceiverList != null)
 				{
-					foreach (var isapiTrapReceiver in (List<Isapi.Ipmd.Network.Snmp.TrapReceiver>)isapiSnmp.SNMPv1c.SNMPTrapReceiverList)
+					foreach (var isapiTrapReceiver in isapiSnmp.SNMPv1c.SNMPTrapReceiverList)
 					{
 						paramValues.Add(new KeyValuePair<string, string>(
 							string.Format(ParamPath_SnmpV1_TrapReceiversX_id, isapiTrapReceiver.id),
@@ -585,7 +585,7 @@ namespace GARTETRO
 				
 				if (isapiSnmp.SNMPv2c.SNMPTrapReceiverList != null)
 				{
-					foreach (var isapiTrapReceiver in (List<Isapi.Ipmd.Network.Snmp.TrapReceiver>)isapiSnmp.SNMPv2c.SNMPTrapReceiverList)
+					foreach (var isapiTrapReceiver in isapiSnmp.SNMPv2c.SNMPTrapReceiverList)
 					{
 						paramValues.Add(new KeyValuePair<string, string>(
 							string.Format(ParamPath_SnmpV2_TrapReceiversX_id, isapiTrapReceiver.id),
@@ -643,7 +643,7 @@ namespace GARTETRO
 				
 				if (isapiSnmp.SNMPAdvanced.SNMPUserList != null)
 				{
-					foreach (var isapiUser in (List<Isapi.Ipmd.Network.Snmp.Advanced.User>)isapiSnmp.SNMPAdvanced.SNMPUserList)
+					foreach (var isapiUser in isapiSnmp.SNMPAdvanced.SNMPUserList)
 					{
 						paramValues.Add(new KeyValuePair<string, string>(
 							string.Format(ParamPath_SnmpAdvancedUsersX_id, isapiUser.id),
