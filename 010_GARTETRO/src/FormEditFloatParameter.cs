@@ -140,7 +140,7 @@ namespace GARTETRO
             if(!ValueEditor.WriteParameter(_device, _parameter, semanticValue))
             {
                 System.Windows.Forms.MessageBox.Show(
-                       string.Format("{0}", "Failed to write parameter."), "Failed",
+                       "Failed to write parameter.", "Failed",
                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
