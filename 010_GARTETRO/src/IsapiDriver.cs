@@ -309,7 +309,7 @@ namespace GARTETRO
 
 			if (definition == null)
 			{
-				definition	= new Variable.StringDefinition (ReadParam, WriteParam, 0, (int) int.MaxValue, "{0}");
+				definition	= new Variable.StringDefinition (ReadParam, WriteParam, 0, int.MaxValue, "{0}");
 			}
 
 			return definition;
@@ -541,7 +541,7 @@ namespace GARTETRO
 						}
 
 						Variable.Definition		definition			= NewDefinition (paramPath);
-						Value					paramValue			= (Value) definition.NewValue ().Assign (paramValueStr);
+						Value					paramValue			= definition.NewValue ().Assign (paramValueStr);
 
 						// Received values are marked unmodified so the next Collect pass with
 						// modifiedOnly does not send device values back.
