@@ -2249,7 +2249,7 @@ Press OK to restart auto detection, or Cancel to leave the process running as it
                 {
                     // Entries that are not menu items are skipped, so any separators in the
                     // drop-down are ignored.
-                    ToolStripMenuItem toolStripMenuItem = item as ToolStripItem as ToolStripMenuItem;
+                    ToolStripMenuItem toolStripMenuItem = item as ToolStripMenuItem;
                     if (toolStripMenuItem != null)
                     {
                         string itemDriverName = toolStripMenuItem.Text;
