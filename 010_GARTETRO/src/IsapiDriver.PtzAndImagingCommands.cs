@@ -44,8 +44,6 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            bool forceUpdate = cmd.ForcedUpdate;
-
             var videoInput = 1;
 
             // Get PTZ status from encoder
@@ -107,8 +105,6 @@ namespace GARTETRO
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
 
-            bool forceUpdate = cmd.ForcedUpdate;
-
             var videoInput = 1;
 
             // Get PTZ status from encoder
@@ -164,8 +160,6 @@ namespace GARTETRO
                 SystemLog.Warning($"{this}.PtzGetZoomPosition: Refused: {message}");
                 return NewResponse(command, Response.CommandResultCodes.Refused, message);
             }
-
-            bool forceUpdate = cmd.ForcedUpdate;
 
             var videoInput = 1;
 

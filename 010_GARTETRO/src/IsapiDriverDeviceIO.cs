@@ -751,8 +751,6 @@ namespace GARTETRO
                     message);
             }
 
-            bool forcedUpdate = cmd.ForcedUpdate;
-
             int id = 1;
 
             Isapi.PtzCtrl.Status isapiStatus;
