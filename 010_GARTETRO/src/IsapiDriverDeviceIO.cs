@@ -627,23 +627,23 @@ namespace GARTETRO
             {
                 if (cmd.Speed.PanTilt.HasX)
                 {
-                    double azimuth = HvSpace.Pan.Speed.ConvertFromGeneric(cmd.Speed.PanTilt.X);
+                    double panSpeed = HvSpace.Pan.Speed.ConvertFromGeneric(cmd.Speed.PanTilt.X);
                     // The cast truncates toward zero. For example, 12.7 becomes 12 and -12.7
                     // becomes -12.
-                    isapiContinuousMove.pan = (int)azimuth;
+                    isapiContinuousMove.pan = (int)panSpeed;
                     isapiContinuousMove.hasPan = true;
                 }
                 if (cmd.Speed.PanTilt.HasY)
                 {
-                    double elevation = HvSpace.Tilt.Speed.ConvertFromGeneric(cmd.Speed.PanTilt.Y);
-                    isapiContinuousMove.tilt = (int)elevation;
+                    double tiltSpeed = HvSpace.Tilt.Speed.ConvertFromGeneric(cmd.Speed.PanTilt.Y);
+                    isapiContinuousMove.tilt = (int)tiltSpeed;
                     isapiContinuousMove.hasTilt = true;
                 }
             }
             if (cmd.Speed.HasZoom && cmd.Speed.Zoom.HasX)
             {
-                double absoluteZoom = HvSpace.Zoom.Speed.ConvertFromGeneric(cmd.Speed.Zoom.X);
-                isapiContinuousMove.zoom = (int)absoluteZoom;
+                double zoomSpeed = HvSpace.Zoom.Speed.ConvertFromGeneric(cmd.Speed.Zoom.X);
+                isapiContinuousMove.zoom = (int)zoomSpeed;
                 isapiContinuousMove.hasZoom = true;
             }
 
