@@ -25,16 +25,16 @@ namespace GARTETRO
             #region v1c
 
             Isapi.Ipmd.Network.Snmp.V1C sNMPv1c = new Isapi.Ipmd.Network.Snmp.V1C();
-            bool hasentSNMPv1c = false;
-            bool hasparam_Snmp_v1_enabled = false;
-            bool hasparam_Snmp_v1_writeCommunity = false;
-            bool hasparam_Snmp_v1_readCommunity = false;
+            bool hasNotificationEnabled = false;
+            bool hasEnabled = false;
+            bool hasWriteCommunity = false;
+            bool hasReadCommunity = false;
 
             try
             {
                 sNMPv1c.notificationEnabled = CollectVariable(
                     ParamPath_SnmpV1_notificationEnabled,
-                    ref hasAny, ref hasentSNMPv1c,
+                    ref hasAny, ref hasNotificationEnabled,
                     modifiedOnly, clearModified, results)
                     .CastToBool().Value;
             }
@@ -111,7 +111,7 @@ namespace GARTETRO
             {
                 sNMPv1c.enabled = CollectVariable(
                     ParamPath_SnmpV1_enabled,
-                    ref hasAny, ref hasparam_Snmp_v1_enabled,
+                    ref hasAny, ref hasEnabled,
                     modifiedOnly, clearModified, results)
                     .CastToBool().Value;
             }
@@ -123,7 +123,7 @@ namespace GARTETRO
             {
                 sNMPv1c.writeCommunity = CollectVariable(
                     ParamPath_SnmpV1_writeCommunity,
-                    ref hasAny, ref hasparam_Snmp_v1_writeCommunity,
+                    ref hasAny, ref hasWriteCommunity,
                     modifiedOnly, clearModified, results)
                     .CastToString().Value;
             }
@@ -135,7 +135,7 @@ namespace GARTETRO
             {
                 sNMPv1c.readCommunity = CollectVariable(
                     ParamPath_SnmpV1_readCommunity,
-                    ref hasAny, ref hasparam_Snmp_v1_readCommunity,
+                    ref hasAny, ref hasReadCommunity,
                     modifiedOnly, clearModified, results)
                     .CastToString().Value;
             }
@@ -145,8 +145,8 @@ namespace GARTETRO
 
             // The v1c block is attached only when notificationEnabled, enabled, writeCommunity and
             // readCommunity were all collected. Trap receivers do not count toward this check.
-            if (hasentSNMPv1c && hasparam_Snmp_v1_enabled
-                && hasparam_Snmp_v1_writeCommunity && hasparam_Snmp_v1_readCommunity)
+            if (hasNotificationEnabled && hasEnabled
+                && hasWriteCommunity && hasReadCommunity)
                 isapiSnmp.SNMPv1c = sNMPv1c;
 
             #endregion
@@ -156,16 +156,16 @@ namespace GARTETRO
             Isapi.Ipmd.Network.Snmp.V2C sNMPv2c = new Isapi.Ipmd.Network.Snmp.V2C();
             // The v1 presence flags are reset and reused for v2c, so a complete v1c block cannot
             // make an incomplete v2c block look complete.
-            hasentSNMPv1c = false;
-            hasparam_Snmp_v1_enabled = false;
-            hasparam_Snmp_v1_writeCommunity = false;
-            hasparam_Snmp_v1_readCommunity = false;
+            hasNotificationEnabled = false;
+            hasEnabled = false;
+            hasWriteCommunity = false;
+            hasReadCommunity = false;
 
             try
             {
                 sNMPv2c.notificationEnabled = CollectVariable(
                     ParamPath_SnmpV2_notificationEnabled,
-                    ref hasAny, ref hasentSNMPv1c,
+                    ref hasAny, ref hasNotificationEnabled,
                     modifiedOnly, clearModified, results)
                     .CastToBool().Value;
             }
@@ -230,7 +230,7 @@ namespace GARTETRO
             {
                 sNMPv2c.enabled = CollectVariable(
                     ParamPath_SnmpV2_enabled,
-                    ref hasAny, ref hasparam_Snmp_v1_enabled,
+                    ref hasAny, ref hasEnabled,
                     modifiedOnly, clearModified, results)
                     .CastToBool().Value;
             }
@@ -242,7 +242,7 @@ namespace GARTETRO
             {
                 sNMPv2c.writeCommunity = CollectVariable(
                     ParamPath_SnmpV2_writeCommunity,
-                    ref hasAny, ref hasparam_Snmp_v1_writeCommunity,
+                    ref hasAny, ref hasWriteCommunity,
                     modifiedOnly, clearModified, results)
                     .CastToString().Value;
             }
@@ -254,7 +254,7 @@ namespace GARTETRO
             {
                 sNMPv2c.readCommunity = CollectVariable(
                     ParamPath_SnmpV2_readCommunity,
-                    ref hasAny, ref hasparam_Snmp_v1_readCommunity,
+                    ref hasAny, ref hasReadCommunity,
                     modifiedOnly, clearModified, results)
                     .CastToString().Value;
             }
@@ -263,8 +263,8 @@ namespace GARTETRO
             }
 
             // The same four-field rule as v1c, checked against the reused and reset flags.
-            if (hasentSNMPv1c && hasparam_Snmp_v1_enabled
-                && hasparam_Snmp_v1_writeCommunity && hasparam_Snmp_v1_readCommunity)
+            if (hasNotificationEnabled && hasEnabled
+                && hasWriteCommunity && hasReadCommunity)
                 isapiSnmp.SNMPv2c = sNMPv2c;
 
             #endregion
@@ -275,9 +275,9 @@ namespace GARTETRO
                 new Isapi.Ipmd.Network.Snmp.Advanced();
             // This flag is set by localEngineID alone. It and the v3 enabled flag together decide
             // whether Advanced is attached.
-            bool hassent_SNMPAdvanced = false;
+            bool hasLocalEngineID = false;
             // The enabled flag is reset once more, here for the v3 enabled field.
-            hasparam_Snmp_v1_enabled = false;
+            hasEnabled = false;
 
             try
             {
@@ -286,13 +286,13 @@ namespace GARTETRO
                 // Advanced unset.
                 sNMPAdvanced.localEngineID = Isapi.Types.HexBinary.Parse(CollectVariable(
                     ParamPath_SnmpAdvanced_localEngineID,
-                    ref hasAny, ref hassent_SNMPAdvanced,
+                    ref hasAny, ref hasLocalEngineID,
                     modifiedOnly, clearModified, results)
                     .CastToString().Value);
             }
             catch
             {
-                hassent_SNMPAdvanced = false;
+                hasLocalEngineID = false;
             }
 
             try
@@ -448,7 +448,7 @@ namespace GARTETRO
             {
                 sNMPAdvanced.enabled = CollectVariable(
                     ParamPath_SnmpAdvanced_enabled,
-                    ref hasAny, ref hasparam_Snmp_v1_enabled,
+                    ref hasAny, ref hasEnabled,
                     modifiedOnly, clearModified, results)
                     .CastToBool().Value;
             }
@@ -458,7 +458,7 @@ namespace GARTETRO
 
             // Both localEngineID and enabled must have been collected. A user list on its own does
             // not attach Advanced.
-            if (hassent_SNMPAdvanced && hasparam_Snmp_v1_enabled)
+            if (hasLocalEngineID && hasEnabled)
                 isapiSnmp.SNMPAdvanced = sNMPAdvanced;
 
             #endregion
