@@ -66,15 +66,15 @@ namespace GARTETRO
 			Isapi.Ipmd.Streaming.Channel.Video video = new Isapi.Ipmd.Streaming.Channel.Video();
 			// Local flags record which of the required video fields were reported, because the
 			// whole video block is sent or dropped on them together.
-			bool videoEnabled = false; bool videoResolutionWidth = false; bool videoResolutionHeight = false; bool videoSVCenabled = false;
+			bool hasVideoEnabled = false; bool hasVideoResolutionWidth = false; bool hasVideoResolutionHeight = false; bool hasVideoSVCenabled = false;
 			// The catch clears the flag so a failed enabled read cannot leave the video block
 			// attached.
-			try { video.enabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoEnabled, id), ref modified, ref videoEnabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { videoEnabled = false; }
+			try { video.enabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoEnabled, id), ref modified, ref hasVideoEnabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { hasVideoEnabled = false; }
 			try { video.videoInputChannelID = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoInputChannelID, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { video.videoCodecType = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoCodecType, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { video.videoScanType = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoScanType, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
-			try { video.videoResolutionWidth = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoResolutionWidth, id), ref modified, ref videoResolutionWidth, modifiedOnly, clearModified, results).CastToInt().Value; } catch { videoResolutionWidth = false; }
-			try { video.videoResolutionHeight = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoResolutionHeight, id), ref modified, ref videoResolutionHeight, modifiedOnly, clearModified, results).CastToInt().Value; } catch { videoResolutionHeight = false; }
+			try { video.videoResolutionWidth = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoResolutionWidth, id), ref modified, ref hasVideoResolutionWidth, modifiedOnly, clearModified, results).CastToInt().Value; } catch { hasVideoResolutionWidth = false; }
+			try { video.videoResolutionHeight = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoResolutionHeight, id), ref modified, ref hasVideoResolutionHeight, modifiedOnly, clearModified, results).CastToInt().Value; } catch { hasVideoResolutionHeight = false; }
 			try { video.videoPositionX = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoPositionX, id), ref modified, ref video.hasVideoPositionX, modifiedOnly, clearModified, results).CastToInt().Value; } catch { video.hasVideoPositionX = false; }
 			try { video.videoPositionY = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoPositionY, id), ref modified, ref video.hasVideoPositionY, modifiedOnly, clearModified, results).CastToInt().Value; } catch { video.hasVideoPositionY = false; }
 			try { video.videoQualityControlType = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoVideoQualityControlType, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
@@ -90,25 +90,25 @@ namespace GARTETRO
 			try { video.Mpeg4Profile = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoMpeg4Profile, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { video.H264Profile = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoH264Profile, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { video.GovLength = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoGovLength, id), ref modified, ref video.hasGovLength, modifiedOnly, clearModified, results).CastToInt().Value; } catch { video.hasGovLength = false; }
-			try { video.SVCenabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoSVCenabled, id), ref modified, ref videoSVCenabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { videoSVCenabled = false; }
+			try { video.SVCenabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoSVCenabled, id), ref modified, ref hasVideoSVCenabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { hasVideoSVCenabled = false; }
 			try { video.smoothing = CollectVariable(string.Format(ParamPath_StreamingChannelsXVideoSmoothing, id), ref modified, ref video.hasSmoothing, modifiedOnly, clearModified, results).CastToInt().Value; } catch { video.hasSmoothing = false; }
 			// The video block is attached only when enabled, width, height and SVC were all
 			// reported and input channel and codec type are non-empty; if any one fails, every
 			// video setting collected above is dropped from the request.
-			if (videoEnabled && !string.IsNullOrEmpty(video.videoInputChannelID) && !string.IsNullOrEmpty(video.videoCodecType) && videoResolutionWidth && videoResolutionHeight && videoSVCenabled) camera.video = video;
+			if (hasVideoEnabled && !string.IsNullOrEmpty(video.videoInputChannelID) && !string.IsNullOrEmpty(video.videoCodecType) && hasVideoResolutionWidth && hasVideoResolutionHeight && hasVideoSVCenabled) camera.video = video;
 
 			Isapi.Ipmd.Streaming.Channel.Audio audio = new Isapi.Ipmd.Streaming.Channel.Audio();
-			bool audioEnabled = false;
+			bool hasAudioEnabled = false;
 			// Same all-or-nothing rule as video: audio goes out only with a reported enabled flag
 			// plus a non-empty input channel id and compression type.
-			try { audio.enabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioEnabled, id), ref modified, ref audioEnabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { audioEnabled = false; }
+			try { audio.enabled = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioEnabled, id), ref modified, ref hasAudioEnabled, modifiedOnly, clearModified, results).CastToBool().Value; } catch { hasAudioEnabled = false; }
 			try { audio.audioInputChannelID = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioInputChannelID, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { audio.audioCompressionType = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioCompressionType, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { audio.audioInboundCompressionType = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioInboundCompressionType, id), ref modified, ref childModified, modifiedOnly, clearModified, results).CastToString().Value; } catch { }
 			try { audio.audioBitRate = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioBitRate, id), ref modified, ref audio.hasAudioBitRate, modifiedOnly, clearModified, results).CastToInt().Value; } catch { audio.hasAudioBitRate = false; }
 			try { audio.audioSamplingRate = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioSamplingRate, id), ref modified, ref audio.hasAudioSamplingRate, modifiedOnly, clearModified, results).CastToDouble().Value; } catch { audio.hasAudioSamplingRate = false; }
 			try { audio.audioResolution = CollectVariable(string.Format(ParamPath_StreamingChannelsXAudioAudioResolution, id), ref modified, ref audio.hasAudioResolution, modifiedOnly, clearModified, results).CastToInt().Value; } catch { audio.hasAudioResolution = false; }
-			if (audioEnabled && !string.IsNullOrEmpty(audio.audioInputChannelID) && !string.IsNullOrEmpty(audio.audioCompressionType)) camera.audio = audio;
+			if (hasAudioEnabled && !string.IsNullOrEmpty(audio.audioInputChannelID) && !string.IsNullOrEmpty(audio.audioCompressionType)) camera.audio = audio;
 
 			// CABAC and sub-stream recording sit on the channel itself, so they are sent even when
 			// the video or audio block is dropped.
