@@ -4548,7 +4548,7 @@ namespace GARTETRO
 		{
 			public const string FunctionName = "ShowMessageBox";
 
-			public ShowMessageBox() : base("ShowMessageBox", Value.Types.Int)
+			public ShowMessageBox() : base(FunctionName, Value.Types.Int)
       		{
       		}
 
@@ -4620,7 +4620,7 @@ namespace GARTETRO
 		{
 			public const string FunctionName = "ShowOpenFileDialog";
 
-			public ShowOpenFileDialog() : base("ShowOpenFileDialog", Value.Types.String)
+			public ShowOpenFileDialog() : base(FunctionName, Value.Types.String)
 			{
 			}
 
@@ -4701,7 +4701,7 @@ namespace GARTETRO
 		{
 			public const string FunctionName = "ShowSaveFileDialog";
 
-			public ShowSaveFileDialog() : base("ShowSaveFileDialog", Value.Types.String)
+			public ShowSaveFileDialog() : base(FunctionName, Value.Types.String)
 			{
 			}
 
