@@ -114,9 +114,8 @@ namespace GARTETRO
         {
             // Load overwrites the designer's Minimum/Maximum values and the info label format
             // texts, so the constants above govern the controls. For example, absolute pan becomes
-            // -360..360 here instead of the designer's -180..180. This literal 1 must stay equal
-            // to GotoPreset_Number_MinValue, which ValidateInput checks against.
-            this.numericUpDownGotoPresetItemNumber.Minimum = 1;
+            // -360..360 here instead of the designer's -180..180.
+            this.numericUpDownGotoPresetItemNumber.Minimum = GotoPreset_Number_MinValue;
             this.numericUpDownGotoPresetItemNumber.Maximum = GotoPreset_Number_MaxValue;
             this.numericUpDownAbsoluteMoveItemPanPosition.Minimum = AbsoluteMove_PanPosition_MinValue;
             this.numericUpDownAbsoluteMoveItemPanPosition.Maximum = AbsoluteMove_PanPosition_MaxValue;
