@@ -92,16 +92,16 @@ namespace GARTETRO
         /// ListViewHandler.
         /// </summary>
         static int[] DevicesListViewColumnWidths = new int[] {
-            100, // "Address",
+            DefaultColumnWidth, // "Address",
             0,   // "SubnetMask",
             0,   // "DefaultGateway",
-            100, // "Name",
-            100, // "Model",
-            100, // "Product type",
+            DefaultColumnWidth, // "Name",
+            DefaultColumnWidth, // "Model",
+            DefaultColumnWidth, // "Product type",
             0,   // Serial number
-            100, // "MAC Address",
+            DefaultColumnWidth, // "MAC Address",
             0,   // "FirmwareVersion",
-            100, // "Status"
+            DefaultColumnWidth, // "Status"
         };
         
         /// <summary>
