@@ -2720,7 +2720,7 @@ Press OK to restart auto detection, or Cancel to leave the process running as it
             _document.ModifyAllowed = false;
             using (AddDeviceExForm addDeviceForm = new AddDeviceExForm())
             {
-                addDeviceForm.HttpPort = 80;
+                addDeviceForm.HttpPort = Options.DefaultHttpPort;
                 addDeviceForm.Username = "";
                 addDeviceForm.Password = "";
 
