@@ -5109,7 +5109,7 @@ Press OK to continue."), "Take snapshot", MessageBoxButtons.OKCancel, MessageBox
 
                 if (formPing == null)
                 {
-                    formPing = new FormPing(device, 3000, 3000);
+                    formPing = new FormPing(device, PingTask.DefaultPingTimeout, 3000);
                     formPing.Show();
                 }
                 else
