@@ -1170,13 +1170,7 @@ namespace GARTETRO
 
             listView.BeginUpdate();
 
-            // remember column widths
             int currentColumnCount = listView.Columns.Count;
-            int[] columnWidthsVar = new int[currentColumnCount];
-            for (int columnIndex = 0; columnIndex < currentColumnCount; columnIndex++)
-            {
-                columnWidthsVar[columnIndex] = listView.Columns[columnIndex].Width;
-            }
 
             // remember list sorting mode
             int sortMode = 0;
