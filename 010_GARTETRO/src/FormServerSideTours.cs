@@ -494,12 +494,11 @@ namespace GARTETRO
 
 		private void RemoveTour()
 		{
-			string localInfo, info;
+			string info;
 
 			if (SelectedTour == null)
 				return;
 
-			localInfo = String.Format("Remove {0}?", SelectedTour);
 			info = String.Format("Removed {0}", SelectedTour);
 			_serverSideTours.Remove(SelectedTour.Key);
 			RefreshToursListBox();
@@ -639,9 +638,7 @@ namespace GARTETRO
 		private void RemoveItem()
 		{
 			string info;
-			string localInfo;
 
-			localInfo = String.Format("Remove {0}?", SelectedItem);
 			info = String.Format("Removed {0}", SelectedItem);
 			RemoveSelectedItem();
 			ShowInfo(info);
