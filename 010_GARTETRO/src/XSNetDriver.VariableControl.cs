@@ -604,7 +604,7 @@ namespace GARTETRO
             var interfaceName = GetInterfaceNameFromParam(param);
             // Priority starts as null, not "", so a failed cast and an empty value are both caught
             // by the check below.
-            var priority = (string)null; try { priority = value.CastToString().Value; } catch (Exception) { }
+            string priority = null; try { priority = value.CastToString().Value; } catch (Exception) { }
             catchedException = null;
             // Unlike the other static handlers, this one rejects an empty priority before reaching
             // the driver. That way "poe power-priority " is never sent with no argument.
