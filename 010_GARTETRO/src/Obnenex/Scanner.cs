@@ -890,7 +890,7 @@ namespace Obnenex
 
                 if (addressBytes.Length == 4)
                 {
-                    rv = (((long)addressBytes[0]) << 8 * 3) | (((long)addressBytes[1]) << 8 * (4 - 2)) | (((long)addressBytes[2]) << 8) | ((long)addressBytes[3]);
+                    rv = (((long)addressBytes[0]) << 8 * 3) | (((long)addressBytes[1]) << 8 * 2) | (((long)addressBytes[2]) << 8) | ((long)addressBytes[3]);
                 }
             }
             return rv;
@@ -901,7 +901,7 @@ namespace Obnenex
             // Reverses IpAddressAsLong. Each byte cast keeps only the low 8 bits of its shift.
             return new IPAddress(new byte[] { 
                 (byte)(ipAddressAsLong >> 8 * 3),
-                (byte)(ipAddressAsLong >> 8 * (4 - 2)),
+                (byte)(ipAddressAsLong >> 8 * 2),
                 (byte)(ipAddressAsLong >> 8), 
                 (byte)(ipAddressAsLong) 
             });
