@@ -24,9 +24,9 @@ namespace GARTETRO
         /// These TimeSpans must match the millisecond constants above. The ones here set the local
         /// deadlines, and the constants are passed to the receiver's own async calls.
         /// </summary>
-        TimeSpan DisconnectedTimeout = new TimeSpan(0, 0, 0, 0, 1000);
-        TimeSpan ConnectTimeout = new TimeSpan(0, 0, 0, 0, 3000);
-        TimeSpan DisconnectTimeout = new TimeSpan(0, 0, 0, 0, 3000);
+        TimeSpan DisconnectedTimeout = new TimeSpan(0, 0, 0, 0, DisconnectedTimeoutMilliseconds);
+        TimeSpan ConnectTimeout = new TimeSpan(0, 0, 0, 0, ConnectTimeoutMilliseconds);
+        TimeSpan DisconnectTimeout = new TimeSpan(0, 0, 0, 0, DisconnectTimeoutMilliseconds);
 
         Device _device;
         string _rtspUri;
