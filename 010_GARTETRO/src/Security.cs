@@ -82,13 +82,11 @@ namespace GARTETRO
 
         public MyXmlNode EncodeXml(MyXmlNode parentXml) 
         {
-            MyXmlNode rightsXml = null;
-            return rightsXml;
+            return null;
         }
         public static Rights DecodeXml(MyXmlNode rightsXml)
         {
-            Rights rights = null;
-            return rights;
+            return null;
         }
     }
 
