@@ -470,7 +470,7 @@ namespace GARTETRO
 			{
 				foreach (var instruction in instructions)
 				{
-					Error	singleError	= WriteSingleParam (caller, instruction, results, out catchedException, true);
+					Error	singleError	= WriteSingleParam (caller, instruction, results, out catchedException);
 
 					if (Error.IsError (singleError) && Error.IsOK (itemError)) { itemError = singleError; }
 				}
@@ -492,25 +492,25 @@ namespace GARTETRO
 		/// <summary>
 		/// A failed item is reported in the returned error and is not added to results.
 		/// </summary>
-		private		Obnenex.Error	WriteSingleParam (string caller, System.Collections.Generic.KeyValuePair<Variable, Value> instruction, System.Collections.Generic.List<Variable> results, out Exception catchedException, bool suppressErrors = false)
+		private		Obnenex.Error	WriteSingleParam (string caller, System.Collections.Generic.KeyValuePair<Variable, Value> instruction, System.Collections.Generic.List<Variable> results, out Exception catchedException)
 		{
-			Error		suppressingError		= null;
+			Error		error					= null;
 			catchedException					= null;
 
 			{
 				Variable	parameter			= instruction.Key;
 				Value		value				= instruction.Value;
 
-				if (!parameter.CanWrite ())										{ suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Can't write", caller, parameter.GetPath (), value)); }
-				else if (!parameter.Write (parameter, value, out catchedException))	{ suppressingError = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Failed to write", caller, parameter.GetPath (), value)); }
+				if (!parameter.CanWrite ())										{ error = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Can't write", caller, parameter.GetPath (), value)); }
+				else if (!parameter.Write (parameter, value, out catchedException))	{ error = new Error (Error.Codes.InternalError, string.Format ("{0}: WriteSingleParam( {1}, {2} ): Failed to write", caller, parameter.GetPath (), value)); }
 			}
 
-			if (suppressingError == null && results != null)
+			if (error == null && results != null)
 			{
 				results.Add (new Variable (instruction.Key.GetPath (), instruction.Value));
 			}
 
-			return (suppressingError);
+			return (error);
 		}
 
 		private		void		ReceivedParamValues (System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> paramValues, System.Collections.Generic.List<Variable> results = null, bool includeDefinitions = false)
