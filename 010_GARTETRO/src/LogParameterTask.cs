@@ -51,10 +51,14 @@ namespace GARTETRO
         }
 
         /// <summary>
-        /// Needs a prior Run: with no value read, _value is null and this throws.
+        /// Null until a Run has read a value.
         /// </summary>
         public override LogEntry GetLogEntry()
         {
+            if (!HasValue())
+            {
+                return null;
+            }
             return new ParameterLogEntry(this, _device, _paramName, _value.CastToString().Value);
         }
         

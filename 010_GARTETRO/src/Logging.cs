@@ -130,10 +130,10 @@ namespace GARTETRO
                     actuals = new LogEntries();
                     foreach (LogTask logTask in _logTasks)
                     {
-                        LogParameterTask parameterTask = logTask as LogParameterTask;
-                        if (parameterTask == null || parameterTask.HasValue())
+                        LogEntry logEntry = logTask.GetLogEntry();
+                        if (logEntry != null)
                         {
-                            actuals.Add(logTask.GetLogEntry());
+                            actuals.Add(logEntry);
                         }
                     }
                 }
@@ -310,8 +310,7 @@ namespace GARTETRO
                         // collected, unless it is a parameter task that has read no value yet.
                         try { logTask.Run(); }
                         catch (Exception) { }
-                        LogParameterTask parameterTask = logTask as LogParameterTask;
-                        LogEntry logEntry = (parameterTask == null || parameterTask.HasValue()) ? logTask.GetLogEntry() : null;
+                        LogEntry logEntry = logTask.GetLogEntry();
                         if (logEntry != null)
                         {
                             actuals.Add(logEntry);

@@ -713,7 +713,7 @@ namespace GARTETRO
 			public override List<Vb> GetAll( Oid oid )
 			{
 				var vbs = new List<Vb>();
-				Oid root = oid;
+				string subtree = oid.ToString() + ".";
 
 				bool atEnd = false;
 				while ( ! atEnd )
@@ -723,7 +723,7 @@ namespace GARTETRO
 					{
 						atEnd = true;
 					}
-					else if ( vb.Value.ToString() != EndValue && vb.Oid.ToString().StartsWith( root.ToString() + "." ) )
+					else if ( vb.Value.ToString() != EndValue && vb.Oid.ToString().StartsWith( subtree ) )
 					{
 						vbs.Add( vb );
 						// Each GetNext starts from the OID just returned. The walk stops on a null
@@ -785,7 +785,7 @@ namespace GARTETRO
 			public override List<Vb> GetAll( Oid oid )
 			{
 				var vbs = new List<Vb>();
-				Oid root = oid;
+				string subtree = oid.ToString() + ".";
 
 				bool atEnd = false;
 				while ( ! atEnd )
@@ -804,7 +804,7 @@ namespace GARTETRO
 							// A binding with the end-of-view marker or outside the requested
 							// subtree ends the walk. Only the last binding of each bulk reply
 							// is used as the next starting OID.
-							if ( vb.Value.ToString() == EndValue || ! vb.Oid.ToString().StartsWith( root.ToString() + "." ) )
+							if ( vb.Value.ToString() == EndValue || ! vb.Oid.ToString().StartsWith( subtree ) )
 							{
 								atEnd = true;
 								break;
