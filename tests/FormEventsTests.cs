@@ -68,5 +68,42 @@ namespace Tests
 				Assert.Equal(Driver.Details.EncodeToString(details), Driver.Details.EncodeToString(form.DriverDetails));
 			}
 		}
+
+		/// <summary>
+		/// Opened on devices without an edit, the form offers nothing to apply, lets the driver
+		/// details be opened, and keeps the driver editable for devices that all auto-detect.
+		/// </summary>
+		[Fact]
+		public void AnUneditedFormAppliesNothingAndKeepsTheDriverAndItsDetailsEditable()
+		{
+			if (!Driver.Manager.HasDriver("SNMP"))
+				Driver.Manager.RegisterDriver("SNMP", new SnmpDriverFactory());
+			using (AddDeviceExForm form = new AddDeviceExForm { EditMode = AddDeviceExForm.EditModes.EditDevice, Address = "10.77.0.5", DeviceName = "Cam", DriverName = "" })
+			{
+				form.Show();
+				Assert.False(form.Controls.Find("okButton", true)[0].Enabled);
+			}
+			using (AddDeviceExForm form = new AddDeviceExForm { EditMode = AddDeviceExForm.EditModes.EditDevice, Address = "10.77.0.5",
+				DeviceName = "Switch", DriverName = "SNMP", DriverDetails = new Driver.Details(SnmpDriver.DefaultDetails) })
+			{
+				form.Show();
+				Assert.True(form.Controls.Find("buttonDriverDetails", true)[0].Enabled);
+			}
+			Obnenex.Device.Manager.Start(4);
+			try
+			{
+				using (Device first = new Device("A", "10.77.0.4", 80, "admin", "pw", true, "", null))
+				using (Device second = new Device("B", "10.77.0.5", 80, "admin", "pw", true, "", null))
+				using (AddDeviceExForm form = new AddDeviceExForm { EditMode = AddDeviceExForm.EditModes.EditDevices, Devices = new System.Collections.Generic.List<Device> { first, second } })
+				{
+					form.Show();
+					Assert.True(form.Controls.Find("comboBoxDriver", true)[0].Enabled);
+				}
+			}
+			finally
+			{
+				Obnenex.Device.Manager.Stop();
+			}
+		}
 	}
 }

@@ -284,7 +284,7 @@ namespace GARTETRO
                             _devicesPasswordEditEnabled = false;
                         if (_devicesForcedOfflineEditEnabled && _devices[i].ForcedOffline != _forcedOffline)
                             _devicesForcedOfflineEditEnabled = false;
-                        if (_devicesDriverNameEditEnabled && _devices[i].DriverName != _driverName)
+                        if (_devicesDriverNameEditEnabled && _devices[i].DriverName != DriverName)
                             _devicesDriverNameEditEnabled = false;
                     }
                 }
@@ -586,9 +586,9 @@ namespace GARTETRO
         private void UpdateControls()
         {
             // OK is enabled only while some editable field differs from its stored value. The
-            // Details button is enabled only while OK is.
+            // Details button does not wait for OK, so the details alone can be edited.
             okButton.Enabled = IsEditChanged();
-            buttonDriverDetails.Enabled = okButton.Enabled && IsDriverDetailsEditEnabled();
+            buttonDriverDetails.Enabled = IsDriverDetailsEditEnabled();
         }
 
         private bool IsEditChanged()
@@ -666,7 +666,7 @@ namespace GARTETRO
 
         private bool IsDriverNameEditChanged()
         {
-            return IsDriverNameEditEnabled() && SelectedDriverName != _driverName;
+            return IsDriverNameEditEnabled() && SelectedDriverName != DriverName;
         }
 
         private bool IsDriverDetailsEditEnabled()
