@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -17,7 +18,7 @@ namespace Tests
 		public const string Address = "10.77.0.3";
 		public const int Port = 18201;
 
-		public DcCameraFixture() : base(Address, Port, "--proto dc --name \"Dc Test Cam\" --model DC-1000 --firmware 2.4.1 --mac 02:00:11:22:33:44")
+		public DcCameraFixture() : base(Address, Port, "--proto dc --name \"Dc Test Cam\" --model DC-1000 --firmware 2.4.1 --mac 02:00:11:22:33:44 --ptz")
 		{
 		}
 	}
@@ -77,6 +78,35 @@ namespace Tests
 			List<Obnenex.Variable> readBack = device.UpdateParameters(new List<string> { "Image.*" }, true);
 			Assert.NotNull(readBack);
 			Assert.Equal(brightness, readBack.Single(p => p.GetPath('.') == "Image.I0.Appearance.Brightness").Value.CastToString().Value);
+			try
+			{
+				device.WriteParameters(new List<Obnenex.Variable> { new Obnenex.Variable("Network.HostName", new Obnenex.StringValue("Dc&Test=Cam")) });
+				Assert.Equal("Dc&Test=Cam", device.UpdateParameters(new List<string> { "Network.HostName" }, true).Single().Value.CastToString().Value);
+			}
+			finally
+			{
+				device.WriteParameters(new List<Obnenex.Variable> { new Obnenex.Variable("Network.HostName", new Obnenex.StringValue("Dc Test Cam")) });
+			}
+		}
+
+		[Fact]
+		public void PtzMovesAndPresetsReachTheDeviceUnderACommaDecimalCulture()
+		{
+			Device device = Connect("admin");
+			Assert.True(device.IsConnected(), $"not connected: {device.ConnectionError}");
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.True(device.PtzAbsoluteMove(new Obnenex.PtzVector(true, 0.5, 0.25, false, 0.0), null));
+				Assert.True(device.PtzRelativeMove(new Obnenex.PtzVector(true, 0.125, -0.125, false, 0.0), null));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.True(device.PtzSetPreset(3));
+			Assert.True(device.PtzClearPreset(3));
 		}
 	}
 

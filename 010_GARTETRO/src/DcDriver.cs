@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using NetUtils;
 using Obnenex;
@@ -357,7 +358,7 @@ namespace GARTETRO
 				{
 					// A parameter whose value cannot be read as a string is left out of the
 					// request, and the rest are still sent.
-					requestBuilder.AppendFormat("&{0}={1}", p.GetPath('.'), p.Value.CastToString().Value);
+					requestBuilder.AppendFormat("&{0}={1}", p.GetPath('.'), Uri.EscapeDataString(p.Value.CastToString().Value ?? string.Empty));
 				}
 				catch { }
 			}
@@ -1033,7 +1034,7 @@ namespace GARTETRO
 					uri += "&";
 				// Pan and tilt are sent with two decimals and zoom as a whole number, and
 				// parameters are joined with '&'.
-				uri += string.Format("pan={0}", pan.ToString("F2"));
+				uri += string.Format("pan={0}", pan.ToString("F2", CultureInfo.InvariantCulture));
 			}
 			if (ptzAbsoluteMoveCommand.Position.HasPanTilt && ptzAbsoluteMoveCommand.Position.PanTilt.HasY)
 			{
@@ -1041,7 +1042,7 @@ namespace GARTETRO
 				tilt = DcSpace.Tilt.Position.ConvertFromGeneric(ptzAbsoluteMoveCommand.Position.PanTilt.Y, ForcePositiveAbsoluteTiltPositions);
 				if (uri.Length > 0)
 					uri += "&";
-				uri += string.Format("tilt={0}", tilt.ToString("F2"));
+				uri += string.Format("tilt={0}", tilt.ToString("F2", CultureInfo.InvariantCulture));
 			}
 			if (ptzAbsoluteMoveCommand.Position.HasZoom)
 			{
@@ -1049,7 +1050,7 @@ namespace GARTETRO
 				zoom = DcSpace.Zoom.Position.ConvertFromGeneric(ptzAbsoluteMoveCommand.Position.Zoom.X);
 				if (uri.Length > 0)
 					uri += "&";
-				uri += string.Format("zoom={0}", zoom.ToString("F0"));
+				uri += string.Format("zoom={0}", zoom.ToString("F0", CultureInfo.InvariantCulture));
 			}
 			// With no axis given, the bare "ptz.cgi?" is still sent.
 			uri = string.Format("/cgi-bin/com/ptz.cgi?{0}", uri);
@@ -1099,7 +1100,7 @@ namespace GARTETRO
 				pan = DcSpace.Pan.Translation.ConvertFromGeneric(ptzRelativeMoveCommand.Position.PanTilt.X);
 				if (uri.Length > 0)
 					uri += "&";
-				uri += string.Format("rpan={0}", pan.ToString("F2"));
+				uri += string.Format("rpan={0}", pan.ToString("F2", CultureInfo.InvariantCulture));
 			}
 			if (ptzRelativeMoveCommand.Position.HasPanTilt && ptzRelativeMoveCommand.Position.PanTilt.HasY)
 			{
@@ -1108,7 +1109,7 @@ namespace GARTETRO
 				
 				if (uri.Length > 0)
 					uri += "&";
-				uri += string.Format("rtilt={0}", tilt.ToString("F2"));
+				uri += string.Format("rtilt={0}", tilt.ToString("F2", CultureInfo.InvariantCulture));
 			}
 			if (ptzRelativeMoveCommand.Position.HasZoom)
 			{
@@ -1116,7 +1117,7 @@ namespace GARTETRO
 				zoom = DcSpace.Zoom.Translation.ConvertFromGeneric(ptzRelativeMoveCommand.Position.Zoom.X);
 				if (uri.Length > 0)
 					uri += "&";
-				uri += string.Format("rzoom={0}", zoom.ToString("F0"));
+				uri += string.Format("rzoom={0}", zoom.ToString("F0", CultureInfo.InvariantCulture));
 			}
 
 			// Get request
@@ -1473,8 +1474,8 @@ namespace GARTETRO
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
 				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
-			PtzGotoPresetCommand ptzGotoPresetCommand = command as PtzGotoPresetCommand;
-			if (ptzGotoPresetCommand == null)
+			PtzClearPresetCommand ptzClearPresetCommand = command as PtzClearPresetCommand;
+			if (ptzClearPresetCommand == null)
 			{
 				string reason = "Invalid command";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
@@ -1486,13 +1487,13 @@ namespace GARTETRO
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
 				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
-			if ((ptzGotoPresetCommand.Preset == null) || !ptzGotoPresetCommand.Preset.HasNumber)
+			if ((ptzClearPresetCommand.Preset == null) || !ptzClearPresetCommand.Preset.HasNumber)
 			{
 				string reason = "Missing preset number";
 				SystemLog.Warning($"{this}.PtzClearPreset: Refused: {reason}");
 				return NewResponse(command, (int)Error.Codes.Other, reason);
 			}
-			int number = ptzGotoPresetCommand.Preset.Number;
+			int number = ptzClearPresetCommand.Preset.Number;
 			string uri = string.Format("/cgi-bin/com/ptzconfig.cgi?removeserverpresetno={0}", number);
 
 			Response result = HttpGet(command, "PtzClearPreset", uri);
