@@ -158,6 +158,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AValueWithAnAmpersandEqualsSignAndSpaceIsWrittenAsTyped()
+		{
+			Device device = _camera.NewDevice("secret");
+			Assert.True(device.IsConnected());
+			device.WriteParameters(new List<Obnenex.Variable> { new Obnenex.Variable("General.UserLabel1", new Obnenex.StringValue("Hall A&B=1 2")) });
+			Assert.Equal("Hall A&B=1 2", device.GetParameter("General.UserLabel1", true).ToString());
+		}
+
+		[Fact]
 		public void AWrongPasswordGivesAnError()
 		{
 			Device device = _camera.NewDevice("wrong");

@@ -1781,12 +1781,12 @@ namespace GARTETRO
             }
 
             StringBuilder uriStringBuilder = new StringBuilder();
-            // The set request has the form "/params/set.cgi?A=1&B=2". Values are not escaped, so a
-            // value containing '&' or '=' would be split by the device.
-            uriStringBuilder.AppendFormat("/params/set.cgi?{0}={1}", parameters[0].GetPath('.'), parameters[0].Value.CastToString().Value);
+            // The set request has the form "/params/set.cgi?A=1&B=2". Values are escaped, so a
+            // value containing '&', '=' or a space reaches the device whole.
+            uriStringBuilder.AppendFormat("/params/set.cgi?{0}={1}", parameters[0].GetPath('.'), Uri.EscapeDataString(parameters[0].Value.CastToString().Value ?? string.Empty));
             for (int i = 1; i < parameters.Count; i++)
             {
-                uriStringBuilder.AppendFormat("&{0}={1}", parameters[i].GetPath('.'), parameters[i].Value.CastToString().Value);
+                uriStringBuilder.AppendFormat("&{0}={1}", parameters[i].GetPath('.'), Uri.EscapeDataString(parameters[i].Value.CastToString().Value ?? string.Empty));
             }
 
             List<string> response = HttpGet(function, uriStringBuilder.ToString(), out catchedException, timeout);
