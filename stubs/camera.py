@@ -518,6 +518,7 @@ class Camera:
             "portNo": 80, "deviceDomainName": "", "userName": ""})})
         x["SNMP"] = xel("SNMP", {"SNMPv1c": {"enabled": False, "readCommunity": "public", "writeCommunity": "private"},
                                  "SNMPv2c": {"enabled": True, "readCommunity": "public", "writeCommunity": "private"},
+                                 "SNMPAdvanced": {"localEngineID": "0102", "notificationEnabled": True, "enabled": True},
                                  "listenPort": 161})
         x["AdminAccessProtocolList"] = xel("AdminAccessProtocolList", {"AdminAccessProtocol": [
             xel("AdminAccessProtocol", {"id": 1, "enabled": True, "protocol": "HTTP", "portNo": a.port}),

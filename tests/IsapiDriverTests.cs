@@ -60,6 +60,7 @@ namespace Tests
 			Assert.Equal("02:00:44:55:66:77", values["Network.1.MacAddress"]);
 			Assert.Equal(IsapiCameraFixture.Address, values["Network.1.CurrentIpAddress"]);
 			Assert.Equal("1920", values["Streaming.Channels.101.Video.VideoResolutionWidth"]);
+			Assert.Contains("Network.SNMP.Advanced.Enabled", values.Keys);
 			Assert.All(parameters, p => Assert.NotNull(p.GetDefinition()));
 		}
 

@@ -694,20 +694,18 @@ namespace GARTETRO
 								isapiUser.snmpPrivacyPassword
 							));
 					}
-
-					// These two Advanced settings are emitted only inside the branch where a user
-					// list exists.
-					if (isapiSnmp.SNMPAdvanced.hasNotificationEnabled)
-						paramValues.Add(new KeyValuePair<string, string>(
-							ParamPath_SnmpAdvanced_notificationEnabled,
-							isapiSnmp.SNMPAdvanced.notificationEnabled.ToString()
-						));
-					
-					paramValues.Add(new KeyValuePair<string, string>(
-						ParamPath_SnmpAdvanced_enabled,
-						isapiSnmp.SNMPAdvanced.enabled.ToString()
-					));
 				}
+
+				if (isapiSnmp.SNMPAdvanced.hasNotificationEnabled)
+					paramValues.Add(new KeyValuePair<string, string>(
+						ParamPath_SnmpAdvanced_notificationEnabled,
+						isapiSnmp.SNMPAdvanced.notificationEnabled.ToString()
+					));
+				
+				paramValues.Add(new KeyValuePair<string, string>(
+					ParamPath_SnmpAdvanced_enabled,
+					isapiSnmp.SNMPAdvanced.enabled.ToString()
+				));
 			}
 			
 			// The listen port is reported only when it is flagged as present, for the same reason
