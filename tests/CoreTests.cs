@@ -187,4 +187,24 @@ namespace Tests
 			finally { Directory.Delete(folder, true); }
 		}
 	}
+
+	public class QueueAndValueTests
+	{
+		[Fact]
+		public void ANewQueueOrListIsAlreadyEmptyForWaitForEmpty()
+		{
+			using (ThreadSafeQueue<int> queue = new ThreadSafeQueue<int>())
+				Assert.True(queue.WaitForEmpty(1000));
+			using (ThreadSafeList<int> list = new ThreadSafeList<int>())
+				Assert.True(list.WaitForEmpty(1000));
+		}
+
+		[Fact]
+		public void AnAddressThatFailsToParseLeavesAUsableValue()
+		{
+			IPAddressValue value = new IPAddressValue("10.1.2.3");
+			Assert.ThrowsAny<Exception>(() => value.Assign("not an address"));
+			Assert.Equal("0.0.0.0", value.CastToString().Value);
+		}
+	}
 }

@@ -161,9 +161,13 @@ namespace Obnenex
         {
             // attempt to convert the string to an IP address
             if (!TryParse( valueString, out _value ))
+            {
+                // A failed parse leaves the default 0.0.0.0, not null, as the number values reset
+                // to 0.
+                _value = new System.Net.IPAddress( new byte[] { 0, 0, 0, 0 } );
                 throw new Exception(InvalidString);
+            }
 
-            // Reached only on success. A failed parse leaves _value null before the throw.
             Modified = true;
             return this;
         }

@@ -25,10 +25,10 @@ namespace Obnenex
 		List<T> _list = new List<T>();
 
 		/// <summary>
-		/// Both events start unsignalled. Until the first Release, WaitForEmpty waits even though
-		/// the list is empty.
+		/// A new list is empty, so the empty event starts signalled and the not-empty one
+		/// unsignalled.
 		/// </summary>
-		EventWaitHandle _emptyEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
+		EventWaitHandle _emptyEvent = new EventWaitHandle(true, EventResetMode.ManualReset);
 
 		EventWaitHandle _notEmptyEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
 

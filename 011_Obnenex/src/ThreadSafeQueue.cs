@@ -32,10 +32,10 @@ namespace Obnenex
 		Queue<T> m_queue = new Queue<T>();
 
 		/// <summary>
-		/// Both events start unsignalled. On a new queue WaitForEmpty waits until Clear runs or a
-		/// Dequeue empties the queue.
+		/// A new queue is empty, so the empty event starts signalled and the not-empty one
+		/// unsignalled.
 		/// </summary>
-		EventWaitHandle m_emptyEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
+		EventWaitHandle m_emptyEvent = new EventWaitHandle(true, EventResetMode.ManualReset);
 
 		EventWaitHandle m_notEmptyEvent = new EventWaitHandle(false, EventResetMode.ManualReset);
 
