@@ -233,6 +233,25 @@ namespace Tests
 			}
 		}
 
+		private class IdleProcess : CommunicationProcess
+		{
+			public IdleProcess(DeviceIO.Connection connection) : base("idle", connection) { }
+		}
+
+		[Fact]
+		public void HttpServerClosesWhileAClientSendsNothing()
+		{
+			HttpServer server = new HttpServer("http", new Factory(c => new IdleProcess(c)), IPAddress.Loopback, 19013);
+			Assert.True(server.Open());
+			using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient("127.0.0.1", 19013))
+			{
+				Thread.Sleep(500);
+				Thread closing = new Thread(() => { server.Close(); server.Dispose(); }) { IsBackground = true };
+				closing.Start();
+				Assert.True(closing.Join(5000));
+			}
+		}
+
 		[Fact]
 		public void HttpServerAnswersARequest()
 		{

@@ -101,13 +101,13 @@ namespace DeviceIO
                 }
                 else
                 {
+                    //  close streams first: that ends a read the thread waits in
+                    CloseStreams();
+
                     //  stop and remove thread
                     m_parseThread.Stop(-1);
                     m_parseThread.Dispose();
                     m_parseThread = null;
-
-                    //  close streams
-                    CloseStreams();
                 }
             }
             else
@@ -126,13 +126,13 @@ namespace DeviceIO
                 //  call stop of super class
                 base.Stop();
 
+                //  close streams first: that ends a read the thread waits in
+                try { CloseStreams(); } catch (Exception) { }
+
                 //  disable, stop and remove main thread
                 try { m_parseThread.Stop(-1); } catch (Exception) { }
                 try { m_parseThread.Dispose(); } catch (Exception) { }
                 m_parseThread = null;
-
-                //  close streams
-                try { CloseStreams(); } catch (Exception) { }
 
                 if (Debug) Obnenex.SystemLog.Debug(string.Format("{0} is Stopped", ThisString));
             }
