@@ -232,5 +232,12 @@ namespace Tests
 			}
 			finally { Scripting.Console.RemoveView(capture); }
 		}
+
+		[Fact]
+		public void AnHttpPutToAClosedPortReturnsItsExceptionText()
+		{
+			var lines = Run("int main()\n{\n\tWriteConsoleLine(HttpPut(\"127.0.0.1\", 1, \"\", \"\", \"/x\", \"body\"));\n\treturn 0;\n}\n", out Value _);
+			Assert.StartsWith("Exception: ", Assert.Single(lines));
+		}
 	}
 }

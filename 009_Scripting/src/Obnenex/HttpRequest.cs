@@ -100,19 +100,28 @@ namespace Obnenex
 			// the method sent.
 			webRequest.Method = _type.ToString();
 			// Text content takes precedence: when both bodies are set, only the text is sent.
-			if (_textContent != null)
+			try
 			{
-				StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream());
-				// WriteLine adds a line terminator after the text, so the body is one newline
-				// longer than the given content.
-				streamWriter.WriteLine(_textContent);
-				streamWriter.Close();
+				if (_textContent != null)
+				{
+					StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream());
+					// WriteLine adds a line terminator after the text, so the body is one newline
+					// longer than the given content.
+					streamWriter.WriteLine(_textContent);
+					streamWriter.Close();
+				}
+				else if (_binaryContent != null)
+				{
+					StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream());
+					streamWriter.Write(_binaryContent);
+					streamWriter.Close();
+				}
 			}
-			else if (_binaryContent != null)
+			catch (Exception exception)
 			{
-				StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream());
-				streamWriter.Write(_binaryContent);
-				streamWriter.Close();
+				// The host can't be reached to take the body: reported as for GetResponse.
+				catchedException = exception;
+				return null;
 			}
 			// Credentials are attached only for a non-empty user name; a password given without a
 			// user name is ignored.
