@@ -382,11 +382,17 @@ namespace Isapi
 				public const string Uri = "/ISAPI/System/time/ntpServers/test";
 
 				/// <summary>
-				/// The description argument is not used, so the request is a plain GET with no
-				/// body.
+				/// The description is posted as the body, so the given server is the one tested.
 				/// </summary>
-				public NtpTestRequest(Client client, NtpTestDescription ntpTestDescription) : base(client, client.NewHttpRequest(ObnenexHttp.Methods.Get, Uri))
+				public NtpTestRequest(Client client, NtpTestDescription ntpTestDescription) : base(client, client.NewHttpRequest(ObnenexHttp.Methods.Post, Uri, new ObnenexHttp.Client.TextContent(Encode(ntpTestDescription))))
 				{
+				}
+
+				private static string Encode(NtpTestDescription ntpTestDescription)
+				{
+					var xml = new Obnenex.MyXml();
+					NtpTestDescription.Encode(ntpTestDescription, xml.Root);
+					return xml.WriteText(false);
 				}
 
 				public override Isapi.Response GetResponse(out Exception catchedException)
